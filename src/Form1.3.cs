@@ -1,0 +1,530 @@
+using System;
+using System.Data;
+using System.Windows.Forms;
+using System.Web.Script.Serialization;
+using Interop.QBFC13;
+using System.Collections.Generic;
+using System.Linq;
+using Newtonsoft.Json;
+using System.Net.Security;
+using System.Net.NetworkInformation;
+
+namespace JalveDor
+{
+    public partial class Form1 : Form
+    {
+        /// <summary>
+        /// Get vendor list ID before inserting. It's used record the vendor update, if there is vendor with same name already
+        /// </summary>
+        /// <param name="item"></param>
+        /// <returns>List ID</returns>
+        private List<string> getVenListId(JalveDor.Data.vendor item)
+        {
+            List<string> ids = new List<string>();
+            IMsgSetRequest requestMsgSet = getLatestMsgSetRequest(sessionManager);
+            IVendorQuery vendorQueryRq = requestMsgSet.AppendVendorQueryRq();
+            vendorQueryRq.ORVendorListQuery.VendorListFilter.ORNameFilter.NameFilter.MatchCriterion.SetValue(ENMatchCriterion.mcContains);
+            vendorQueryRq.ORVendorListQuery.VendorListFilter.ORNameFilter.NameFilter.Name.SetValue(item.FullName);
+            IMsgSetResponse responseMsgSet = sessionManager.DoRequests(requestMsgSet);
+            IResponse response = responseMsgSet.ResponseList.GetAt(0);
+            //If not found among active vendors, look among inactive ones
+            if (response.StatusCode != 0)
+            {
+                vendorQueryRq.ORVendorListQuery.VendorListFilter.ActiveStatus.SetValue(ENActiveStatus.asInactiveOnly);
+                vendorQueryRq.ORVendorListQuery.VendorListFilter.ORNameFilter.NameFilter.MatchCriterion.SetValue(ENMatchCriterion.mcContains);
+                vendorQueryRq.ORVendorListQuery.VendorListFilter.ORNameFilter.NameFilter.Name.SetValue(item.FullName);
+                responseMsgSet = sessionManager.DoRequests(requestMsgSet);
+                response = responseMsgSet.ResponseList.GetAt(0);
+            }
+            if (response.StatusCode == 0)
+            {
+                IVendorRetList vendorList = (IVendorRetList)response.Detail as IVendorRetList;
+                IVendorRet theVendorRet = vendorList.GetAt(0);
+                ids.Add(theVendorRet.ListID.GetValue());
+                ids.Add(theVendorRet.EditSequence.GetValue());
+            }
+            else
+            {
+                lblSuccess.Text = "Error in syncing " + item.FullName;
+                SendErrorToEZ("vendors", response.StatusMessage);
+            }
+            return ids;
+        }
+
+        private void ReverseSyncClasses()
+        {
+            try
+            {
+                getHomeCompanyInfo();
+                pbSyncProgressBar.Visible = true;
+                pbSyncProgressBar.Minimum = 1;
+                // Set the Value property of the ProgressBar
+                // to the current value of the counter.
+                pbSyncProgressBar.Value = 1;
+                // Increment the counter by one.
+                pbSyncProgressBar.Step = 1;
+                //Get data from server on reverse sync
+                JavaScriptSerializer js = new JavaScriptSerializer();
+                string inputJson = js.Serialize(classIds);
+                string data = updateData(Data.APIUrl.getClasses, inputJson);
+                List<Data.classes> lstItems = new List<Data.classes>();
+                lstItems = js.Deserialize<List<Data.classes>>(data);
+                if (lstItems.Count > 0)
+                {
+                    int cnt = lstItems.Count;
+                    int cntLoop = 1;
+                    lblSyncing.Text = "Syncing " + strClasses + ": ";
+                    lblSyncing.Update();
+                    pbSyncProgressBar.Maximum = cnt;
+                    booSessionBegun = false;
+                    sessionManager = new Interop.QBFC13.QBSessionManager();
+                    //Connect to QB
+                    sessionManager.OpenConnection(appId, appName);
+                    sessionManager.BeginSession("", Interop.QBFC13.ENOpenMode.omDontCare);
+                    booSessionBegun = true;
+                    validateQBPath(sessionManager);
+                    IMsgSetRequest requestMsgSet = getLatestMsgSetRequest(sessionManager);
+                    requestMsgSet.Attributes.OnError = ENRqOnError.roeContinue;
+                    //append request for insert
+                    IClassAdd classAddRq = null;
+                    classAddRq = requestMsgSet.AppendClassAddRq();
+                    IMsgSetResponse responseMsgSet;
+                    IResponse response;
+                    foreach (Data.classes item in lstItems)
+                    {
+                        lblSyncNumber.Text = cntLoop + " of " + cnt;
+                        lblSyncNumber.Update();
+                        classAddRq.IsActive.SetValue(item.Status);
+                        classAddRq.Name.SetValue(item.ClassName);
+                        responseMsgSet = sessionManager.DoRequests(requestMsgSet);
+                        response = responseMsgSet.ResponseList.GetAt(0);
+                        IClassRet theClassRet = (IClassRet)response.Detail;
+                        if (response.StatusCode == 0)
+                        {
+                            string inputJsonClass = "{\"ClassRowID\":\"" + item.ClassRowID + "\",\"QBListID\":\"" + theClassRet.ListID.GetValue() + "\",\"QBEditSequence\":\"" + theClassRet.EditSequence.GetValue() + "\"}";
+                            string dataClass = updateData(Data.APIUrl.updateClassQBListID, inputJsonClass);
+                            lblSuccess.Text = item.FullName + " synced successfully";
+                        }
+                        else if (response.StatusCode == 3100)
+                        {
+                            switch (appPriority)
+                            {
+                                case "0":
+                                    //forcefully override the data
+                                    List<string> ids = new List<string>();
+                                    if (string.IsNullOrEmpty(item.QBListID))
+                                    {
+                                        ids = getClassListId(item);
+                                    }
+                                    else
+                                    {
+                                        ids.Add(item.QBListID);
+                                        ids.Add(item.QBEditSequence);
+                                    }
+                                    if (ids.Count > 0)
+                                    {
+                                        IMsgSetRequest requestMsgSetOverride = getLatestMsgSetRequest(sessionManager);
+                                        IClassMod classModRqOverride = null;
+                                        classModRqOverride = requestMsgSetOverride.AppendClassModRq();
+                                        //Set field values for ClassMod
+                                        classModRqOverride.IsActive.SetValue(item.Status);
+                                        classModRqOverride.Name.SetValue(item.ClassName);
+                                        //Set field value for ListID: REQUIRED
+                                        classModRqOverride.ListID.SetValue(ids[0]);
+                                        //Set field value for EditSequence: REQUIRED
+                                        classModRqOverride.EditSequence.SetValue(ids[1]);
+                                        responseMsgSet = sessionManager.DoRequests(requestMsgSetOverride);
+                                        response = responseMsgSet.ResponseList.GetAt(0);
+                                        if (response.StatusCode == 0)
+                                        {
+                                            string inputJsonClass = "{\"ClassRowID\":\"" + item.ClassRowID + "\"" +
+                                                ",\"QBListID\":\"" + ids[0] + "\",\"QBEditSequence\":\"" + ids[1] + "\"}";
+                                            string dataClass = updateData(Data.APIUrl.updateClassQBListID, inputJsonClass);
+                                        }
+                                        else
+                                            SendErrorToEZ("classes", response.StatusMessage);
+                                    }
+                                    break;
+                                case "1":
+                                    IMsgSetRequest requestMsgSetQuery = getLatestMsgSetRequest(sessionManager);
+                                    IClassQuery classQueryRq = requestMsgSetQuery.AppendClassQueryRq();
+                                    // add datafilters
+                                    classQueryRq.ORListQuery.ListFilter.ORNameFilter.NameRangeFilter.FromName.SetValue(item.FullName);
+                                    classQueryRq.ORListQuery.ListFilter.ORNameFilter.NameRangeFilter.ToName.SetValue(item.FullName);
+                                    responseMsgSet = sessionManager.DoRequests(requestMsgSetQuery);
+                                    response = responseMsgSet.ResponseList.GetAt(0);
+                                    //If not found among active classes, look among inactive ones
+                                    if (response.StatusCode != 0)
+                                    {
+                                        classQueryRq.ORListQuery.ListFilter.ActiveStatus.SetValue(ENActiveStatus.asInactiveOnly);
+                                        classQueryRq.ORListQuery.ListFilter.ORNameFilter.NameFilter.MatchCriterion.SetValue(ENMatchCriterion.mcContains);
+                                        classQueryRq.ORListQuery.ListFilter.ORNameFilter.NameFilter.Name.SetValue(item.FullName);
+                                        responseMsgSet = sessionManager.DoRequests(requestMsgSetQuery);
+                                        response = responseMsgSet.ResponseList.GetAt(0);
+                                    }
+                                    if (response.StatusCode == 0)
+                                    {
+                                        IClassRetList classRetList = (IClassRetList)response.Detail as IClassRetList;
+                                        IClassRet theClassRetOlditem = classRetList.GetAt(0);
+                                        SendClassToEZ(theClassRetOlditem);
+                                    }
+                                    else
+                                    {
+                                        lblSuccess.Text = "Error in syncing " + item.FullName;
+                                        SendErrorToEZ("classes", response.StatusMessage);
+                                    }
+                                    break;
+                                default:
+                                    SendErrorToEZ("classes", response.StatusMessage);
+                                    break;
+                            }
+                            lblSuccess.Text = item.FullName + " synced successfully";
+                        }
+                        else
+                        {
+                            lblSuccess.Text = "Error in syncing " + item.FullName;
+                            SendErrorToEZ("classes", response.StatusMessage);
+                        }
+                        lblSuccess.Update();
+                        pbSyncProgressBar.PerformStep();
+                        cntLoop++;
+                    }
+                    pbSyncProgressBar.Visible = false;
+                    lblSuccess.Text = "";
+                    lblSyncNumber.Text = "";
+                    lblSyncing.Text = "";
+                    lblSyncing.Update();
+                }
+            }
+            catch (Exception exc)
+            {
+                logExceptions(exc, "classes");
+            }
+            finally
+            {
+                if (booSessionBegun)
+                {
+                    //session end
+                    sessionManager.EndSession();
+                    //CLOSE CONNECTION
+                    sessionManager.CloseConnection();
+                }
+            }
+        }
+        /// <summary>
+        /// It calls if class ListID is null and inserting is in progress
+        /// This function get the class ListID before inserting.
+        /// </summary>
+        /// <param name="item"></param>
+        /// <returns>List ID</returns>
+        private List<string> getClassListId(JalveDor.Data.classes item)
+        {
+            List<string> ids = new List<string>();
+            IMsgSetRequest requestMsgSet = getLatestMsgSetRequest(sessionManager);
+            IClassQuery classQueryRq = requestMsgSet.AppendClassQueryRq();
+            classQueryRq.ORListQuery.ListFilter.ORNameFilter.NameFilter.MatchCriterion.SetValue(ENMatchCriterion.mcContains);
+            classQueryRq.ORListQuery.ListFilter.ORNameFilter.NameFilter.Name.SetValue(item.FullName);
+            IMsgSetResponse responseMsgSet = sessionManager.DoRequests(requestMsgSet);
+            IResponse response = responseMsgSet.ResponseList.GetAt(0);
+            //If not found among active classes, look among inactive ones
+            if (response.StatusCode != 0)
+            {
+                classQueryRq.ORListQuery.ListFilter.ActiveStatus.SetValue(ENActiveStatus.asInactiveOnly);
+                classQueryRq.ORListQuery.ListFilter.ORNameFilter.NameFilter.MatchCriterion.SetValue(ENMatchCriterion.mcContains);
+                classQueryRq.ORListQuery.ListFilter.ORNameFilter.NameFilter.Name.SetValue(item.FullName);
+                responseMsgSet = sessionManager.DoRequests(requestMsgSet);
+                response = responseMsgSet.ResponseList.GetAt(0);
+            }
+            if (response.StatusCode == 0)
+            {
+                IClassRetList classList = (IClassRetList)response.Detail as IClassRetList;
+                IClassRet theClassRet = classList.GetAt(0);
+                ids.Add(theClassRet.ListID.GetValue());
+                ids.Add(theClassRet.EditSequence.GetValue());
+            }
+            else
+            {
+                lblSuccess.Text = "Error in syncing " + item.FullName;
+                SendErrorToEZ("classes", response.StatusMessage);
+            }
+            return ids;
+        }
+
+        private void ReverseSyncAccounts()
+        {
+            try
+            {
+                getHomeCompanyInfo();
+                pbSyncProgressBar.Visible = true;
+                pbSyncProgressBar.Minimum = 1;
+                // Set the Value property of the ProgressBar
+                // to the current value of the counter.
+                pbSyncProgressBar.Value = 1;
+                // Increment the counter by one.
+                pbSyncProgressBar.Step = 1;
+                //Get data from server on reverse sync
+                JavaScriptSerializer js = new JavaScriptSerializer();
+                string inputJson = js.Serialize(accIds);
+                string data = updateData(Data.APIUrl.getAccount, inputJson);
+                List<Data.account> lstItems = new List<Data.account>();
+                lstItems = js.Deserialize<List<Data.account>>(data);
+
+                if (lstItems.Count > 0)
+                {
+                    int cnt = lstItems.Count;
+                    int cntLoop = 1;
+                    lblSyncing.Text = "Syncing " + strAccounts + ": ";
+                    lblSyncing.Update();
+                    pbSyncProgressBar.Maximum = cnt;
+                    booSessionBegun = false;
+                    sessionManager = new Interop.QBFC13.QBSessionManager();
+                    //Connect to QB
+                    sessionManager.OpenConnection(appId, appName);
+                    sessionManager.BeginSession("", Interop.QBFC13.ENOpenMode.omDontCare);
+                    booSessionBegun = true;
+                    validateQBPath(sessionManager);
+                    IMsgSetRequest requestMsgSet = getLatestMsgSetRequest(sessionManager);
+                    requestMsgSet.Attributes.OnError = ENRqOnError.roeContinue;
+                    //append request for insert
+                    IAccountAdd accountRq = null;
+                    accountRq = requestMsgSet.AppendAccountAddRq();
+                    IMsgSetResponse responseMsgSet;
+                    IResponse response;
+                    foreach (Data.account item in lstItems)
+                    {
+                        lblSyncNumber.Text = cntLoop + " of " + cnt;
+                        lblSyncNumber.Update();
+                        accountRq.IsActive.SetValue(item.Status);
+                        accountRq.Name.SetValue(item.AccountName);
+                        if (item.AccountBalance.HasValue)
+                            accountRq.OpenBalance.SetValue(Convert.ToDouble(item.AccountBalance.Value));
+                        if (!string.IsNullOrEmpty(item.AssetType))
+                        {
+                            if (item.AssetType.ToLower() == "income")
+                                accountRq.AccountType.SetValue(ENAccountType.atIncome);
+                            if (item.AssetType.ToLower() == "expense")
+                                accountRq.AccountType.SetValue(ENAccountType.atExpense);
+                            if (item.AssetType.ToLower() == "fixedasset")
+                                accountRq.AccountType.SetValue(ENAccountType.atFixedAsset);
+                            if (item.AssetType.ToLower() == "bank")
+                                accountRq.AccountType.SetValue(ENAccountType.atBank);
+                            if (item.AssetType.ToLower() == "creditcard")
+                                accountRq.AccountType.SetValue(ENAccountType.atCreditCard);
+                            if (item.AssetType.ToLower() == "equity")
+                                accountRq.AccountType.SetValue(ENAccountType.atEquity);
+                            if (item.AssetType.ToLower() == "accountsreceivable")
+                                accountRq.AccountType.SetValue(ENAccountType.atAccountsReceivable);
+                            if (item.AssetType.ToLower() == "othercurrentasset")
+                                accountRq.AccountType.SetValue(ENAccountType.atOtherCurrentAsset);
+                            if (item.AssetType.ToLower() == "otherasset")
+                                accountRq.AccountType.SetValue(ENAccountType.atOtherAsset);
+                            if (item.AssetType.ToLower() == "accountspayable")
+                                accountRq.AccountType.SetValue(ENAccountType.atAccountsPayable);
+                            if (item.AssetType.ToLower() == "othercurrentliability")
+                                accountRq.AccountType.SetValue(ENAccountType.atOtherCurrentLiability);
+                            if (item.AssetType.ToLower() == "longtermliability")
+                                accountRq.AccountType.SetValue(ENAccountType.atLongTermLiability);
+                            if (item.AssetType.ToLower() == "costofgoodssold")
+                                accountRq.AccountType.SetValue(ENAccountType.atCostOfGoodsSold);
+                            if (item.AssetType.ToLower() == "otherincome")
+                                accountRq.AccountType.SetValue(ENAccountType.atOtherIncome);
+                            if (item.AssetType.ToLower() == "non-posting")
+                                accountRq.AccountType.SetValue(ENAccountType.atNonPosting);
+                            if (item.AssetType.ToLower() == "otherexpense")
+                                accountRq.AccountType.SetValue(ENAccountType.atOtherExpense);
+                        }
+                        if (!string.IsNullOrEmpty(item.Description))
+                            accountRq.Desc.SetValue(item.Description);
+                        if (!string.IsNullOrEmpty(item.AccountNumber))
+                            accountRq.AccountNumber.SetValue(item.AccountNumber);
+                        responseMsgSet = sessionManager.DoRequests(requestMsgSet);
+                        response = responseMsgSet.ResponseList.GetAt(0);
+                        IAccountRet theAccountRet = (IAccountRet)response.Detail;
+
+                        if (response.StatusCode == 0)
+                        {
+                            string inputJsonaccount = "{\"AccountID\":\"" + item.AccountID + "\",\"QBListID\":\"" + theAccountRet.ListID.GetValue() + "\",\"QBEditSequence\":\"" + theAccountRet.EditSequence.GetValue() + "\"}";
+                            string dataAccount = updateData(Data.APIUrl.updateAccountQBListID, inputJsonaccount);
+                            lblSuccess.Text = item.AccountFullName + " synced successfully";
+                        }
+                        else if (response.StatusCode == 3100)
+                        {
+                            switch (appPriority)
+                            {
+                                case "0":
+                                    List<string> ids = new List<string>();
+                                    if (string.IsNullOrEmpty(item.QBListID))
+                                    {
+                                        ids = getAccountListId(item);
+                                    }
+                                    else
+                                    {
+                                        ids.Add(item.QBListID);
+                                        ids.Add(item.QBEditSequence);
+                                    }
+                                    if (ids.Count > 0)
+                                    {
+                                        IMsgSetRequest myMsgSetOverride = getLatestMsgSetRequest(sessionManager);
+                                        IAccountMod accountRqOverride = null;
+                                        accountRqOverride = myMsgSetOverride.AppendAccountModRq();
+                                        accountRqOverride.IsActive.SetValue(item.Status);
+                                        accountRqOverride.Name.SetValue(item.AccountName);
+                                        if (item.AccountBalance.HasValue)
+                                            accountRqOverride.OpenBalance.SetValue(Convert.ToDouble(item.AccountBalance.Value));
+                                        if (!string.IsNullOrEmpty(item.AssetType))
+                                        {
+                                            if (item.AssetType.ToLower() == "income")
+                                                accountRqOverride.AccountType.SetValue(ENAccountType.atIncome);
+                                            if (item.AssetType.ToLower() == "expense")
+                                                accountRqOverride.AccountType.SetValue(ENAccountType.atExpense);
+                                            if (item.AssetType.ToLower() == "fixedasset")
+                                                accountRqOverride.AccountType.SetValue(ENAccountType.atFixedAsset);
+                                            if (item.AssetType.ToLower() == "bank")
+                                                accountRqOverride.AccountType.SetValue(ENAccountType.atBank);
+                                            if (item.AssetType.ToLower() == "creditcard")
+                                                accountRqOverride.AccountType.SetValue(ENAccountType.atCreditCard);
+                                            if (item.AssetType.ToLower() == "equity")
+                                                accountRqOverride.AccountType.SetValue(ENAccountType.atEquity);
+                                            if (item.AssetType.ToLower() == "accountsreceivable")
+                                                accountRqOverride.AccountType.SetValue(ENAccountType.atAccountsReceivable);
+                                            if (item.AssetType.ToLower() == "othercurrentasset")
+                                                accountRqOverride.AccountType.SetValue(ENAccountType.atOtherCurrentAsset);
+                                            if (item.AssetType.ToLower() == "otherasset")
+                                                accountRqOverride.AccountType.SetValue(ENAccountType.atOtherAsset);
+                                            if (item.AssetType.ToLower() == "accountspayable")
+                                                accountRqOverride.AccountType.SetValue(ENAccountType.atAccountsPayable);
+                                            if (item.AssetType.ToLower() == "othercurrentliability")
+                                                accountRqOverride.AccountType.SetValue(ENAccountType.atOtherCurrentLiability);
+                                            if (item.AssetType.ToLower() == "longtermliability")
+                                                accountRqOverride.AccountType.SetValue(ENAccountType.atLongTermLiability);
+                                            if (item.AssetType.ToLower() == "costofgoodssold")
+                                                accountRqOverride.AccountType.SetValue(ENAccountType.atCostOfGoodsSold);
+                                            if (item.AssetType.ToLower() == "otherincome")
+                                                accountRqOverride.AccountType.SetValue(ENAccountType.atOtherIncome);
+                                            if (item.AssetType.ToLower() == "non-posting")
+                                                accountRqOverride.AccountType.SetValue(ENAccountType.atNonPosting);
+                                            if (item.AssetType.ToLower() == "otherexpense")
+                                                accountRqOverride.AccountType.SetValue(ENAccountType.atOtherExpense);
+                                        }
+                                        if (!string.IsNullOrEmpty(item.Description))
+                                            accountRqOverride.Desc.SetValue(item.Description);
+                                        if (!string.IsNullOrEmpty(item.AccountNumber))
+                                            accountRqOverride.AccountNumber.SetValue(item.AccountNumber);
+                                        responseMsgSet = sessionManager.DoRequests(myMsgSetOverride);
+                                        response = responseMsgSet.ResponseList.GetAt(0);
+                                        if (response.StatusCode == 0)
+                                        {
+                                            string inputJsonaccount = "{\"AccountID\":\"" + item.AccountID + "\"" +
+                                            ",\"QBListID\":\"" + ids[0] + "\",\"QBEditSequence\":\"" + ids[1] + "\"}";
+                                            string dataAccount = updateData(Data.APIUrl.updateAccountQBListID, inputJsonaccount);
+                                        }
+                                        else
+                                            SendErrorToEZ("accounts", response.StatusMessage);
+                                    }
+                                    break;
+                                case "1":
+                                    IMsgSetRequest requestMsgSetQuery = getLatestMsgSetRequest(sessionManager);
+                                    IAccountQuery accountQueryRq = requestMsgSetQuery.AppendAccountQueryRq();
+                                    // add datafilters
+                                    accountQueryRq.ORAccountListQuery.AccountListFilter.ORNameFilter.NameRangeFilter.FromName.SetValue(item.AccountFullName);
+                                    accountQueryRq.ORAccountListQuery.AccountListFilter.ORNameFilter.NameRangeFilter.ToName.SetValue(item.AccountFullName);
+                                    responseMsgSet = sessionManager.DoRequests(requestMsgSetQuery);
+                                    response = responseMsgSet.ResponseList.GetAt(0);
+                                    //If not found among active accounts, look among inactive ones
+                                    if (response.StatusCode != 0)
+                                    {
+                                        accountQueryRq.ORAccountListQuery.AccountListFilter.ActiveStatus.SetValue(ENActiveStatus.asInactiveOnly);
+                                        accountQueryRq.ORAccountListQuery.AccountListFilter.ORNameFilter.NameFilter.MatchCriterion.SetValue(ENMatchCriterion.mcContains);
+                                        accountQueryRq.ORAccountListQuery.AccountListFilter.ORNameFilter.NameFilter.Name.SetValue(item.AccountFullName);
+                                        responseMsgSet = sessionManager.DoRequests(requestMsgSetQuery);
+                                        response = responseMsgSet.ResponseList.GetAt(0);
+                                    }
+                                    if (response.StatusCode == 0)
+                                    {
+                                        IAccountRetList accountRetList = (IAccountRetList)response.Detail as IAccountRetList;
+                                        IAccountRet theAccountRetOlditem = accountRetList.GetAt(0);
+                                        SendAccountToEZ(theAccountRetOlditem);
+                                    }
+                                    else
+                                    {
+                                        lblSuccess.Text = "Error in syncing " + item.AccountFullName;
+                                        SendErrorToEZ("accounts", response.StatusMessage);
+                                    }
+                                    break;
+                                default:
+                                    SendErrorToEZ("accounts", response.StatusMessage);
+                                    break;
+                            }
+                            lblSuccess.Text = item.AccountFullName + " synced successfully";
+                        }
+                        else
+                        {
+                            lblSuccess.Text = "Error in syncing " + item.AccountFullName;
+                            SendErrorToEZ("accounts", response.StatusMessage);
+                        }
+                        lblSuccess.Update();
+                        pbSyncProgressBar.PerformStep();
+                        cntLoop++;
+                    }
+                    pbSyncProgressBar.Visible = false;
+                    lblSuccess.Text = "";
+                    lblSyncNumber.Text = "";
+                    lblSyncing.Text = "";
+                    lblSyncing.Update();
+                }
+            }
+            catch (Exception ex)
+            {
+                SendErrorToEZ("accounts", ex.Message);
+            }
+            finally
+            {
+                if (booSessionBegun)
+                {
+                    //session end
+                    sessionManager.EndSession();
+                    //CLOSE CONNECTION
+                    sessionManager.CloseConnection();
+                }
+            }
+        }
+        /// <summary>
+        /// It calls if account ListID is null and inserting is in progress
+        /// This function get the account ListID before inserting.
+        /// </summary>
+        /// <param name="item">account to get listid</param>
+        /// <returns>List ID</returns>
+        private List<string> getAccountListId(JalveDor.Data.account item)
+        {
+            List<string> ids = new List<string>();
+            IMsgSetRequest requestMsgSet = getLatestMsgSetRequest(sessionManager);
+            IAccountQuery customerQueryRq = requestMsgSet.AppendAccountQueryRq();
+            customerQueryRq.ORAccountListQuery.AccountListFilter.ORNameFilter.NameFilter.MatchCriterion.SetValue(ENMatchCriterion.mcContains);
+            customerQueryRq.ORAccountListQuery.AccountListFilter.ORNameFilter.NameFilter.Name.SetValue(item.AccountFullName);
+            IMsgSetResponse responseMsgSet = sessionManager.DoRequests(requestMsgSet);
+            IResponse response = responseMsgSet.ResponseList.GetAt(0);
+            //If not found among active accounts, look among inactive ones
+            if (response.StatusCode != 0)
+            {
+                customerQueryRq.ORAccountListQuery.AccountListFilter.ActiveStatus.SetValue(ENActiveStatus.asInactiveOnly);
+                customerQueryRq.ORAccountListQuery.AccountListFilter.ORNameFilter.NameFilter.MatchCriterion.SetValue(ENMatchCriterion.mcContains);
+                customerQueryRq.ORAccountListQuery.AccountListFilter.ORNameFilter.NameFilter.Name.SetValue(item.AccountFullName);
+                responseMsgSet = sessionManager.DoRequests(requestMsgSet);
+                response = responseMsgSet.ResponseList.GetAt(0);
+            }
+            if (response.StatusCode == 0)
+            {
+                IAccountRetList accountList = (IAccountRetList)response.Detail as IAccountRetList;
+                IAccountRet theAccountRet = accountList.GetAt(0);
+                ids.Add(theAccountRet.ListID.GetValue());
+                ids.Add(theAccountRet.EditSequence.GetValue());
+            }
+            else
+            {
+                lblSuccess.Text = "Error in syncing " + item.AccountFullName;
+                SendErrorToEZ("accounts", response.StatusMessage);
+            }
+            return ids;
+        }
+    }
+}

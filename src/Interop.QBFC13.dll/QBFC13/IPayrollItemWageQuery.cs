@@ -1,0 +1,16 @@
+using System;
+using System.Runtime.InteropServices;
+namespace Interop.QBFC13;
+
+[Guid("DF330173-953C-4813-BAEC-F65DDBBFEB5B")]
+[ComImport]
+[TypeIdentifier]
+public interface IPayrollItemWageQuery : IQBBase
+{
+	[DispId(5)]
+	IORListQuery ORListQuery
+	{
+		[return: MarshalAs(UnmanagedType.Interface)]
+		get;
+	}
+}

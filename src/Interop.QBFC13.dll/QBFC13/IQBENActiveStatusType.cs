@@ -1,0 +1,12 @@
+using System;
+using System.Runtime.InteropServices;
+namespace Interop.QBFC13;
+
+[Guid("DF330108-953C-4813-BAEC-F65DDBBFEB5B")]
+[ComImport]
+[TypeIdentifier]
+public interface IQBENActiveStatusType : IBasicPropertyType
+{
+	[DispId(5)]
+	void SetValue(ENActiveStatus val);
+}

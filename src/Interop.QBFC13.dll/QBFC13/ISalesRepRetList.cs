@@ -1,0 +1,16 @@
+using System;
+using System.Runtime.InteropServices;
+namespace Interop.QBFC13;
+
+[TypeIdentifier]
+[Guid("DF331094-953C-4813-BAEC-F65DDBBFEB5B")]
+[ComImport]
+public interface ISalesRepRetList : IQBBase
+{
+	[DispId(4)]
+	[return: MarshalAs(UnmanagedType.Interface)]
+	ISalesRepRet GetAt(int index);
+
+	[DispId(5)]
+	int Count { get; }
+}

@@ -1,0 +1,6 @@
+namespace JalveDor
+{
+    partial class Form1
+    {
+    }
+}
