@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using JalveDor.Data;
 using System.IO.Compression;
 using System.Net;
-using Interop.QBXMLRP2;
 using Interop.QBFC13;
 
 namespace JalveDor

@@ -526,5 +526,79 @@ namespace JalveDor
             }
             return ids;
         }
+
+        /// <summary>
+        /// It calls if item ListID is null and inserting is in progress
+        /// This function get the item ListID before inserting, from the list that the item's TaskType names.
+        /// </summary>
+        /// <param name="item">item to get listid</param>
+        /// <returns>List ID</returns>
+        private List<string> getTaskListId(JalveDor.Data.task item)
+        {
+            List<string> ids = new List<string>();
+            IMsgSetRequest requestMsgSet = getLatestMsgSetRequest(sessionManager);
+            IItemNonInventoryQuery nonitemQuery = null;
+            IItemOtherChargeQuery otheritemQuery = null;
+            IItemServiceQuery itemQuery = null;
+            if (item.TaskType == 3)
+            {
+                nonitemQuery = requestMsgSet.AppendItemNonInventoryQueryRq();
+                nonitemQuery.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.ORNameFilter.NameFilter.MatchCriterion.SetValue(ENMatchCriterion.mcContains);
+                nonitemQuery.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.ORNameFilter.NameFilter.Name.SetValue(item.FullName);
+            }
+            else if (item.TaskType == 4)
+            {
+                otheritemQuery = requestMsgSet.AppendItemOtherChargeQueryRq();
+                otheritemQuery.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.ORNameFilter.NameFilter.MatchCriterion.SetValue(ENMatchCriterion.mcContains);
+                otheritemQuery.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.ORNameFilter.NameFilter.Name.SetValue(item.FullName);
+            }
+            else
+            {
+                itemQuery = requestMsgSet.AppendItemServiceQueryRq();
+                itemQuery.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.ORNameFilter.NameFilter.MatchCriterion.SetValue(ENMatchCriterion.mcContains);
+                itemQuery.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.ORNameFilter.NameFilter.Name.SetValue(item.FullName);
+            }
+            IMsgSetResponse responseMsgSet = sessionManager.DoRequests(requestMsgSet);
+            IResponse response = responseMsgSet.ResponseList.GetAt(0);
+            //If not found among active items, look among inactive ones
+            if (response.StatusCode != 0)
+            {
+                if (nonitemQuery != null)
+                    nonitemQuery.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.ActiveStatus.SetValue(ENActiveStatus.asInactiveOnly);
+                if (otheritemQuery != null)
+                    otheritemQuery.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.ActiveStatus.SetValue(ENActiveStatus.asInactiveOnly);
+                if (itemQuery != null)
+                    itemQuery.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.ActiveStatus.SetValue(ENActiveStatus.asInactiveOnly);
+                responseMsgSet = sessionManager.DoRequests(requestMsgSet);
+                response = responseMsgSet.ResponseList.GetAt(0);
+            }
+            if (response.StatusCode == 0)
+            {
+                if (nonitemQuery != null)
+                {
+                    IItemNonInventoryRet theItemRet = (response.Detail as IItemNonInventoryRetList).GetAt(0);
+                    ids.Add(theItemRet.ListID.GetValue());
+                    ids.Add(theItemRet.EditSequence.GetValue());
+                }
+                if (otheritemQuery != null)
+                {
+                    IItemOtherChargeRet theItemRet = (response.Detail as IItemOtherChargeRetList).GetAt(0);
+                    ids.Add(theItemRet.ListID.GetValue());
+                    ids.Add(theItemRet.EditSequence.GetValue());
+                }
+                if (itemQuery != null)
+                {
+                    IItemServiceRet theItemRet = (response.Detail as IItemServiceRetList).GetAt(0);
+                    ids.Add(theItemRet.ListID.GetValue());
+                    ids.Add(theItemRet.EditSequence.GetValue());
+                }
+            }
+            else
+            {
+                lblSuccess.Text = "Error in syncing " + item.FullName;
+                SendErrorToEZ("tasks", response.StatusMessage);
+            }
+            return ids;
+        }
     }
 }

@@ -54,6 +54,43 @@ namespace JalveDor
                 }
             }
         }
+
+        private void syncParentNonItem(string name)
+        {
+            IMsgSetRequest requestMsgSet = getLatestMsgSetRequest(sessionManager);
+            requestMsgSet.Attributes.OnError = ENRqOnError.roeContinue;
+
+            IItemNonInventoryQuery itemNonInventoryQuery = requestMsgSet.AppendItemNonInventoryQueryRq();
+            itemNonInventoryQuery.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.ORNameFilter.NameFilter.MatchCriterion.SetValue(ENMatchCriterion.mcContains);
+            itemNonInventoryQuery.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.ORNameFilter.NameFilter.Name.SetValue(name);
+
+            IMsgSetResponse responseMsgSet = sessionManager.DoRequests(requestMsgSet);
+
+            IResponse response = responseMsgSet.ResponseList.GetAt(0);
+
+            if (response.StatusCode != 0)
+            {
+                itemNonInventoryQuery.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.ActiveStatus.SetValue(ENActiveStatus.asInactiveOnly);
+                itemNonInventoryQuery.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.ORNameFilter.NameFilter.MatchCriterion.SetValue(ENMatchCriterion.mcContains);
+                itemNonInventoryQuery.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.ORNameFilter.NameFilter.Name.SetValue(name);
+
+                responseMsgSet = sessionManager.DoRequests(requestMsgSet);
+
+                response = responseMsgSet.ResponseList.GetAt(0);
+            }
+
+            if (response.StatusCode == 0)
+            {
+                IItemNonInventoryRetList itemNonInventoryRetList = (response.Detail as IItemNonInventoryRetList);
+                IItemNonInventoryRet itemNonInventoryRet = itemNonInventoryRetList.GetAt(0);
+
+                String status = SendNonItemToEZ(itemNonInventoryRet, 3);
+                if (Convert.ToInt32(status) > 0)
+                {
+                    taskIds.Add(Convert.ToInt32(status));
+                }
+            }
+        }
         #endregion
 
 

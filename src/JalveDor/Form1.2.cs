@@ -131,7 +131,7 @@ namespace JalveDor
 
                                     if (res.StatusCode != 0)
                                     {
-                                        Form1.SendErrorToEZ("projects", res.StatusMessage);
+                                        this.SendErrorToEZ("projects", res.StatusMessage);
                                     }
                                     else
                                     {
@@ -162,7 +162,7 @@ namespace JalveDor
                         else
                         {
                             lblSuccess.Text = "Error in syncing " + row.FullName;
-                            Form1.SendErrorToEZ("projects", res.StatusMessage);
+                            this.SendErrorToEZ("projects", res.StatusMessage);
                         }
                         lblSuccess.Update();
                         pbSyncProgressBar.PerformStep();
@@ -216,7 +216,7 @@ namespace JalveDor
         {
             try
             {
-                Form1.getHomeCompanyInfo();
+                this.getHomeCompanyInfo();
                 pbSyncProgressBar.Visible = true;
                 pbSyncProgressBar.Minimum = 1;
                 pbSyncProgressBar.Value = 1;
@@ -321,7 +321,7 @@ namespace JalveDor
 
                                         if (empQueryRes.StatusCode != 0)
                                         {
-                                            Form1.SendErrorToEZ("employees", empQueryRes.StatusMessage);
+                                            this.SendErrorToEZ("employees", empQueryRes.StatusMessage);
                                         }
                                         else
                                         {
@@ -356,12 +356,12 @@ namespace JalveDor
                                     else
                                     {
                                         lblSuccess.Text = "Error in syncing " + row.FullName;
-                                        Form1.SendErrorToEZ("employees", empQueryRes2.StatusMessage);
+                                        this.SendErrorToEZ("employees", empQueryRes2.StatusMessage);
                                     }
 
                                     break;
                                 default:
-                                    Form1.SendErrorToEZ("employees", empQueryRes.StatusMessage);
+                                    this.SendErrorToEZ("employees", empQueryRes.StatusMessage);
                                     break;
                             }
                             lblSuccess.Text = row.FullName + " synced successfully";
@@ -369,7 +369,7 @@ namespace JalveDor
                         else
                         {
                             lblSuccess.Text = "Error in syncing " + row.FullName;
-                            Form1.SendErrorToEZ("employees", empQueryRes.StatusMessage);
+                            this.SendErrorToEZ("employees", empQueryRes.StatusMessage);
                         }
                         lblSuccess.Update();
                         pbSyncProgressBar.PerformStep();
@@ -387,7 +387,7 @@ namespace JalveDor
             }
             catch (Exception ex)
             {
-                Form1.logExceptions(ex, "employees");
+                this.logExceptions(ex, "employees");
             }
             finally
             {
@@ -427,7 +427,7 @@ namespace JalveDor
             else
             {
                 lblSuccess.Text = "Error in syncing " + item.FullName;
-                Form1.SendErrorToEZ("employees", empQueryRes.StatusMessage);
+                this.SendErrorToEZ("employees", empQueryRes.StatusMessage);
             }
 
             return lstRes;
@@ -441,7 +441,7 @@ namespace JalveDor
         {
             try
             {
-                Form1.getHomeCompanyInfo();
+                this.getHomeCompanyInfo();
                 pbSyncProgressBar.Visible = true;
                 pbSyncProgressBar.Minimum = 1;
                 pbSyncProgressBar.Value = 1;
@@ -533,7 +533,7 @@ namespace JalveDor
 
                                         if (venQueryRes.StatusCode != 0)
                                         {
-                                            Form1.SendErrorToEZ("vendors", venQueryRes.StatusMessage);
+                                            this.SendErrorToEZ("vendors", venQueryRes.StatusMessage);
                                         }
                                         else
                                         {
@@ -569,12 +569,12 @@ namespace JalveDor
                                     else
                                     {
                                         lblSuccess.Text = "Error in syncing " + row.FullName;
-                                        Form1.SendErrorToEZ("vendors", venQueryRes2.StatusMessage);
+                                        this.SendErrorToEZ("vendors", venQueryRes2.StatusMessage);
                                     }
 
                                     break;
                                 default:
-                                    Form1.SendErrorToEZ("vendors", venQueryRes.StatusMessage);
+                                    this.SendErrorToEZ("vendors", venQueryRes.StatusMessage);
                                     break;
                             }
                             lblSuccess.Text = row.FullName + " synced successfully";
@@ -582,7 +582,7 @@ namespace JalveDor
                         else
                         {
                             lblSuccess.Text = "Error in syncing " + row.FullName;
-                            Form1.SendErrorToEZ("vendors", venQueryRes.StatusMessage);
+                            this.SendErrorToEZ("vendors", venQueryRes.StatusMessage);
                         }
                         lblSuccess.Update();
                         pbSyncProgressBar.PerformStep();
@@ -599,7 +599,7 @@ namespace JalveDor
             }
             catch (Exception ex)
             {
-                Form1.logExceptions(ex, "vendors");
+                this.logExceptions(ex, "vendors");
             }
             finally
             {

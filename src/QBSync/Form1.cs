@@ -16,7 +16,7 @@ namespace JalveDor
     public partial class Form1 : Form
     {
         int maxRecords = 5;
-        Dictionary<string, object> objHome;
+        Dictionary<string, dynamic> objHome;
         bool noEmployees = false;
         int noServiceItems = 0;
         bool endTaskSession = true;

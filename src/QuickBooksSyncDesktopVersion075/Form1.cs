@@ -5,9 +5,7 @@ using System.Net;
 using Newtonsoft.Json;
 
 
-using Interop.QBXMLRP2;
 using Interop.QBFC13;
-using QuickBooks_Sync.My_Classes;
 using JalveDor.Data;
 
 namespace JalveDor

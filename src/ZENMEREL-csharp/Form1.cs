@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using Interop.QBFC13;
 using System.Security.Cryptography;
 using Newtonsoft.Json;
-using JalveDor.Properties;
 
 namespace JalveDor
 {

@@ -445,6 +445,17 @@ namespace JalveDor
             }
         }
 
+        private void beginSeesion()
+        {
+            if (!booSessionBegun)
+            {
+                sessionManager = new QBSessionManager();
+                sessionManager.OpenConnection(appId, appName);
+                sessionManager.BeginSession("", ENOpenMode.omDontCare);
+                booSessionBegun = true;
+            }
+        }
+
         private void endSession()
         { 
             if (booSessionBegun)

@@ -4,7 +4,6 @@ namespace Interop.QBFC13;
 
 [Guid("DF331117-953C-4813-BAEC-F65DDBBFEB5B")]
 [ComImport]
-[TypeIdentifier]
 public interface IOtherNameRetList : IQBBase
 {
 	[DispId(4)]

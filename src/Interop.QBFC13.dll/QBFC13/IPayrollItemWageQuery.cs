@@ -4,7 +4,6 @@ namespace Interop.QBFC13;
 
 [Guid("DF330173-953C-4813-BAEC-F65DDBBFEB5B")]
 [ComImport]
-[TypeIdentifier]
 public interface IPayrollItemWageQuery : IQBBase
 {
 	[DispId(5)]

@@ -4,7 +4,6 @@ namespace Interop.QBFC13;
 
 [Guid("DF331131-953C-4813-BAEC-F65DDBBFEB5B")]
 [ComImport]
-[TypeIdentifier]
 public interface IPayrollItemWageRetList : IQBBase
 {
 	[DispId(4)]

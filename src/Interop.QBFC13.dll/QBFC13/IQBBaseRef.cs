@@ -2,7 +2,6 @@ using System;
 using System.Runtime.InteropServices;
 namespace Interop.QBFC13;
 
-[TypeIdentifier]
 [Guid("80771AA1-3C1B-4288-A52B-123FC735A11A")]
 [ComImport]
 public interface IQBBaseRef : IQBBase

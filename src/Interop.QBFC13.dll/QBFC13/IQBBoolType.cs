@@ -2,7 +2,6 @@ using System;
 using System.Runtime.InteropServices;
 namespace Interop.QBFC13;
 
-[TypeIdentifier]
 [Guid("49F6520C-9BA9-48F0-8B0B-F28C451DAEEE")]
 [ComImport]
 public interface IQBBoolType : IBasicPropertyType

@@ -4,7 +4,6 @@ namespace Interop.QBFC13;
 
 [Guid("249D6278-7966-488E-A5ED-B02BD9004D58")]
 [ComImport]
-[TypeIdentifier]
 public interface IQBDateTimeType : IBasicPropertyType
 {
 	[DispId(5)]

@@ -4,7 +4,6 @@ namespace Interop.QBFC13;
 
 [Guid("07854CBB-01EF-4DF1-A92E-78CEC69FEFE9")]
 [ComImport]
-[TypeIdentifier]
 public interface IQBDateType : IBasicPropertyType
 {
 	[DispId(5)]

@@ -4,7 +4,6 @@ namespace Interop.QBFC13;
 
 [Guid("DF330532-953C-4813-BAEC-F65DDBBFEB5B")]
 [ComImport]
-[TypeIdentifier]
 public interface IQBENBillableStatusType : IBasicPropertyType
 {
 	[DispId(5)]

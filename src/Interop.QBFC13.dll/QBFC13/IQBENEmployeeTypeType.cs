@@ -2,7 +2,6 @@ using System;
 using System.Runtime.InteropServices;
 namespace Interop.QBFC13;
 
-[TypeIdentifier]
 [Guid("DF330577-953C-4813-BAEC-F65DDBBFEB5B")]
 [ComImport]
 public interface IQBENEmployeeTypeType : IBasicPropertyType

@@ -3,7 +3,6 @@ using System.Runtime.InteropServices;
 namespace Interop.QBFC13;
 
 [ComImport]
-[TypeIdentifier]
 [Guid("DF330821-953C-4813-BAEC-F65DDBBFEB5B")]
 public interface IQBENMatchCriterionType : IBasicPropertyType
 {

@@ -3,7 +3,6 @@ using System.Runtime.InteropServices;
 namespace Interop.QBFC13;
 
 [Guid("63F3DC98-5F0C-41F4-9AF4-5BB928729C89")]
-[TypeIdentifier]
 [ComImport]
 public interface IQBIDType : IBasicPropertyType
 {

@@ -3,7 +3,6 @@ using System.Runtime.InteropServices;
 namespace Interop.QBFC13;
 
 [Guid("FD8E099F-28DE-4AE6-AB07-E93FB323BAC9")]
-[TypeIdentifier]
 [ComImport]
 public interface IQBIntType : IBasicPropertyType
 {

@@ -3,7 +3,6 @@ using System.Runtime.InteropServices;
 namespace Interop.QBFC13;
 
 [ComImport]
-[TypeIdentifier]
 [Guid("7AAA00C3-2DBB-479B-BFBA-71A7AE69A73D")]
 public interface IQBPercentType : IBasicPropertyType
 {

@@ -4,7 +4,6 @@ namespace Interop.QBFC13;
 
 [Guid("40D68DF9-8F78-4D8A-ACFD-FFA98690A3F7")]
 [ComImport]
-[TypeIdentifier]
 public interface IQBPriceType : IBasicPropertyType
 {
 	[DispId(5)]

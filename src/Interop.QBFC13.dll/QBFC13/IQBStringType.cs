@@ -4,7 +4,6 @@ namespace Interop.QBFC13;
 
 [ComImport]
 [Guid("AB6669C8-5AE2-4EAF-A0E1-060E1422AE8E")]
-[TypeIdentifier]
 public interface IQBStringType : IBasicPropertyType
 {
 	[DispId(5)]

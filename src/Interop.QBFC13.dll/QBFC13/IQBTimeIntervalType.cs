@@ -2,7 +2,6 @@ using System;
 using System.Runtime.InteropServices;
 namespace Interop.QBFC13;
 
-[TypeIdentifier]
 [ComImport]
 [Guid("E2CF6ED7-E372-4C7D-AC22-71A88A93E39A")]
 public interface IQBTimeIntervalType : IBasicPropertyType

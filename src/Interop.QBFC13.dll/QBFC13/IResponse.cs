@@ -3,7 +3,6 @@ using System.Runtime.InteropServices;
 namespace Interop.QBFC13;
 
 [Guid("E6B8B892-9537-4FEB-A75E-1B0C9095A7BE")]
-[TypeIdentifier]
 [ComImport]
 public interface IResponse
 {

@@ -3,7 +3,6 @@ using System.Runtime.InteropServices;
 namespace Interop.QBFC13;
 
 [Guid("E324CBA9-DB3A-47A0-8AA5-CA6B898E28F8")]
-[TypeIdentifier]
 [ComImport]
 public interface IResponseList
 {

@@ -4,7 +4,6 @@ namespace Interop.QBFC13;
 
 [ComImport]
 [Guid("DF330925-953C-4813-BAEC-F65DDBBFEB5B")]
-[TypeIdentifier]
 public interface ISalesAndPurchase : IQBBase
 {
 	[DispId(4)]

@@ -2,7 +2,6 @@ using System;
 using System.Runtime.InteropServices;
 namespace Interop.QBFC13;
 
-[TypeIdentifier]
 [ComImport]
 [Guid("DF330894-953C-4813-BAEC-F65DDBBFEB5B")]
 public interface ISalesOrPurchase : IQBBase

@@ -3,7 +3,6 @@ using System.Runtime.InteropServices;
 namespace Interop.QBFC13;
 
 [Guid("DF330959-953C-4813-BAEC-F65DDBBFEB5B")]
-[TypeIdentifier]
 [ComImport]
 public interface ISalesOrPurchaseMod : IQBBase
 {

@@ -4,7 +4,6 @@ namespace Interop.QBFC13;
 
 [ComImport]
 [Guid("DF330136-953C-4813-BAEC-F65DDBBFEB5B")]
-[TypeIdentifier]
 public interface ISalesRepQuery : IQBBase
 {
 	[DispId(5)]

@@ -4,7 +4,6 @@ namespace Interop.QBFC13;
 
 [Guid("DF330643-953C-4813-BAEC-F65DDBBFEB5B")]
 [ComImport]
-[TypeIdentifier]
 public interface ITimeTrackingAdd : IQBBase
 {
 	[DispId(4)]

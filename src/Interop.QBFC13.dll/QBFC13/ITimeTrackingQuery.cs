@@ -4,7 +4,6 @@ namespace Interop.QBFC13;
 
 [ComImport]
 [Guid("DF330279-953C-4813-BAEC-F65DDBBFEB5B")]
-[TypeIdentifier]
 public interface ITimeTrackingQuery : IQBBase
 {
 	[DispId(4)]

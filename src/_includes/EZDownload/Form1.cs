@@ -7,7 +7,6 @@ using JalveDor.Data;
 using Newtonsoft.Json;
 using System.Net.NetworkInformation;
 using System.Web;
-using JalveDor_Common;
 
 namespace JalveDor
 {

@@ -8,11 +8,9 @@ using Interop.QBFC13;
 namespace JalveDor {
     public partial class Form1 : System.Windows.Forms.Form {
         #region quick_book
-        Interop.QBFC13.QBSessionManager sessionManager;
         #endregion
 
         #region project_id start
-        List<int> projId = new List<int>();
         #endregion
 
         #region sync_parent_customer_quickbooks_ez

@@ -165,5 +165,143 @@ namespace JalveDor
                 logExceptions(e, "tasks");
             }
         }
+
+        private void syncOtherChargeItems()
+        {
+            pbSyncProgressBar.Update();
+            pbSyncProgressBar.Visible = true;
+            lblSyncing.Text = "Syncing: ";
+            lblSyncing.Update();
+            pbSyncProgressBar.Minimum = 1;
+            pbSyncProgressBar.Value = 1;
+            pbSyncProgressBar.Step = 1;
+            int noOfItems = 0;
+            int count = 1;
+            bool isFirstCall = true;
+            try
+            {
+                beginSeesion();
+                requestSet = getLatestMsgSetRequest(sessionManager);
+                requestSet.Attributes.OnError = ENRqOnError.roeContinue;
+                IItemOtherChargeQuery ItemQueryRq = requestSet.AppendItemOtherChargeQueryRq();
+                //Count records to sync
+                if (objHome["TaskLastSyncDate"] == null || empty)
+                { //First time sync
+
+                    ItemQueryRq.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.ActiveStatus.SetValue(ENActiveStatus.asActiveOnly);
+                    ItemQueryRq.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.FromModifiedDate.SetValue(new DateTime(1990, 01, 1), true);
+                    ItemQueryRq.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.ToModifiedDate.SetValue(DateTime.Now, true);
+                }
+                else
+                { //User has performed a sync at some point
+                    ItemQueryRq.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.ActiveStatus.SetValue(ENActiveStatus.asAll);
+                    ItemQueryRq.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.FromModifiedDate.SetValue(Convert.ToDateTime(objHome["TaskLastSyncDate"]), true);
+                    ItemQueryRq.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.ToModifiedDate.SetValue(Convert.ToDateTime(DateTime.Now), true);
+                }
+
+                if (log)
+                    updateData(Data.APIUrl.logErrorFile, "OtherCharge:Filters added for user:" + userId);
+                //Send request to quickbooks
+                IMsgSetResponse responseSet = sessionManager.DoRequests(requestSet);
+                IResponse response = responseSet.ResponseList.GetAt(0);
+                IItemOtherChargeRetList retList = response.Detail as IItemOtherChargeRetList;
+                if (log)
+                    updateData(Data.APIUrl.logErrorFile, "OtherCharge:got response for user:" + userId);
+                if (response.StatusCode == 0 && response != null && retList.Count > 0)
+                {
+                    for (int i = 0; i < retList.Count; i++)
+                    {
+                        IItemOtherChargeRet ret = retList.GetAt(i);
+                        if (Convert.ToDateTime(objHome["TaskLastSyncDate"]).Subtract(ret.TimeModified.GetValue()).TotalSeconds < 0 || empty)
+                        {
+                            noOfItems++;
+                        }
+                    }
+                }
+
+                if (noOfItems == 0)
+                {
+                    noServiceItems++;
+                    lblSuccess.Text = "";
+                    lblSyncNumber.Text = "";
+                    lblSyncing.Text = "";
+                    pbSyncProgressBar.Visible = false;
+                    endTaskSession = true;
+                    return;
+                }
+                if (updateSyncStatus)
+                {
+                    var msg1 = "{\"count\":\"" + noOfItems.ToString() + "\",\"entity\":\"t\",\"userId\":\"" + userId + "\"}";
+                    updateData(Data.APIUrl.updateSyncStatus, msg1);
+                }
+                if (updateFullSync)
+                {
+                    var msg2 = "{\"count\":\"" + noOfItems.ToString() + "\",\"entity\":\"s\",\"userId\":\"" + userId + "\"}";
+                    updateData(Data.APIUrl.updateSyncStatus, msg2);
+                }
+                string listID = "!";
+                ItemQueryRq.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.MaxReturned.SetValue(maxRecords);
+                ItemQueryRq.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.ORNameFilter.NameRangeFilter.FromName.SetValue(listID);
+                responseSet = sessionManager.DoRequests(requestSet);
+                response = responseSet.ResponseList.GetAt(0);
+                retList = response.Detail as IItemOtherChargeRetList;
+                int retListIndex = 0;
+                if (log)
+                    updateData(Data.APIUrl.logErrorFile, "OtherCharge:send for user:" + userId);
+                while ((response.StatusCode == 0 && response != null && retList.Count > 0) && isFirstCall == true)
+                {
+
+                    if (retList.Count < maxRecords)
+                        isFirstCall = false;
+                    pbSyncProgressBar.Maximum = noOfItems;
+                    if (retList.Count != 0)
+                    {
+                        for (int i = retListIndex; i <= retList.Count - 1; i++)
+                        {
+                            IItemOtherChargeRet ret = retList.GetAt(i);
+                            if (Convert.ToDateTime(objHome["TaskLastSyncDate"]).Subtract(ret.TimeModified.GetValue()).TotalSeconds < 0 || empty)
+                            {
+                                lblSyncing.Text = "Syncing Other Charge Items: (" + count + " of " + noOfItems + ")";
+                                lblSyncing.Update();
+                                string id = SendOtherChargeToEZ(ret, 4);
+                                if (Convert.ToInt32(id) > 0)
+                                {
+                                    lblSuccess.Text = ret.Name.GetValue() + " synced successfully";
+                                    taskIds.Add(Convert.ToInt32(id));
+                                }
+                                else
+                                {
+                                    lblSuccess.Text = "Error in syncing " + ret.Name.GetValue();
+                                }
+                                lblSuccess.Update();
+                                pbSyncProgressBar.PerformStep();
+                                count++;
+                            }
+
+                        }
+                        listID = retList.GetAt(retList.Count - 1).FullName.GetValue();
+                    }
+                    ItemQueryRq.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.ORNameFilter.NameRangeFilter.FromName.SetValue(listID);
+                    responseSet = sessionManager.DoRequests(requestSet);
+                    response = responseSet.ResponseList.GetAt(0);
+                    retList = response.Detail as IItemOtherChargeRetList;
+                    retListIndex = 1;
+                    if (response == null || response.StatusCode != 0)
+                    {
+                        SendErrorToEZ("tasks", response.StatusMessage);
+                    }
+                }
+                lblSuccess.Text = "";
+                lblSyncNumber.Text = "";
+                lblSyncing.Text = "";
+                pbSyncProgressBar.Visible = false;
+                endTaskSession = false;
+            }
+            catch (Exception e)
+            {
+
+                logExceptions(e, "tasks");
+            }
+        }
     }
 }

@@ -16,11 +16,8 @@ using System.ServiceProcess;
 using System.Security.Cryptography;
 using System.Security.Principal;
 using System.Transactions;
-using Transaction = JalveDor.Data.Transaction;
-using ECommerceSite.Data;
 using System.Threading;
 using System.Xml.Linq;
-using DAL;
 using System.Deployment.Application;
 
 namespace JalveDor
