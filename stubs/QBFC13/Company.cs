@@ -229,7 +229,7 @@ namespace Interop.QBFC13
 
         static int Compare(string a, string b) => string.Compare(a, b, StringComparison.OrdinalIgnoreCase);
 
-        static QBNode Ret(string type, JToken data) => QBNode.Make(Type.GetType("Interop.QBFC13." + type), data);
+        static QBNode Ret(string type, JToken data) => QBNode.Make(Type.GetType("Interop.QBFC13." + type) ?? typeof(IQBBase), data);
 
         static QBNode Response(string rq, int code, QBNode detail, string message = "Status OK")
         {

@@ -18,17 +18,5 @@ namespace JalveDor.Tests
                 Assert.Null((string)h.User["Home"]["ClassesLastSyncDate"]);
             }
         }
-
-        [Fact]
-        public void ClassesJobSendsEachClassWithItsParent()
-        {
-            using (var h = new Harness())
-            {
-                h.Run("c");
-                Assert.Contains("Sync Complete", h.Messages);
-                var north = h.Record("Classes", "FullName", "Field:North");
-                Assert.Equal((string)h.Record("Classes", "FullName", "Field")["QBListID"], (string)north["ParentRefId"]);
-            }
-        }
     }
 }

@@ -1,0 +1,177 @@
+using System;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace JalveDor.Tests
+{
+    /// Each sync job from QuickBooks up to the web service, run through Form1 as the program runs it.
+    public class SyncTests
+    {
+        static string[] Names(Harness h, string list, string field = "FullName") =>
+            h.User[list].Where(r => r["QBListID"] != null).Select(r => (string)r[field]).OrderBy(n => n).ToArray();
+
+        static void AssertParent(Harness h, string list, string child, string parent) =>
+            Assert.Equal((string)h.Record(list, "FullName", parent)["QBListID"], (string)h.Record(list, "FullName", child)["ParentRefId"]);
+
+        [Fact]
+        public void CustomersJobSendsSalesRepsCustomersJobsAndTerms()
+        {
+            using (var h = new Harness())
+            {
+                h.Run("p", invoiceUser: true);
+                Assert.Equal(new[] { "Acme Corp", "Acme Corp:Website Redesign", "Beta LLC", "Beta LLC:Audit 2025", "Epsilon Ltd", "Gamma Inc", "Zeta Partners" }, Names(h, "Projects"));
+                AssertParent(h, "Projects", "Acme Corp:Website Redesign", "Acme Corp");
+                Assert.Equal("1 Main St", (string)h.Record("Projects", "FullName", "Acme Corp")["BillAddress1"]);
+                Assert.Equal(new[] { "JD" }, Names(h, "SalesReps", "Initials"));
+                Assert.Equal(new[] { "15", "30" }, Names(h, "PaymentTerms", "NetDueDays"));
+                Assert.Null(h.User["Errors"]);
+            }
+        }
+
+        [Fact]
+        public void EmployeesJobSendsEmployeesAndOtherNames()
+        {
+            using (var h = new Harness())
+            {
+                h.Run("e");
+                Assert.Equal(new[] { "Anna Smith", "Bob Jones", "Owner Draw" }, Names(h, "Employees"));
+                Assert.Equal("Regular - Hourly", (string)h.Record("Employees", "FullName", "Anna Smith")["Type"]);
+                Assert.Equal("1", (string)h.Record("Employees", "FullName", "Owner Draw")["OtherFlag1"]);
+            }
+        }
+
+        [Theory]
+        [InlineData("v")]
+        [InlineData("ta")]
+        public void VendorsJobSendsVendorsAndSalesTaxItems(string entity)
+        {
+            using (var h = new Harness())
+            {
+                h.Run(entity);
+                Assert.Equal(new[] { "AmEx Travel", "City Power", "Office Depot", "Staples" }, Names(h, "Vendors"));
+                var tax = h.User["TaxRates"].Single();
+                Assert.Equal("State Tax", (string)tax["TaxItemName"]);
+                Assert.Equal((string)h.Record("Vendors", "FullName", "City Power")["VendorID"], (string)tax["VendorID"]);
+            }
+        }
+
+        [Fact]
+        public void ClassesJobSendsEachClassWithItsParent()
+        {
+            using (var h = new Harness())
+            {
+                h.Run("c");
+                Assert.Contains("Sync Complete", h.Messages);
+                Assert.Equal(new[] { "Admin", "Field", "Field:North" }, Names(h, "Classes"));
+                AssertParent(h, "Classes", "Field:North", "Field");
+            }
+        }
+
+        [Fact]
+        public void AccountsJobSendsActiveAccounts()
+        {
+            using (var h = new Harness())
+            {
+                h.Run("a");
+                Assert.Equal(7, Names(h, "Accounts", "AccountFullName").Length);
+                Assert.DoesNotContain("Old Expenses", Names(h, "Accounts", "AccountFullName"));
+                Assert.Equal("CreditCard", (string)h.User["Accounts"].Single(a => (string)a["AccountName"] == "Credit Card")["AssetType"]);
+                Assert.Equal((string)h.User["Accounts"].Single(a => (string)a["AccountFullName"] == "Travel")["QBListID"],
+                    (string)h.User["Accounts"].Single(a => (string)a["AccountFullName"] == "Travel:Airfare")["ParentRefId"]);
+            }
+        }
+
+        [Theory]
+        [InlineData("t")]
+        [InlineData("pt")]
+        public void ItemsJobSendsAccountsThenEveryKindOfItem(string entity)
+        {
+            using (var h = new Harness())
+            {
+                h.Run(entity);
+                Assert.Equal(7, Names(h, "Accounts", "AccountFullName").Length);
+                var types = h.User["Tasks"].Where(t => t["QBListID"] != null).GroupBy(t => (string)t["TaskType"]).ToDictionary(g => g.Key, g => g.Count());
+                Assert.Equal(new[] { 6, 2, 2, 1 }, new[] { types["1"], types["3"], types["4"], types["5"] });
+                AssertParent(h, "Tasks", "Consulting:Senior", "Consulting");
+                Assert.Equal("Consulting Income", (string)h.Record("Tasks", "FullName", "Consulting")["AccountName"]);
+            }
+        }
+
+        [Fact]
+        public void FullSyncSendsEveryList()
+        {
+            using (var h = new Harness())
+            {
+                h.Run("s", invoiceUser: true);
+                foreach (var list in new[] { "Projects", "Employees", "Vendors", "Classes", "Accounts", "Tasks", "SalesReps", "TaxRates", "PaymentTerms" })
+                    Assert.NotEmpty(h.User[list].Where(r => r["QBListID"] != null));
+                Assert.Contains("Sync Complete", h.Messages);
+            }
+        }
+
+        [Fact]
+        public void ListOfEntitiesSyncsOnlyThoseNamed()
+        {
+            using (var h = new Harness())
+            {
+                h.Run("c,v");
+                Assert.Equal(3, Names(h, "Classes").Length);
+                Assert.Equal(4, Names(h, "Vendors").Length);
+                Assert.Empty(Names(h, "Projects"));
+                Assert.Empty(Names(h, "Accounts", "AccountFullName"));
+            }
+        }
+
+        [Fact]
+        public void ChildWhoseParentIsNotOnTheServiceSendsTheParentFirst()
+        {
+            using (var h = new Harness(
+                company: qb => qb["Customer"].First(c => (string)c["Name"] == "Website Redesign")["TimeModified"] = DateTime.Now.AddMinutes(-5),
+                user: u =>
+                {
+                    u["Home"]["CustomerLastSyncDate"] = DateTime.Now.AddHours(-1).ToString("yyyy-MM-dd HH:mm");
+                    ((JArray)u["Projects"]).Add(new JObject { ["ProjectID"] = 9, ["FullName"] = "Gamma Inc", ["QBListID"] = "80000005-1700000000" });
+                }))
+            {
+                h.Run("p");
+                Assert.Equal(new[] { "Acme Corp", "Acme Corp:Website Redesign", "Gamma Inc" }, Names(h, "Projects"));
+                AssertParent(h, "Projects", "Acme Corp:Website Redesign", "Acme Corp");
+            }
+        }
+
+        [Fact]
+        public void PagingSendsEveryRecordOnceWhenPagesAreFull()
+        {
+            using (var h = new Harness(company: qb =>
+            {
+                foreach (var name in new[] { "Ace Supply", "Bolt Hardware", "Cargo Freight", "Dyno Parts", "Echo Print", "Flux Energy" })
+                    ((JArray)qb["Vendor"]).Add(new JObject { ["ListID"] = name, ["EditSequence"] = "1", ["Name"] = name, ["FullName"] = name, ["IsActive"] = true, ["TimeModified"] = new DateTime(2025, 4, 1) });
+            }))
+            {
+                h.Run("v");
+                Assert.Equal(10, Names(h, "Vendors").Distinct().Count());
+                Assert.Equal(10, h.User["Vendors"].Count(v => v["QBListID"] != null));
+            }
+        }
+
+        [Fact]
+        public void SecondRunSendsOnlyWhatChangedSinceTheLastSync()
+        {
+            using (var h = new Harness())
+            {
+                h.Run("c");
+                Assert.NotNull((string)h.User["Home"]["ClassesLastSyncDate"]);
+                h.Record("Classes", "FullName", "Field")["ClassName"] = "changed on the web";
+                var qb = h.QB;
+                var admin = qb["Class"].First(c => (string)c["Name"] == "Admin");
+                admin["Name"] = admin["FullName"] = "Administration";
+                admin["TimeModified"] = DateTime.Now;
+                System.IO.File.WriteAllText(h.CompanyFile, qb.ToString());
+                h.Run("c");
+                Assert.Equal("Administration", (string)h.User["Classes"].Single(c => (string)c["QBListID"] == (string)admin["ListID"])["ClassName"]);
+                Assert.Equal("changed on the web", (string)h.Record("Classes", "FullName", "Field")["ClassName"]);
+            }
+        }
+    }
+}
