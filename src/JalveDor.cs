@@ -135,7 +135,7 @@ namespace JalveDor{
                                             //In case item is inactive
                                             itemQuery.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.ActiveStatus.SetValue(ENActiveStatus.asInactiveOnly);
                                             itemQuery.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.ORNameFilter.NameFilter.MatchCriterion.SetValue(ENMatchCriterion.mcContains);
-                                            itemQuery.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.ORNameFilter.NameFilter.Name.SetValue(this.Name);
+                                            itemQuery.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.ORNameFilter.NameFilter.Name.SetValue(taskData.FullName);
                                             responseMsgSet = sessionManager.DoRequests(requestSetQuery);
                                             oResponse = responseMsgSet.ResponseList.GetAt(0);
                                         }
@@ -247,7 +247,7 @@ namespace JalveDor{
                                             //In case item is inactive
                                             nonitemQuery.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.ActiveStatus.SetValue(ENActiveStatus.asInactiveOnly);
                                             nonitemQuery.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.ORNameFilter.NameFilter.MatchCriterion.SetValue(ENMatchCriterion.mcContains);
-                                            nonitemQuery.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.ORNameFilter.NameFilter.Name.SetValue(this.Name);
+                                            nonitemQuery.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.ORNameFilter.NameFilter.Name.SetValue(taskData.FullName);
                                             responseMsgSet = sessionManager.DoRequests(requestSetQuery);
                                             oResponse = responseMsgSet.ResponseList.GetAt(0);
                                         }
@@ -359,7 +359,7 @@ namespace JalveDor{
                                             //In case item is inactive
                                             otheritemQuery.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.ActiveStatus.SetValue(ENActiveStatus.asInactiveOnly);
                                             otheritemQuery.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.ORNameFilter.NameFilter.MatchCriterion.SetValue(ENMatchCriterion.mcContains);
-                                            otheritemQuery.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.ORNameFilter.NameFilter.Name.SetValue(this.Name);
+                                            otheritemQuery.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.ORNameFilter.NameFilter.Name.SetValue(taskData.FullName);
                                             responseMsgSet = sessionManager.DoRequests(requestSetQuery);
                                             oResponse = responseMsgSet.ResponseList.GetAt(0);
                                         }
@@ -423,7 +423,7 @@ namespace JalveDor{
                                             //In case item is inactive
                                             wageQueryRq.ORListQuery.ListFilter.ActiveStatus.SetValue(ENActiveStatus.asInactiveOnly);
                                             wageQueryRq.ORListQuery.ListFilter.ORNameFilter.NameFilter.MatchCriterion.SetValue(ENMatchCriterion.mcContains);
-                                            wageQueryRq.ORListQuery.ListFilter.ORNameFilter.NameFilter.Name.SetValue(this.Name);
+                                            wageQueryRq.ORListQuery.ListFilter.ORNameFilter.NameFilter.Name.SetValue(taskData.FullName);
                                             responseMsgSet = sessionManager.DoRequests(requestSetQuery);
                                             oResponse = responseMsgSet.ResponseList.GetAt(0);
                                         }

@@ -139,6 +139,15 @@ namespace JalveDor
                         SyncSalesTax_Click();
                         SyncPaymentTerms_Click();
                     }
+                    if (reverseSync)
+                    {
+                        ReverseSyncCustomer();
+                        ReverseSyncEmployees();
+                        ReverseSyncVendors();
+                        ReverseSyncClasses();
+                        ReverseSyncAccounts();
+                        ReverseSyncTask();
+                    }
                     MessageBox.Show("Sync Complete", "", MessageBoxButtons.OK, MessageBoxIcon.Information);
                     updateFullSync = false;
                 }
@@ -564,7 +573,7 @@ namespace JalveDor
             IHostRet hostRet = response0.Detail as IHostRet;
             try
             {
-                country = hostRet.Country.ToString().ToUpper();
+                country = hostRet.Country.GetValue().ToUpper();
             }
             catch
             {

@@ -92,6 +92,7 @@ namespace JalveDor
                         requestSet = getLatestMsgSetRequest(sessionManager);
 
                         txnID = "";
+                        transactionNumber = "";
                         int empId = onlineEmployee.EmployeeExpenseID;
                         errExpId = empId;
                         checkCC = onlineEmployee.BillCheckCC;
