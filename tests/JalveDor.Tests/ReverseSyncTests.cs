@@ -1,0 +1,53 @@
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace JalveDor.Tests
+{
+    /// The records made on the web side reaching QuickBooks after a full sync (reverseSync is 1).
+    public class ReverseSyncTests
+    {
+        static JObject Named(JObject qb, string list, string fullName) => qb[list].Cast<JObject>().SingleOrDefault(r => (string)r["FullName"] == fullName);
+
+        [Fact]
+        public void FullSyncPushesTheWebSidesNewRecordsIntoQuickBooks()
+        {
+            using (var h = new Harness())
+            {
+                h.Run("s");
+                var qb = h.QB;
+                var job = Named(qb, "Customer", "Omega Holdings:Mobile App");
+                Assert.Equal((string)Named(qb, "Customer", "Omega Holdings")["ListID"], (string)job["ParentRef"]["ListID"]);
+                Assert.Equal((string)job["ListID"], (string)h.Record("Projects", "ProjectID", "2")["QBListID"]);
+                Assert.Equal((string)Named(qb, "Employee", "Dora Lane")["ListID"], (string)h.Record("Employees", "EmployeeID", "1")["QBListID"]);
+                Assert.Equal((string)Named(qb, "Vendor", "Paper Plus")["ListID"], (string)h.Record("Vendors", "VendorID", "1")["QBListID"]);
+                Assert.Equal((string)Named(qb, "Class", "South")["ListID"], (string)h.Record("Classes", "ClassRowID", "1")["QBListID"]);
+                Assert.Equal("atExpense", (string)Named(qb, "Account", "Software")["AccountType"]);
+                Assert.Equal((string)Named(qb, "Account", "Software")["ListID"], (string)h.Record("Accounts", "AccountID", "1")["QBListID"]);
+                Assert.Equal("Consulting Income", (string)Named(qb, "ItemService", "Coaching")["ORSalesPurchase"]["SalesOrPurchase"]["AccountRef"]["FullName"]);
+                Assert.Equal((string)Named(qb, "PayrollItemWage", "Overtime Wage")["ListID"], (string)h.Record("Tasks", "TaskID", "2")["QBListID"]);
+                Assert.Null(h.User["Errors"]);
+            }
+        }
+
+        [Fact]
+        public void RecordWhoseNameQuickBooksAlreadyHasIsReadBackInsteadOfAdded()
+        {
+            using (var h = new Harness(
+                company: qb => ((JArray)qb["ItemService"]).Add(new JObject { ["ListID"] = "LEG-1", ["EditSequence"] = "1", ["Name"] = "Legacy", ["FullName"] = "Legacy", ["IsActive"] = false, ["TimeModified"] = new System.DateTime(2025, 1, 1) }),
+                user: u =>
+                {
+                    ((JArray)u["Classes"]).Add(new JObject { ["ClassRowID"] = 2, ["Status"] = true, ["ClassName"] = "Admin", ["FullName"] = "Admin" });
+                    ((JArray)u["Tasks"]).Add(new JObject { ["TaskID"] = 3, ["TaskType"] = 1, ["Status"] = true, ["TaskName"] = "Legacy", ["FullName"] = "Legacy", ["AccountName"] = "Consulting Income" });
+                }))
+            {
+                h.Run("s");
+                Assert.Single(h.QB["Class"].Where(c => (string)c["FullName"] == "Admin"));
+                Assert.Single(h.QB["ItemService"].Where(c => (string)c["FullName"] == "Legacy"));
+                Assert.Equal("LEG-1", (string)h.User["Tasks"].Single(t => (string)t["FullName"] == "Legacy" && t["QBListID"] != null)["QBListID"]);
+                Assert.Null(h.User["Errors"]);
+                Assert.Null(h.Record("Classes", "ClassRowID", "2")["QBListID"]);
+            }
+        }
+    }
+}
