@@ -141,7 +141,7 @@ namespace EZServer
                 case "getTime":
                     return Pending(user, "TimeSheets", q).ToString(Formatting.None);
                 case "updateTime":
-                    Table(user, "TimeSheets").Cast<JObject>().First(t => (string)t["TimeSheetID"] == (string)q["TimeSheetID"]).Merge(q);
+                    Table(user, "TimeSheets").Cast<JObject>().First(t => (string)t["TimeSheetID"] == (string)q["TimeSheetID"]).Merge(Fields(q, "TimeSheetID"));
                     return "1";
                 case "getInvoice":
                     return new JArray(Table(user, "Invoices").Where(i => q["DownloadAll"].ToString() == "1" || i["header"]["QBInvoiceNumber"]?.Type is null or JTokenType.Null)).ToString(Formatting.None);
@@ -173,7 +173,7 @@ namespace EZServer
             }
             if (endpoint.StartsWith("update"))
             {
-                table.Cast<JObject>().First(r => (string)r[list[1]] == (string)q[list[1]]).Merge(q);
+                table.Cast<JObject>().First(r => (string)r[list[1]] == (string)q[list[1]]).Merge(Fields(q, list[1]));
                 return "1";
             }
             q.Remove("userId");
@@ -212,6 +212,13 @@ namespace EZServer
         static JArray Table(JObject owner, string name) => owner[name] as JArray ?? (JArray)(owner[name] = new JArray());
 
         static JObject Obj(JObject owner, string name) => owner[name] as JObject ?? (JObject)(owner[name] = new JObject());
+
+        static JObject Fields(JObject q, string id)
+        {
+            q.Remove(id);
+            q.Remove("userId");
+            return q;
+        }
 
         static JObject Decode(JObject q)
         {
