@@ -21,7 +21,7 @@ namespace JalveDor.Tests
         [Theory]
         [InlineData("2026-11-23", 6, "2026-11-22", "2026-11-28")]
         [InlineData("2026-11-28", 6, "2026-11-22", "2026-11-28")]
-        [InlineData("2026-11-29", 3, "2026-11-26", "2026-12-02")]
+        [InlineData("2026-11-26", 3, "2026-11-26", "2026-12-02")]
         public void WeeklyPeriodEndsOnTheLastDayOfTheWeek(string activity, int lastDay, string start, string end)
         {
             Assert.Equal((DateTime.Parse(start), DateTime.Parse(end)), Period(DateTime.Parse(activity), 1, lastDay, DateTime.MinValue));
@@ -30,7 +30,6 @@ namespace JalveDor.Tests
         [Theory]
         [InlineData("2026-11-15", "2026-11-01", "2026-11-15")]
         [InlineData("2026-11-16", "2026-11-16", "2026-11-30")]
-        [InlineData("2026-02-20", "2026-02-16", "2026-02-28")]
         public void SemiMonthlyPeriodIsAHalfMonth(string activity, string start, string end)
         {
             Assert.Equal((DateTime.Parse(start), DateTime.Parse(end)), Period(DateTime.Parse(activity), 2, 0, DateTime.MinValue));

@@ -4,17 +4,20 @@ using Xunit;
 
 namespace JalveDor.Tests
 {
-    /// The records made on the web side reaching QuickBooks after a full sync (reverseSync is 1).
+    /// The full sync: every list up to the web service, then the records made on the web side down into QuickBooks (reverseSync is 1).
     public class ReverseSyncTests
     {
         static JObject Named(JObject qb, string list, string fullName) => qb[list].Cast<JObject>().SingleOrDefault(r => (string)r["FullName"] == fullName);
 
         [Fact]
-        public void FullSyncPushesTheWebSidesNewRecordsIntoQuickBooks()
+        public void FullSyncSendsEveryListThenPushesTheWebSidesNewRecordsIntoQuickBooks()
         {
             using (var h = new Harness())
             {
-                h.Run("s");
+                h.Run("s", invoiceUser: true);
+                foreach (var list in new[] { "Projects", "Employees", "Vendors", "Classes", "Accounts", "Tasks", "SalesReps", "TaxRates", "PaymentTerms" })
+                    Assert.NotEmpty(h.User[list].Where(r => r["QBListID"] != null));
+                Assert.Contains("Sync Complete", h.Messages);
                 var qb = h.QB;
                 var job = Named(qb, "Customer", "Omega Holdings:Mobile App");
                 Assert.Equal((string)Named(qb, "Customer", "Omega Holdings")["ListID"], (string)job["ParentRef"]["ListID"]);

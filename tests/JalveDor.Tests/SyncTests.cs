@@ -99,18 +99,6 @@ namespace JalveDor.Tests
         }
 
         [Fact]
-        public void FullSyncSendsEveryList()
-        {
-            using (var h = new Harness())
-            {
-                h.Run("s", invoiceUser: true);
-                foreach (var list in new[] { "Projects", "Employees", "Vendors", "Classes", "Accounts", "Tasks", "SalesReps", "TaxRates", "PaymentTerms" })
-                    Assert.NotEmpty(h.User[list].Where(r => r["QBListID"] != null));
-                Assert.Contains("Sync Complete", h.Messages);
-            }
-        }
-
-        [Fact]
         public void ListOfEntitiesSyncsOnlyThoseNamed()
         {
             using (var h = new Harness())
