@@ -506,21 +506,6 @@ namespace Interop.QBFC13
         IVendorRet GetAt(int index);
         int Count { get; }
     }
-    public interface IVendorMod : IQBBase
-    {
-        IQBIDType ListID { get; }
-        IQBStringType EditSequence { get; }
-        IQBBoolType IsActive { get; }
-        IQBStringType CompanyName { get; }
-        IQBStringType Salutation { get; }
-        IQBStringType FirstName { get; }
-        IQBStringType MiddleName { get; }
-        IQBStringType LastName { get; }
-        IQBStringType AltPhone { get; }
-        IQBStringType Contact { get; }
-        IQBStringType NameOnCheck { get; }
-        IQBStringType AccountNumber { get; }
-    }
     public interface IVendorAdd : IQBBase
     {
         IQBStringType Name { get; }
@@ -534,6 +519,11 @@ namespace Interop.QBFC13
         IQBStringType Contact { get; }
         IQBStringType NameOnCheck { get; }
         IQBStringType AccountNumber { get; }
+    }
+    public interface IVendorMod : IVendorAdd
+    {
+        IQBIDType ListID { get; }
+        IQBStringType EditSequence { get; }
     }
     public interface IClassRet : IQBBase
     {
