@@ -287,11 +287,12 @@ namespace JalveDor
                     requestMsgSet.Attributes.OnError = ENRqOnError.roeContinue;
                     //append request for insert
                     IAccountAdd accountRq = null;
-                    accountRq = requestMsgSet.AppendAccountAddRq();
                     IMsgSetResponse responseMsgSet;
                     IResponse response;
                     foreach (Data.account item in lstItems)
                     {
+                        requestMsgSet.ClearRequests();
+                        accountRq = requestMsgSet.AppendAccountAddRq();
                         lblSyncNumber.Text = cntLoop + " of " + cnt;
                         lblSyncNumber.Update();
                         accountRq.IsActive.SetValue(item.Status);

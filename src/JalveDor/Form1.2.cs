@@ -50,10 +50,11 @@ namespace JalveDor
                     IMsgSetRequest manCust = getLatestMsgSetRequest(sessionManager);
                     manCust.Attributes.OnError = ENRqOnError.roeContinue;
                     ICustomerAdd customerAddRq = null;
-                    customerAddRq = manCust.AppendCustomerAddRq();
 
                     foreach (project row in objproject)
                     {
+                        manCust.ClearRequests();
+                        customerAddRq = manCust.AppendCustomerAddRq();
                         lblSyncNumber.Text = count + " of " + listcount;
                         lblSyncNumber.Update();
 
@@ -243,9 +244,10 @@ namespace JalveDor
                     IMsgSetRequest manEmp = getLatestMsgSetRequest(sessionManager);
                     manEmp.Attributes.OnError = ENRqOnError.roeContinue;
                     IEmployeeAdd employeeAddRq = null;
-                    employeeAddRq = manEmp.AppendEmployeeAddRq();
                     foreach (employee row in objEmp)
                     {
+                        manEmp.ClearRequests();
+                        employeeAddRq = manEmp.AppendEmployeeAddRq();
                         lblSyncNumber.Text = count + " of " + listcount;
                         lblSyncNumber.Update();
 

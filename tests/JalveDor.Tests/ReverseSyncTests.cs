@@ -34,6 +34,39 @@ namespace JalveDor.Tests
         }
 
         [Fact]
+        public void EachWebSideRecordGoesToQuickBooksWithItsOwnValuesOnly()
+        {
+            using (var h = new Harness(user: u =>
+            {
+                u["Projects"] = JArray.Parse(@"[{ProjectID:1,Status:true,ProjectName:'Omega Holdings',FullName:'Omega Holdings',SubLevel:0},
+                    {ProjectID:2,Status:true,ProjectName:'Mobile App',FullName:'Omega Holdings:Mobile App',SubLevel:1,BeginDate:'2026-12-01',Description:'App build'},
+                    {ProjectID:3,Status:true,ProjectName:'Sigma Studio',FullName:'Sigma Studio',SubLevel:0},
+                    {ProjectID:4,Status:true,ProjectName:'Brand Refresh',FullName:'Sigma Studio:Brand Refresh',SubLevel:1}]");
+                u["Employees"] = JArray.Parse(@"[{EmployeeID:1,Status:true,FullName:'Finn Hale',FirstName:'Finn',LastName:'Hale',Type:'Regular',HireDate:'2026-12-01'},
+                    {EmployeeID:2,Status:true,FullName:'Gail Park',FirstName:'Gail',LastName:'Park'}]");
+                u["Accounts"] = JArray.Parse(@"[{AccountID:1,Status:true,AccountName:'Petty Cash',AccountFullName:'Petty Cash',AssetType:'Bank',AccountBalance:50},
+                    {AccountID:2,Status:true,AccountName:'Refunds',AccountFullName:'Refunds',AssetType:'Income'}]");
+            }))
+            {
+                h.Run("s");
+                var qb = h.QB;
+                var sigma = Named(qb, "Customer", "Sigma Studio");
+                Assert.Null(sigma["ParentRef"]);
+                Assert.Null(sigma["JobDesc"]);
+                Assert.Null(sigma["JobStartDate"]);
+                Assert.Equal((string)sigma["ListID"], (string)Named(qb, "Customer", "Sigma Studio:Brand Refresh")["ParentRef"]["ListID"]);
+                var gail = Named(qb, "Employee", "Gail Park");
+                Assert.Null(gail["EmployeeType"]);
+                Assert.Null(gail["HiredDate"]);
+                Assert.Equal((string)gail["ListID"], (string)h.Record("Employees", "EmployeeID", "2")["QBListID"]);
+                Assert.Equal("atIncome", (string)Named(qb, "Account", "Refunds")["AccountType"]);
+                Assert.Null(Named(qb, "Account", "Refunds")["OpenBalance"]);
+                Assert.Equal(50, (double)Named(qb, "Account", "Petty Cash")["OpenBalance"]);
+                Assert.Null(h.User["Errors"]);
+            }
+        }
+
+        [Fact]
         public void RecordWhoseNameQuickBooksAlreadyHasIsReadBackInsteadOfAdded()
         {
             using (var h = new Harness(
