@@ -382,8 +382,41 @@ namespace Interop.QBFC13
         IQBBaseRef CustomerSalesTaxCodeRef { get; }
         IORInvoiceLineAddList ORInvoiceLineAddList { get; }
     }
+    public interface ICreditMemoLineAdd : IQBBase
+    {
+        IQBBaseRef ItemRef { get; }
+        IQBStringType Desc { get; }
+        IQBQuanType Quantity { get; }
+        IORRatePriceLevel ORRatePriceLevel { get; }
+        IQBBaseRef ClassRef { get; }
+        IQBAmountType Amount { get; }
+        IQBBaseRef SalesTaxCodeRef { get; }
+    }
+    public interface IORCreditMemoLineAdd : IQBBase
+    {
+        ICreditMemoLineAdd CreditMemoLineAdd { get; }
+    }
+    public interface IORCreditMemoLineAddList : IQBBase
+    {
+        IORCreditMemoLineAdd Append();
+    }
     public interface ICreditMemoAdd : IQBBase
     {
+        IQBBaseRef CustomerRef { get; }
+        IQBBaseRef ClassRef { get; }
+        IQBDateType TxnDate { get; }
+        IQBStringType RefNumber { get; }
+        IAddress BillAddress { get; }
+        IAddress ShipAddress { get; }
+        IQBBoolType IsPending { get; }
+        IQBStringType PONumber { get; }
+        IQBBaseRef TermsRef { get; }
+        IQBDateType DueDate { get; }
+        IQBBaseRef SalesRepRef { get; }
+        IQBBaseRef ItemSalesTaxRef { get; }
+        IQBBoolType IsToBePrinted { get; }
+        IQBBaseRef CustomerSalesTaxCodeRef { get; }
+        IORCreditMemoLineAddList ORCreditMemoLineAddList { get; }
     }
     public interface ICustomerRet : IQBBase
     {

@@ -60,7 +60,7 @@ namespace JalveDor.Tests
         }
 
         [Fact]
-        public void InvoicesJobAddsTheInvoiceAndMarksTheCreditMemoThatQuickBooksRefuses()
+        public void InvoicesJobAddsTheInvoiceAndTheCreditMemoAndRecordsBoth()
         {
             using (var h = new Harness())
             {
@@ -71,8 +71,16 @@ namespace JalveDor.Tests
                 Assert.Equal(new[] { "Consulting", "Materials" }, invoice["ORInvoiceLineAddList"].Select(l => (string)l["InvoiceLineAdd"]["ItemRef"]["FullName"]));
                 var header = h.User["Invoices"][0]["header"];
                 Assert.Equal((int)invoice["TxnNumber"], (int)header["QBInvoiceNumber"]);
-                Assert.True((bool)h.User["Invoices"][1]["header"]["Failed"]);
-                Assert.Contains("1 Invoice downloaded.", h.Messages);
+                var memo = h.QB["CreditMemo"].Single();
+                Assert.Equal("Beta LLC", (string)memo["CustomerRef"]["FullName"]);
+                var line = memo["ORCreditMemoLineAddList"].Single()["CreditMemoLineAdd"];
+                Assert.Equal("Consulting", (string)line["ItemRef"]["FullName"]);
+                Assert.Equal("Hours billed twice", (string)line["Desc"]);
+                Assert.Equal(150, (double)line["ORRatePriceLevel"]["Rate"]);
+                var memoHeader = h.User["Invoices"][1]["header"];
+                Assert.Equal((string)memo["TxnID"], (string)memoHeader["QBTxnID"]);
+                Assert.Null(memoHeader["Failed"]);
+                Assert.Contains("2 Invoice downloaded.", h.Messages);
             }
         }
 

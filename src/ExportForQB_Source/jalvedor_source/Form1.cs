@@ -244,6 +244,156 @@ namespace JalveDor
                                             }
                                         }
                                     }
+                                    else
+                                    {
+                                        cmAdd.CustomerRef.FullName.SetValue(inv.header.HeaderProject);
+                                        if (!string.IsNullOrEmpty(inv.header.ClassName))
+                                            cmAdd.ClassRef.FullName.SetValue(inv.header.ClassName);
+                                        cmAdd.TxnDate.SetValue(inv.header.DocumentDate);
+
+                                        string docParam = "{\"DocumentID\":\"" + inv.header.DocumentID + "\"}";
+                                        string docRes = updateData(APIUrl.UpdateStatusByQbuser, docParam);
+                                        docRes = docRes.Substring(1, docRes.Length - 2);
+                                        string[] result = docRes.Split('#');
+                                        int invNumber = Convert.ToInt32(result[2]);
+                                        int bco = Convert.ToInt32(result[1]); ;
+                                        if (bco == 1)
+                                        {
+                                            cmAdd.RefNumber.SetValue(Convert.ToString(invNumber));
+                                        }
+
+                                        if (!string.IsNullOrEmpty(inv.header.BillAddress1)) cmAdd.BillAddress.Addr1.SetValue(inv.header.BillAddress1);
+                                        if (!string.IsNullOrEmpty(inv.header.BillAddress2)) cmAdd.BillAddress.Addr2.SetValue(inv.header.BillAddress2);
+                                        if (!string.IsNullOrEmpty(inv.header.BillAddress3)) cmAdd.BillAddress.Addr3.SetValue(inv.header.BillAddress3);
+                                        if (!string.IsNullOrEmpty(inv.header.BillAddress4)) cmAdd.BillAddress.Addr4.SetValue(inv.header.BillAddress4);
+
+                                        if (!string.IsNullOrEmpty(inv.header.BillCity)) cmAdd.BillAddress.City.SetValue(inv.header.BillCity);
+                                        if (!string.IsNullOrEmpty(inv.header.BillState)) cmAdd.BillAddress.State.SetValue(inv.header.BillState);
+                                        if (!string.IsNullOrEmpty(inv.header.BillCountry)) cmAdd.BillAddress.Country.SetValue(inv.header.BillCountry);
+                                        if (!string.IsNullOrEmpty(inv.header.BillZipCode)) cmAdd.BillAddress.PostalCode.SetValue(inv.header.BillZipCode);
+
+                                        if (!string.IsNullOrEmpty(inv.header.ShipAddress1)) cmAdd.ShipAddress.Addr1.SetValue(inv.header.ShipAddress1);
+                                        if (!string.IsNullOrEmpty(inv.header.ShipAddress2)) cmAdd.ShipAddress.Addr2.SetValue(inv.header.ShipAddress2);
+                                        if (!string.IsNullOrEmpty(inv.header.ShipAddress3)) cmAdd.ShipAddress.Addr3.SetValue(inv.header.ShipAddress3);
+                                        if (!string.IsNullOrEmpty(inv.header.ShipAddress4)) cmAdd.ShipAddress.Addr4.SetValue(inv.header.ShipAddress4);
+
+                                        if (!string.IsNullOrEmpty(inv.header.ShipCity)) cmAdd.ShipAddress.City.SetValue(inv.header.ShipCity);
+                                        if (!string.IsNullOrEmpty(inv.header.ShipState)) cmAdd.ShipAddress.State.SetValue(inv.header.ShipState);
+                                        if (!string.IsNullOrEmpty(inv.header.ShipCountry)) cmAdd.ShipAddress.Country.SetValue(inv.header.ShipCountry);
+                                        if (!string.IsNullOrEmpty(inv.header.ShipZipCode)) cmAdd.ShipAddress.PostalCode.SetValue(inv.header.ShipZipCode);
+
+                                        cmAdd.IsPending.SetValue(inv.header.ClearedYN.Value);
+                                        cmAdd.PONumber.SetValue(inv.header.PONumber);
+                                        if (!string.IsNullOrEmpty(inv.header.PaymentTerms)) cmAdd.TermsRef.FullName.SetValue(inv.header.PaymentTerms);
+                                        cmAdd.DueDate.SetValue(inv.header.DueDate);
+                                        if (!string.IsNullOrEmpty(inv.header.SalesRep)) cmAdd.SalesRepRef.FullName.SetValue(inv.header.SalesRep);
+                                        if (!string.IsNullOrEmpty(inv.header.TaxGroup))
+                                        {
+                                            if (country == "CA")
+                                                cmAdd.CustomerSalesTaxCodeRef.FullName.SetValue(inv.header.TaxGroup);
+                                            else cmAdd.ItemSalesTaxRef.FullName.SetValue(inv.header.TaxGroup);
+                                        }
+                                        if (inv.header.InvoiceStatus.ToUpper() == "NOT PRINTED") cmAdd.IsToBePrinted.SetValue(true);
+                                        else cmAdd.IsToBePrinted.SetValue(false);
+                                        
+
+                                        for (int inln = 0; inln < inv.invLines.Count; inln++)
+                                        {
+                                            IORCreditMemoLineAdd CreditMemoLineAdd = cmAdd.ORCreditMemoLineAddList.Append();
+                                            if (inv.invLines[inln].ItemType.ToUpper() == "EXPENSE"
+                                            || inv.invLines[inln].ItemType.ToUpper() == "BILL")
+                                            {
+                                                if (string.IsNullOrEmpty(inv.invLines[inln].TaskName))
+                                                {
+                                                    if (string.IsNullOrEmpty(inv.invLines[inln].AccountFullName))
+                                                    {
+                                                        if (!string.IsNullOrEmpty(Convert.ToString(objHome["ExpenseItemDefault"])))
+                                                            CreditMemoLineAdd.CreditMemoLineAdd.ItemRef.FullName.SetValue(Convert.ToString(objHome["ExpenseItemDefault"]));
+                                                    }
+                                                    else
+                                                    {
+                                                        if (string.IsNullOrEmpty(inv.invLines[inln].InvoiceItemCode))
+                                                        {
+                                                            if (!string.IsNullOrEmpty(Convert.ToString(objHome["ExpenseItemDefault"])))
+                                                                CreditMemoLineAdd.CreditMemoLineAdd.ItemRef.FullName.SetValue(Convert.ToString(objHome["ExpenseItemDefault"]));
+                                                        }
+                                                        else
+                                                        {
+                                                            CreditMemoLineAdd.CreditMemoLineAdd.ItemRef.FullName.SetValue(inv.invLines[inln].InvoiceItemCode);
+                                                        }
+                                                    }
+                                                }
+                                                else
+                                                {
+                                                    CreditMemoLineAdd.CreditMemoLineAdd.ItemRef.FullName.SetValue(inv.invLines[inln].TaskName);
+                                                }
+
+                                                if (string.IsNullOrEmpty(inv.invLines[inln].ItemDescription))
+                                                    CreditMemoLineAdd.CreditMemoLineAdd.Desc.SetValue(inv.invLines[inln].EmployeeFullName + "," + inv.invLines[inln].LineDate);
+                                                else
+                                                {
+                                                    string desc = inv.invLines[inln].EmployeeFullName + "," + inv.invLines[inln].LineDate + ":" + inv.invLines[inln].ItemDescription;
+                                                    if (desc.Length > 4087)
+                                                    {
+                                                        desc = desc.Substring(0, 4087);
+                                                    }
+                                                    CreditMemoLineAdd.CreditMemoLineAdd.Desc.SetValue(desc);
+                                                }
+                                                CreditMemoLineAdd.CreditMemoLineAdd.Quantity.SetValue(inv.invLines[inln].Quantity);
+                                                if (!string.IsNullOrEmpty(inv.invLines[inln].ClassName)) CreditMemoLineAdd.CreditMemoLineAdd.ClassRef.FullName.SetValue(inv.invLines[inln].ClassName);
+                                                if (inv.invLines[inln].LineTotal != 0)
+                                                {
+                                                    CreditMemoLineAdd.CreditMemoLineAdd.Amount.SetValue(inv.invLines[inln].LineTotal);
+                                                }
+                                                if (inv.invLines[inln].TaxableYN) CreditMemoLineAdd.CreditMemoLineAdd.SalesTaxCodeRef.FullName.SetValue("Tax");
+                                                else CreditMemoLineAdd.CreditMemoLineAdd.SalesTaxCodeRef.FullName.SetValue("Non");
+
+                                            }
+                                            else
+                                            {
+                                                if (inv.invLines[inln].ItemType.ToUpper() == "TIMESHEET")
+                                                {
+                                                    if (string.IsNullOrEmpty(inv.invLines[inln].TaskName))
+                                                    {
+                                                        CreditMemoLineAdd.CreditMemoLineAdd.ItemRef.FullName.SetValue(Convert.ToString(objHome["TimeItemDefault"]));
+                                                    }
+                                                    else CreditMemoLineAdd.CreditMemoLineAdd.ItemRef.FullName.SetValue(inv.invLines[inln].TaskName);
+
+                                                }
+                                                else if (inv.invLines[inln].ItemType.ToUpper() == "BILLING EVENT")
+                                                {
+                                                    if (!string.IsNullOrEmpty(inv.invLines[inln].TaskName)) CreditMemoLineAdd.CreditMemoLineAdd.ItemRef.FullName.SetValue(inv.invLines[inln].TaskName);
+                                                }
+                                                string desc;
+                                                if (inv.invLines[inln].ItemType.ToUpper() == "TIMESHEET")
+                                                {
+                                                    SetinvoicePeriod(inv.invLines[inln].TimeActivityDate, inv.invLines[inln].TimesheetFrequency, inv.invLines[inln].LastDayOfWeek, inv.invLines[inln].BiWeeklyDate);
+                                                    if ((inv.header.InvoiceTemplateID ?? 0) == 1)
+                                                    {
+                                                        desc = inv.invLines[inln].EmployeeFullName + ", " + inv.invLines[inln].ProjectFullName + ", " + inv.invLines[inln].LineDate;
+                                                    }
+                                                    else
+                                                        desc = inv.invLines[inln].EmployeeFullName + ", " + inv.invLines[inln].ProjectFullName + ", " + invoiceStartDate + "to " + invoiceEndDate;
+                                                   
+                                                    if(!string.IsNullOrEmpty(inv.invLines[inln].ItemDescription)) desc = desc + " : " + inv.invLines[inln].ItemDescription; 
+                                                }
+                                                else
+                                                {
+                                                    desc = inv.invLines[inln].ItemDescription;
+                                                }
+                                                CreditMemoLineAdd.CreditMemoLineAdd.Desc.SetValue(desc);
+
+                                                CreditMemoLineAdd.CreditMemoLineAdd.Quantity.SetValue(inv.invLines[inln].Quantity);
+                                                if (inv.invLines[inln].Rate.HasValue)
+                                                    CreditMemoLineAdd.CreditMemoLineAdd.ORRatePriceLevel.Rate.SetValue(inv.invLines[inln].Rate.Value);
+                                                if (!string.IsNullOrEmpty(inv.invLines[inln].ClassName)) CreditMemoLineAdd.CreditMemoLineAdd.ClassRef.FullName.SetValue(inv.invLines[inln].ClassName);
+                                                CreditMemoLineAdd.CreditMemoLineAdd.Amount.SetValue(inv.invLines[inln].LineTotal);
+                                                if (inv.invLines[inln].TaxableYN) CreditMemoLineAdd.CreditMemoLineAdd.SalesTaxCodeRef.FullName.SetValue("Tax");
+                                                else CreditMemoLineAdd.CreditMemoLineAdd.SalesTaxCodeRef.FullName.SetValue("Non");
+
+                                            }
+                                        }
+                                    }
                                     if (inv.header.DocumentType.ToLower() == "invoice")
                                         msgSetRs = sessionManager.DoRequests(requestMsgSetAdd);
                                     else
