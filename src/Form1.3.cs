@@ -23,16 +23,16 @@ namespace JalveDor
             List<string> ids = new List<string>();
             IMsgSetRequest requestMsgSet = getLatestMsgSetRequest(sessionManager);
             IVendorQuery vendorQueryRq = requestMsgSet.AppendVendorQueryRq();
-            vendorQueryRq.ORVendorListQuery.VendorListFilter.ORNameFilter.NameFilter.MatchCriterion.SetValue(ENMatchCriterion.mcContains);
-            vendorQueryRq.ORVendorListQuery.VendorListFilter.ORNameFilter.NameFilter.Name.SetValue(item.FullName);
+            vendorQueryRq.ORVendorListQuery.VendorListFilter.ORNameFilter.NameRangeFilter.FromName.SetValue(item.FullName);
+            vendorQueryRq.ORVendorListQuery.VendorListFilter.ORNameFilter.NameRangeFilter.ToName.SetValue(item.FullName);
             IMsgSetResponse responseMsgSet = sessionManager.DoRequests(requestMsgSet);
             IResponse response = responseMsgSet.ResponseList.GetAt(0);
             //If not found among active vendors, look among inactive ones
             if (response.StatusCode != 0)
             {
                 vendorQueryRq.ORVendorListQuery.VendorListFilter.ActiveStatus.SetValue(ENActiveStatus.asInactiveOnly);
-                vendorQueryRq.ORVendorListQuery.VendorListFilter.ORNameFilter.NameFilter.MatchCriterion.SetValue(ENMatchCriterion.mcContains);
-                vendorQueryRq.ORVendorListQuery.VendorListFilter.ORNameFilter.NameFilter.Name.SetValue(item.FullName);
+                vendorQueryRq.ORVendorListQuery.VendorListFilter.ORNameFilter.NameRangeFilter.FromName.SetValue(item.FullName);
+                vendorQueryRq.ORVendorListQuery.VendorListFilter.ORNameFilter.NameRangeFilter.ToName.SetValue(item.FullName);
                 responseMsgSet = sessionManager.DoRequests(requestMsgSet);
                 response = responseMsgSet.ResponseList.GetAt(0);
             }
@@ -157,8 +157,8 @@ namespace JalveDor
                                     if (response.StatusCode != 0)
                                     {
                                         classQueryRq.ORListQuery.ListFilter.ActiveStatus.SetValue(ENActiveStatus.asInactiveOnly);
-                                        classQueryRq.ORListQuery.ListFilter.ORNameFilter.NameFilter.MatchCriterion.SetValue(ENMatchCriterion.mcContains);
-                                        classQueryRq.ORListQuery.ListFilter.ORNameFilter.NameFilter.Name.SetValue(item.FullName);
+                                        classQueryRq.ORListQuery.ListFilter.ORNameFilter.NameRangeFilter.FromName.SetValue(item.FullName);
+                                        classQueryRq.ORListQuery.ListFilter.ORNameFilter.NameRangeFilter.ToName.SetValue(item.FullName);
                                         responseMsgSet = sessionManager.DoRequests(requestMsgSetQuery);
                                         response = responseMsgSet.ResponseList.GetAt(0);
                                     }
@@ -222,16 +222,16 @@ namespace JalveDor
             List<string> ids = new List<string>();
             IMsgSetRequest requestMsgSet = getLatestMsgSetRequest(sessionManager);
             IClassQuery classQueryRq = requestMsgSet.AppendClassQueryRq();
-            classQueryRq.ORListQuery.ListFilter.ORNameFilter.NameFilter.MatchCriterion.SetValue(ENMatchCriterion.mcContains);
-            classQueryRq.ORListQuery.ListFilter.ORNameFilter.NameFilter.Name.SetValue(item.FullName);
+            classQueryRq.ORListQuery.ListFilter.ORNameFilter.NameRangeFilter.FromName.SetValue(item.FullName);
+            classQueryRq.ORListQuery.ListFilter.ORNameFilter.NameRangeFilter.ToName.SetValue(item.FullName);
             IMsgSetResponse responseMsgSet = sessionManager.DoRequests(requestMsgSet);
             IResponse response = responseMsgSet.ResponseList.GetAt(0);
             //If not found among active classes, look among inactive ones
             if (response.StatusCode != 0)
             {
                 classQueryRq.ORListQuery.ListFilter.ActiveStatus.SetValue(ENActiveStatus.asInactiveOnly);
-                classQueryRq.ORListQuery.ListFilter.ORNameFilter.NameFilter.MatchCriterion.SetValue(ENMatchCriterion.mcContains);
-                classQueryRq.ORListQuery.ListFilter.ORNameFilter.NameFilter.Name.SetValue(item.FullName);
+                classQueryRq.ORListQuery.ListFilter.ORNameFilter.NameRangeFilter.FromName.SetValue(item.FullName);
+                classQueryRq.ORListQuery.ListFilter.ORNameFilter.NameRangeFilter.ToName.SetValue(item.FullName);
                 responseMsgSet = sessionManager.DoRequests(requestMsgSet);
                 response = responseMsgSet.ResponseList.GetAt(0);
             }
@@ -435,8 +435,8 @@ namespace JalveDor
                                     if (response.StatusCode != 0)
                                     {
                                         accountQueryRq.ORAccountListQuery.AccountListFilter.ActiveStatus.SetValue(ENActiveStatus.asInactiveOnly);
-                                        accountQueryRq.ORAccountListQuery.AccountListFilter.ORNameFilter.NameFilter.MatchCriterion.SetValue(ENMatchCriterion.mcContains);
-                                        accountQueryRq.ORAccountListQuery.AccountListFilter.ORNameFilter.NameFilter.Name.SetValue(item.AccountFullName);
+                                        accountQueryRq.ORAccountListQuery.AccountListFilter.ORNameFilter.NameRangeFilter.FromName.SetValue(item.AccountFullName);
+                                        accountQueryRq.ORAccountListQuery.AccountListFilter.ORNameFilter.NameRangeFilter.ToName.SetValue(item.AccountFullName);
                                         responseMsgSet = sessionManager.DoRequests(requestMsgSetQuery);
                                         response = responseMsgSet.ResponseList.GetAt(0);
                                     }
@@ -500,16 +500,16 @@ namespace JalveDor
             List<string> ids = new List<string>();
             IMsgSetRequest requestMsgSet = getLatestMsgSetRequest(sessionManager);
             IAccountQuery customerQueryRq = requestMsgSet.AppendAccountQueryRq();
-            customerQueryRq.ORAccountListQuery.AccountListFilter.ORNameFilter.NameFilter.MatchCriterion.SetValue(ENMatchCriterion.mcContains);
-            customerQueryRq.ORAccountListQuery.AccountListFilter.ORNameFilter.NameFilter.Name.SetValue(item.AccountFullName);
+            customerQueryRq.ORAccountListQuery.AccountListFilter.ORNameFilter.NameRangeFilter.FromName.SetValue(item.AccountFullName);
+            customerQueryRq.ORAccountListQuery.AccountListFilter.ORNameFilter.NameRangeFilter.ToName.SetValue(item.AccountFullName);
             IMsgSetResponse responseMsgSet = sessionManager.DoRequests(requestMsgSet);
             IResponse response = responseMsgSet.ResponseList.GetAt(0);
             //If not found among active accounts, look among inactive ones
             if (response.StatusCode != 0)
             {
                 customerQueryRq.ORAccountListQuery.AccountListFilter.ActiveStatus.SetValue(ENActiveStatus.asInactiveOnly);
-                customerQueryRq.ORAccountListQuery.AccountListFilter.ORNameFilter.NameFilter.MatchCriterion.SetValue(ENMatchCriterion.mcContains);
-                customerQueryRq.ORAccountListQuery.AccountListFilter.ORNameFilter.NameFilter.Name.SetValue(item.AccountFullName);
+                customerQueryRq.ORAccountListQuery.AccountListFilter.ORNameFilter.NameRangeFilter.FromName.SetValue(item.AccountFullName);
+                customerQueryRq.ORAccountListQuery.AccountListFilter.ORNameFilter.NameRangeFilter.ToName.SetValue(item.AccountFullName);
                 responseMsgSet = sessionManager.DoRequests(requestMsgSet);
                 response = responseMsgSet.ResponseList.GetAt(0);
             }
@@ -544,20 +544,20 @@ namespace JalveDor
             if (item.TaskType == 3)
             {
                 nonitemQuery = requestMsgSet.AppendItemNonInventoryQueryRq();
-                nonitemQuery.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.ORNameFilter.NameFilter.MatchCriterion.SetValue(ENMatchCriterion.mcContains);
-                nonitemQuery.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.ORNameFilter.NameFilter.Name.SetValue(item.FullName);
+                nonitemQuery.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.ORNameFilter.NameRangeFilter.FromName.SetValue(item.FullName);
+                nonitemQuery.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.ORNameFilter.NameRangeFilter.ToName.SetValue(item.FullName);
             }
             else if (item.TaskType == 4)
             {
                 otheritemQuery = requestMsgSet.AppendItemOtherChargeQueryRq();
-                otheritemQuery.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.ORNameFilter.NameFilter.MatchCriterion.SetValue(ENMatchCriterion.mcContains);
-                otheritemQuery.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.ORNameFilter.NameFilter.Name.SetValue(item.FullName);
+                otheritemQuery.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.ORNameFilter.NameRangeFilter.FromName.SetValue(item.FullName);
+                otheritemQuery.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.ORNameFilter.NameRangeFilter.ToName.SetValue(item.FullName);
             }
             else
             {
                 itemQuery = requestMsgSet.AppendItemServiceQueryRq();
-                itemQuery.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.ORNameFilter.NameFilter.MatchCriterion.SetValue(ENMatchCriterion.mcContains);
-                itemQuery.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.ORNameFilter.NameFilter.Name.SetValue(item.FullName);
+                itemQuery.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.ORNameFilter.NameRangeFilter.FromName.SetValue(item.FullName);
+                itemQuery.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.ORNameFilter.NameRangeFilter.ToName.SetValue(item.FullName);
             }
             IMsgSetResponse responseMsgSet = sessionManager.DoRequests(requestMsgSet);
             IResponse response = responseMsgSet.ResponseList.GetAt(0);

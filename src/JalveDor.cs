@@ -134,8 +134,8 @@ namespace JalveDor{
                                         {
                                             //In case item is inactive
                                             itemQuery.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.ActiveStatus.SetValue(ENActiveStatus.asInactiveOnly);
-                                            itemQuery.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.ORNameFilter.NameFilter.MatchCriterion.SetValue(ENMatchCriterion.mcContains);
-                                            itemQuery.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.ORNameFilter.NameFilter.Name.SetValue(taskData.FullName);
+                                            itemQuery.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.ORNameFilter.NameRangeFilter.FromName.SetValue(taskData.FullName);
+                                            itemQuery.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.ORNameFilter.NameRangeFilter.ToName.SetValue(taskData.FullName);
                                             responseMsgSet = sessionManager.DoRequests(requestSetQuery);
                                             oResponse = responseMsgSet.ResponseList.GetAt(0);
                                         }
@@ -246,8 +246,8 @@ namespace JalveDor{
                                         {
                                             //In case item is inactive
                                             nonitemQuery.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.ActiveStatus.SetValue(ENActiveStatus.asInactiveOnly);
-                                            nonitemQuery.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.ORNameFilter.NameFilter.MatchCriterion.SetValue(ENMatchCriterion.mcContains);
-                                            nonitemQuery.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.ORNameFilter.NameFilter.Name.SetValue(taskData.FullName);
+                                            nonitemQuery.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.ORNameFilter.NameRangeFilter.FromName.SetValue(taskData.FullName);
+                                            nonitemQuery.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.ORNameFilter.NameRangeFilter.ToName.SetValue(taskData.FullName);
                                             responseMsgSet = sessionManager.DoRequests(requestSetQuery);
                                             oResponse = responseMsgSet.ResponseList.GetAt(0);
                                         }
@@ -358,8 +358,8 @@ namespace JalveDor{
                                         {
                                             //In case item is inactive
                                             otheritemQuery.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.ActiveStatus.SetValue(ENActiveStatus.asInactiveOnly);
-                                            otheritemQuery.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.ORNameFilter.NameFilter.MatchCriterion.SetValue(ENMatchCriterion.mcContains);
-                                            otheritemQuery.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.ORNameFilter.NameFilter.Name.SetValue(taskData.FullName);
+                                            otheritemQuery.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.ORNameFilter.NameRangeFilter.FromName.SetValue(taskData.FullName);
+                                            otheritemQuery.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.ORNameFilter.NameRangeFilter.ToName.SetValue(taskData.FullName);
                                             responseMsgSet = sessionManager.DoRequests(requestSetQuery);
                                             oResponse = responseMsgSet.ResponseList.GetAt(0);
                                         }
@@ -422,8 +422,8 @@ namespace JalveDor{
                                         {
                                             //In case item is inactive
                                             wageQueryRq.ORListQuery.ListFilter.ActiveStatus.SetValue(ENActiveStatus.asInactiveOnly);
-                                            wageQueryRq.ORListQuery.ListFilter.ORNameFilter.NameFilter.MatchCriterion.SetValue(ENMatchCriterion.mcContains);
-                                            wageQueryRq.ORListQuery.ListFilter.ORNameFilter.NameFilter.Name.SetValue(taskData.FullName);
+                                            wageQueryRq.ORListQuery.ListFilter.ORNameFilter.NameRangeFilter.FromName.SetValue(taskData.FullName);
+                                            wageQueryRq.ORListQuery.ListFilter.ORNameFilter.NameRangeFilter.ToName.SetValue(taskData.FullName);
                                             responseMsgSet = sessionManager.DoRequests(requestSetQuery);
                                             oResponse = responseMsgSet.ResponseList.GetAt(0);
                                         }

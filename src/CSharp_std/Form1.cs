@@ -24,8 +24,8 @@ namespace JalveDor
             requestMsgSet.Attributes.OnError = ENRqOnError.roeContinue;
 
             IItemServiceQuery itemServiceQuery = requestMsgSet.AppendItemServiceQueryRq();
-            itemServiceQuery.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.ORNameFilter.NameFilter.MatchCriterion.SetValue(ENMatchCriterion.mcContains);
-            itemServiceQuery.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.ORNameFilter.NameFilter.Name.SetValue(name);
+            itemServiceQuery.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.ORNameFilter.NameRangeFilter.FromName.SetValue(name);
+            itemServiceQuery.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.ORNameFilter.NameRangeFilter.ToName.SetValue(name);
 
             IMsgSetResponse responseMsgSet = sessionManager.DoRequests(requestMsgSet);
 
@@ -34,8 +34,8 @@ namespace JalveDor
             if (response.StatusCode != 0)
             {
                 itemServiceQuery.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.ActiveStatus.SetValue(ENActiveStatus.asInactiveOnly);
-                itemServiceQuery.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.ORNameFilter.NameFilter.MatchCriterion.SetValue(ENMatchCriterion.mcContains);
-                itemServiceQuery.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.ORNameFilter.NameFilter.Name.SetValue(name);
+                itemServiceQuery.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.ORNameFilter.NameRangeFilter.FromName.SetValue(name);
+                itemServiceQuery.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.ORNameFilter.NameRangeFilter.ToName.SetValue(name);
 
                 responseMsgSet = sessionManager.DoRequests(requestMsgSet);
 
@@ -61,8 +61,8 @@ namespace JalveDor
             requestMsgSet.Attributes.OnError = ENRqOnError.roeContinue;
 
             IItemNonInventoryQuery itemNonInventoryQuery = requestMsgSet.AppendItemNonInventoryQueryRq();
-            itemNonInventoryQuery.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.ORNameFilter.NameFilter.MatchCriterion.SetValue(ENMatchCriterion.mcContains);
-            itemNonInventoryQuery.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.ORNameFilter.NameFilter.Name.SetValue(name);
+            itemNonInventoryQuery.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.ORNameFilter.NameRangeFilter.FromName.SetValue(name);
+            itemNonInventoryQuery.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.ORNameFilter.NameRangeFilter.ToName.SetValue(name);
 
             IMsgSetResponse responseMsgSet = sessionManager.DoRequests(requestMsgSet);
 
@@ -71,8 +71,8 @@ namespace JalveDor
             if (response.StatusCode != 0)
             {
                 itemNonInventoryQuery.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.ActiveStatus.SetValue(ENActiveStatus.asInactiveOnly);
-                itemNonInventoryQuery.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.ORNameFilter.NameFilter.MatchCriterion.SetValue(ENMatchCriterion.mcContains);
-                itemNonInventoryQuery.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.ORNameFilter.NameFilter.Name.SetValue(name);
+                itemNonInventoryQuery.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.ORNameFilter.NameRangeFilter.FromName.SetValue(name);
+                itemNonInventoryQuery.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.ORNameFilter.NameRangeFilter.ToName.SetValue(name);
 
                 responseMsgSet = sessionManager.DoRequests(requestMsgSet);
 

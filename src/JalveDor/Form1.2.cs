@@ -344,8 +344,8 @@ namespace JalveDor
                                     if (empQueryRes2.StatusCode != 0)
                                     {
                                         empQuery.ORListQuery.ListFilter.ActiveStatus.SetValue(ENActiveStatus.asInactiveOnly);
-                                        empQuery.ORListQuery.ListFilter.ORNameFilter.NameFilter.MatchCriterion.SetValue(ENMatchCriterion.mcContains);
-                                        empQuery.ORListQuery.ListFilter.ORNameFilter.NameFilter.Name.SetValue(row.FullName);
+                                        empQuery.ORListQuery.ListFilter.ORNameFilter.NameRangeFilter.FromName.SetValue(row.FullName);
+                                        empQuery.ORListQuery.ListFilter.ORNameFilter.NameRangeFilter.ToName.SetValue(row.FullName);
                                         empSetRes2 = this.sessionManager.DoRequests(manEmp3);
                                         empQueryRes2 = empSetRes2.ResponseList.GetAt(0);
                                     }
@@ -406,15 +406,15 @@ namespace JalveDor
             List<string> lstRes = new List<string>();
             IMsgSetRequest manCust3 = getLatestMsgSetRequest(this.sessionManager);
             IEmployeeQuery empQuery = manCust3.AppendEmployeeQueryRq();
-            empQuery.ORListQuery.ListFilter.ORNameFilter.NameFilter.MatchCriterion.SetValue(ENMatchCriterion.mcContains);
-            empQuery.ORListQuery.ListFilter.ORNameFilter.NameFilter.Name.SetValue(item.FullName);
+            empQuery.ORListQuery.ListFilter.ORNameFilter.NameRangeFilter.FromName.SetValue(item.FullName);
+            empQuery.ORListQuery.ListFilter.ORNameFilter.NameRangeFilter.ToName.SetValue(item.FullName);
             IMsgSetResponse empSetRes = this.sessionManager.DoRequests(manCust3);
             IResponse empQueryRes = empSetRes.ResponseList.GetAt(0);
             if (empQueryRes.StatusCode != 0)
             {
                 empQuery.ORListQuery.ListFilter.ActiveStatus.SetValue(ENActiveStatus.asInactiveOnly);
-                empQuery.ORListQuery.ListFilter.ORNameFilter.NameFilter.MatchCriterion.SetValue(ENMatchCriterion.mcContains);
-                empQuery.ORListQuery.ListFilter.ORNameFilter.NameFilter.Name.SetValue(item.FullName);
+                empQuery.ORListQuery.ListFilter.ORNameFilter.NameRangeFilter.FromName.SetValue(item.FullName);
+                empQuery.ORListQuery.ListFilter.ORNameFilter.NameRangeFilter.ToName.SetValue(item.FullName);
                 empSetRes = this.sessionManager.DoRequests(manCust3);
                 empQueryRes = empSetRes.ResponseList.GetAt(0);
             }
@@ -557,8 +557,8 @@ namespace JalveDor
                                     if (venQueryRes2.StatusCode != 0)
                                     {
                                         venQuery.ORVendorListQuery.VendorListFilter.ActiveStatus.SetValue(ENActiveStatus.asInactiveOnly);
-                                        venQuery.ORVendorListQuery.VendorListFilter.ORNameFilter.NameFilter.MatchCriterion.SetValue(ENMatchCriterion.mcContains);
-                                        venQuery.ORVendorListQuery.VendorListFilter.ORNameFilter.NameFilter.Name.SetValue(row.FullName);
+                                        venQuery.ORVendorListQuery.VendorListFilter.ORNameFilter.NameRangeFilter.FromName.SetValue(row.FullName);
+                                        venQuery.ORVendorListQuery.VendorListFilter.ORNameFilter.NameRangeFilter.ToName.SetValue(row.FullName);
                                         venSetRes2 = this.sessionManager.DoRequests(manCust3);
                                         venQueryRes2 = venSetRes2.ResponseList.GetAt(0);
                                     }

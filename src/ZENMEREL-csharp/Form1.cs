@@ -19,8 +19,8 @@ namespace JalveDor
             requestMsgSet.Attributes.OnError = ENRqOnError.roeContinue;
 
             IAccountQuery accountQueryRq = requestMsgSet.AppendAccountQueryRq();
-            accountQueryRq.ORAccountListQuery.AccountListFilter.ORNameFilter.NameFilter.MatchCriterion.SetValue(ENMatchCriterion.mcContains);
-            accountQueryRq.ORAccountListQuery.AccountListFilter.ORNameFilter.NameFilter.Name.SetValue(name);
+            accountQueryRq.ORAccountListQuery.AccountListFilter.ORNameFilter.NameRangeFilter.FromName.SetValue(name);
+            accountQueryRq.ORAccountListQuery.AccountListFilter.ORNameFilter.NameRangeFilter.ToName.SetValue(name);
 
             IMsgSetResponse responseMsgSet = sessionManager.DoRequests(requestMsgSet);
 
@@ -28,8 +28,8 @@ namespace JalveDor
             if (response.StatusCode != 0)
             {
                 accountQueryRq.ORAccountListQuery.AccountListFilter.ActiveStatus.SetValue(ENActiveStatus.asInactiveOnly);
-                accountQueryRq.ORAccountListQuery.AccountListFilter.ORNameFilter.NameFilter.MatchCriterion.SetValue(ENMatchCriterion.mcContains);
-                accountQueryRq.ORAccountListQuery.AccountListFilter.ORNameFilter.NameFilter.Name.SetValue(name);
+                accountQueryRq.ORAccountListQuery.AccountListFilter.ORNameFilter.NameRangeFilter.FromName.SetValue(name);
+                accountQueryRq.ORAccountListQuery.AccountListFilter.ORNameFilter.NameRangeFilter.ToName.SetValue(name);
                 responseMsgSet = sessionManager.DoRequests(requestMsgSet);
                 response = responseMsgSet.ResponseList.GetAt(0);
             }

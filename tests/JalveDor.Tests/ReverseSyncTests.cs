@@ -70,7 +70,11 @@ namespace JalveDor.Tests
         public void RecordWhoseNameQuickBooksAlreadyHasIsReadBackInsteadOfAdded()
         {
             using (var h = new Harness(
-                company: qb => ((JArray)qb["ItemService"]).Add(new JObject { ["ListID"] = "LEG-1", ["EditSequence"] = "1", ["Name"] = "Legacy", ["FullName"] = "Legacy", ["IsActive"] = false, ["TimeModified"] = new System.DateTime(2025, 1, 1) }),
+                company: qb =>
+                {
+                    ((JArray)qb["ItemService"]).Add(new JObject { ["ListID"] = "LEG-1", ["EditSequence"] = "1", ["Name"] = "Legacy", ["FullName"] = "Legacy", ["IsActive"] = false, ["TimeModified"] = new System.DateTime(2025, 1, 1) });
+                    ((JArray)qb["ItemService"]).Add(new JObject { ["ListID"] = "LEG-0", ["EditSequence"] = "1", ["Name"] = "Classic Legacy", ["FullName"] = "Classic Legacy", ["IsActive"] = false, ["TimeModified"] = new System.DateTime(2025, 1, 1) });
+                },
                 user: u =>
                 {
                     ((JArray)u["Classes"]).Add(new JObject { ["ClassRowID"] = 2, ["Status"] = true, ["ClassName"] = "Admin", ["FullName"] = "Admin" });

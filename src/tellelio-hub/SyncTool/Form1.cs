@@ -19,14 +19,14 @@ namespace JalveDor {
             IMsgSetRequest requestSet = getLatestMsgSetRequest(this.sessionManager);
             requestSet.Attributes.OnError = ENRqOnError.roeContinue;
             ICustomerQuery customerListQuery = requestSet.AppendCustomerQueryRq();
-            customerListQuery.ORCustomerListQuery.CustomerListFilter.ORNameFilter.NameFilter.MatchCriterion.SetValue(ENMatchCriterion.mcContains);
-            customerListQuery.ORCustomerListQuery.CustomerListFilter.ORNameFilter.NameFilter.Name.SetValue(name);
+            customerListQuery.ORCustomerListQuery.CustomerListFilter.ORNameFilter.NameRangeFilter.FromName.SetValue(name);
+            customerListQuery.ORCustomerListQuery.CustomerListFilter.ORNameFilter.NameRangeFilter.ToName.SetValue(name);
             IMsgSetResponse rspsCustomer = this.sessionManager.DoRequests(requestSet);
             IResponse customerResponse = rspsCustomer.ResponseList.GetAt(0);
             if(customerResponse.StatusCode != 0) {
                 customerListQuery.ORCustomerListQuery.CustomerListFilter.ActiveStatus.SetValue(ENActiveStatus.asInactiveOnly);
-                customerListQuery.ORCustomerListQuery.CustomerListFilter.ORNameFilter.NameFilter.MatchCriterion.SetValue(ENMatchCriterion.mcContains);
-                customerListQuery.ORCustomerListQuery.CustomerListFilter.ORNameFilter.NameFilter.Name.SetValue(name);
+                customerListQuery.ORCustomerListQuery.CustomerListFilter.ORNameFilter.NameRangeFilter.FromName.SetValue(name);
+                customerListQuery.ORCustomerListQuery.CustomerListFilter.ORNameFilter.NameRangeFilter.ToName.SetValue(name);
                 rspsCustomer = this.sessionManager.DoRequests(requestSet);
                 customerResponse = rspsCustomer.ResponseList.GetAt(0);
 

@@ -236,8 +236,8 @@ namespace JalveDor
 
             //Append the request to the request set object
             Interop.QBFC13.IClassQuery classQueryRq = requestSet.AppendClassQueryRq();
-            classQueryRq.ORListQuery.ListFilter.ORNameFilter.NameFilter.MatchCriterion.SetValue(Interop.QBFC13.ENMatchCriterion.mcContains);
-            classQueryRq.ORListQuery.ListFilter.ORNameFilter.NameFilter.Name.SetValue(name);
+            classQueryRq.ORListQuery.ListFilter.ORNameFilter.NameRangeFilter.FromName.SetValue(name);
+            classQueryRq.ORListQuery.ListFilter.ORNameFilter.NameRangeFilter.ToName.SetValue(name);
 
             //Process the requests
             Interop.QBFC13.IMsgSetResponse responseSet = sessionManager.DoRequests(requestSet);
@@ -248,8 +248,8 @@ namespace JalveDor
             if (response.StatusCode != 0)
             {
                 classQueryRq.ORListQuery.ListFilter.ActiveStatus.SetValue(Interop.QBFC13.ENActiveStatus.asInactiveOnly);
-                classQueryRq.ORListQuery.ListFilter.ORNameFilter.NameFilter.MatchCriterion.SetValue(Interop.QBFC13.ENMatchCriterion.mcContains);
-                classQueryRq.ORListQuery.ListFilter.ORNameFilter.NameFilter.Name.SetValue(name);
+                classQueryRq.ORListQuery.ListFilter.ORNameFilter.NameRangeFilter.FromName.SetValue(name);
+                classQueryRq.ORListQuery.ListFilter.ORNameFilter.NameRangeFilter.ToName.SetValue(name);
 
                 responseSet = sessionManager.DoRequests(requestSet);
                 response = responseSet.ResponseList.GetAt(0);
