@@ -138,7 +138,7 @@ namespace JalveDor
                                         if (response.StatusCode == 0)
                                         {
                                             string inputJsonClass = "{\"ClassRowID\":\"" + item.ClassRowID + "\"" +
-                                                ",\"QBListID\":\"" + ids[0] + "\",\"QBEditSequence\":\"" + ids[1] + "\"}";
+                                                ",\"QBListID\":\"" + ids[0] + "\",\"QBEditSequence\":\"" + ((IClassRet)response.Detail).EditSequence.GetValue() + "\"}";
                                             string dataClass = updateData(Data.APIUrl.updateClassQBListID, inputJsonClass);
                                         }
                                         else
@@ -370,6 +370,8 @@ namespace JalveDor
                                         accountRqOverride = myMsgSetOverride.AppendAccountModRq();
                                         accountRqOverride.IsActive.SetValue(item.Status);
                                         accountRqOverride.Name.SetValue(item.AccountName);
+                                        accountRqOverride.ListID.SetValue(ids[0]);
+                                        accountRqOverride.EditSequence.SetValue(ids[1]);
                                         if (item.AccountBalance.HasValue)
                                             accountRqOverride.OpenBalance.SetValue(Convert.ToDouble(item.AccountBalance.Value));
                                         if (!string.IsNullOrEmpty(item.AssetType))
@@ -416,7 +418,7 @@ namespace JalveDor
                                         if (response.StatusCode == 0)
                                         {
                                             string inputJsonaccount = "{\"AccountID\":\"" + item.AccountID + "\"" +
-                                            ",\"QBListID\":\"" + ids[0] + "\",\"QBEditSequence\":\"" + ids[1] + "\"}";
+                                            ",\"QBListID\":\"" + ids[0] + "\",\"QBEditSequence\":\"" + ((IAccountRet)response.Detail).EditSequence.GetValue() + "\"}";
                                             string dataAccount = updateData(Data.APIUrl.updateAccountQBListID, inputJsonaccount);
                                         }
                                         else

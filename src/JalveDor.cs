@@ -97,6 +97,8 @@ namespace JalveDor{
                                             itemMod = requestMsgSetMod.AppendItemServiceModRq();
                                             itemMod.IsActive.SetValue(taskData.Status);
                                             itemMod.Name.SetValue(taskData.TaskName);
+                                            itemMod.ListID.SetValue(listids[0]);
+                                            itemMod.EditSequence.SetValue(listids[1]);
                                             //Map sub items of parent
                                             if (taskData.SubLevel > 0)
                                             {
@@ -117,7 +119,7 @@ namespace JalveDor{
                                             }
                                             else
                                             {
-                                                var url = "{\"TaskID\":\"" + taskData.TaskID + "\",\"QBListID\":\"" + listids[0] + "\",\"QBEditSequence\":\"" + listids[1] + "\"}";
+                                                var url = "{\"TaskID\":\"" + taskData.TaskID + "\",\"QBListID\":\"" + listids[0] + "\",\"QBEditSequence\":\"" + ((IItemServiceRet)oResponse.Detail).EditSequence.GetValue() + "\"}";
                                                 updateData(APIUrl.updateTaskQBListID, url);
                                             }
                                         }
@@ -209,6 +211,8 @@ namespace JalveDor{
                                             nonitemMod = requestMsgSetMod.AppendItemNonInventoryModRq();
                                             nonitemMod.IsActive.SetValue(taskData.Status);
                                             nonitemMod.Name.SetValue(taskData.TaskName);
+                                            nonitemMod.ListID.SetValue(listids[0]);
+                                            nonitemMod.EditSequence.SetValue(listids[1]);
                                             //Map sub items of parent
                                             if (taskData.SubLevel > 0)
                                             {
@@ -229,7 +233,7 @@ namespace JalveDor{
                                             }
                                             else
                                             {
-                                                var url = "{\"TaskID\":\"" + taskData.TaskID + "\",\"QBListID\":\"" + listids[0] + "\",\"QBEditSequence\":\"" + listids[1] + "\"}";
+                                                var url = "{\"TaskID\":\"" + taskData.TaskID + "\",\"QBListID\":\"" + listids[0] + "\",\"QBEditSequence\":\"" + ((IItemNonInventoryRet)oResponse.Detail).EditSequence.GetValue() + "\"}";
                                                 updateData(APIUrl.updateTaskQBListID, url);
                                             }
                                         }
@@ -321,6 +325,8 @@ namespace JalveDor{
                                             otheritemMod = requestMsgSetMod.AppendItemOtherChargeModRq();
                                             otheritemMod.IsActive.SetValue(taskData.Status);
                                             otheritemMod.Name.SetValue(taskData.TaskName);
+                                            otheritemMod.ListID.SetValue(listids[0]);
+                                            otheritemMod.EditSequence.SetValue(listids[1]);
                                             //Map sub items of parent
                                             if (taskData.SubLevel > 0)
                                             {
@@ -341,7 +347,7 @@ namespace JalveDor{
                                             }
                                             else
                                             {
-                                                var url = "{\"TaskID\":\"" + taskData.TaskID + "\",\"QBListID\":\"" + listids[0] + "\",\"QBEditSequence\":\"" + listids[1] + "\"}";
+                                                var url = "{\"TaskID\":\"" + taskData.TaskID + "\",\"QBListID\":\"" + listids[0] + "\",\"QBEditSequence\":\"" + ((IItemOtherChargeRet)oResponse.Detail).EditSequence.GetValue() + "\"}";
                                                 updateData(APIUrl.updateTaskQBListID, url);
                                             }
                                         }

@@ -138,7 +138,7 @@ namespace JalveDor
                                     {
                                         var postDataStr = "{\"ProjectID\":\"" + row.ProjectID + "\"," +
                                                             "\"QBListID\":\"" + lstRes[0] + "\"," +
-                                                            "\"QBEditSequence\":\"" + lstRes[1] + "\"}";
+                                                            "\"QBEditSequence\":\"" + ((ICustomerRet)res.Detail).EditSequence.GetValue() + "\"}";
                                         updateData(APIUrl.updateCustQbListId, postDataStr);
                                     }
 
@@ -328,7 +328,7 @@ namespace JalveDor
                                         else
                                         {
                                             var postDataStr = "{\"EmployeeID\":\"" + row.EmployeeID + "\"," +
-                                                                "\"QBListID\":\"" + lstRes[0] + "\",\"QBEditSequence\":\"" + lstRes[1] + "\"}";
+                                                                "\"QBListID\":\"" + lstRes[0] + "\",\"QBEditSequence\":\"" + ((IEmployeeRet)empQueryRes.Detail).EditSequence.GetValue() + "\"}";
                                             updateData(APIUrl.updateEmpQBListID, postDataStr);
                                         }
                                     }
@@ -541,7 +541,7 @@ namespace JalveDor
                                         {
                                             var postDataStr = "{\"VendorID\":\"" + row.VendorID + "\"," +
                                                                 "\"QBListID\":\"" + lstRes[0] + "\"," +
-                                                                "\"EditSequence\":\"" + lstRes[1] + "\"}";
+                                                                "\"EditSequence\":\"" + ((IVendorRet)venQueryRes.Detail).EditSequence.GetValue() + "\"}";
                                             updateData(APIUrl.updateVenQBListID, postDataStr);
                                         }
                                     }

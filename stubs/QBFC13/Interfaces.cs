@@ -614,6 +614,8 @@ namespace Interop.QBFC13
     }
     public interface IAccountMod : IAccountAdd
     {
+        IQBIDType ListID { get; }
+        IQBStringType EditSequence { get; }
     }
     public interface IORPrice : IQBBase
     {
@@ -687,6 +689,8 @@ namespace Interop.QBFC13
         IQBBoolType IsActive { get; }
         IQBBaseRef ParentRef { get; }
         IORSalesPurchaseMod ORSalesPurchaseMod { get; }
+        IQBIDType ListID { get; }
+        IQBStringType EditSequence { get; }
     }
     public interface IItemServiceMod : IItemMod
     {
