@@ -208,6 +208,7 @@ namespace JalveDor
                     sessionManager.EndSession();
                     //CLOSE CONNECTION
                     sessionManager.CloseConnection();
+                    booSessionBegun = false;
                 }
             }
         }
@@ -488,6 +489,7 @@ namespace JalveDor
                     sessionManager.EndSession();
                     //CLOSE CONNECTION
                     sessionManager.CloseConnection();
+                    booSessionBegun = false;
                 }
             }
         }

@@ -477,6 +477,7 @@ namespace JalveDor{
                 if (booSessionBegun){
                     sessionManager.EndSession();
                     sessionManager.CloseConnection();
+                    booSessionBegun = false;
                 }
                 
             }

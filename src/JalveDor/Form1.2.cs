@@ -99,6 +99,7 @@ namespace JalveDor
                                 case "0": //EZC
                                     List<string> lstRes = new List<string>();
                                     lstRes = getProjListId(row);
+                                    if (lstRes.Count == 0) break;
                                     IMsgSetRequest manCust2 = getLatestMsgSetRequest(this.sessionManager);
                                     ICustomerMod customerModRq = null;
                                     customerModRq = manCust2.AppendCustomerModRq();
@@ -150,9 +151,17 @@ namespace JalveDor
                                     customerQueryRq.ORCustomerListQuery.CustomerListFilter.ORNameFilter.NameRangeFilter.ToName.SetValue(row.FullName);
                                     IMsgSetResponse cusSetRes = this.sessionManager.DoRequests(manCust3);
                                     IResponse cusQueryRes = cusSetRes.ResponseList.GetAt(0);
-                                    ICustomerRetList cusRetList = (ICustomerRetList)cusQueryRes.Detail;
-                                    ICustomerRet cusRet2 = cusRetList.GetAt(0);
-                                    SendCustomerToEZ(cusRet2);
+                                    if (cusQueryRes.StatusCode == 0)
+                                    {
+                                        ICustomerRetList cusRetList = (ICustomerRetList)cusQueryRes.Detail;
+                                        ICustomerRet cusRet2 = cusRetList.GetAt(0);
+                                        SendCustomerToEZ(cusRet2);
+                                    }
+                                    else
+                                    {
+                                        lblSuccess.Text = "Error in syncing " + row.FullName;
+                                        this.SendErrorToEZ("projects", cusQueryRes.StatusMessage);
+                                    }
                                     break;
                                 default:
                                     SendErrorToEZ("projects", res.StatusMessage);
@@ -188,6 +197,7 @@ namespace JalveDor
                 {
                     sessionManager.EndSession();
                     sessionManager.CloseConnection();
+                    booSessionBegun = false;
                 }
             }
         }
@@ -202,10 +212,18 @@ namespace JalveDor
 
             IMsgSetResponse cusSetRes = this.sessionManager.DoRequests(manCust3);
             IResponse cusQueryRes = cusSetRes.ResponseList.GetAt(0);
-            ICustomerRetList cusRetList = (ICustomerRetList)cusQueryRes.Detail;
-            ICustomerRet cusRet2 = cusRetList.GetAt(0);
-            lstRes.Add(cusRet2.ListID.GetValue());
-            lstRes.Add(cusRet2.EditSequence.GetValue());
+            if (cusQueryRes.StatusCode == 0)
+            {
+                ICustomerRetList cusRetList = (ICustomerRetList)cusQueryRes.Detail;
+                ICustomerRet cusRet2 = cusRetList.GetAt(0);
+                lstRes.Add(cusRet2.ListID.GetValue());
+                lstRes.Add(cusRet2.EditSequence.GetValue());
+            }
+            else
+            {
+                lblSuccess.Text = "Error in syncing " + item.FullName;
+                this.SendErrorToEZ("projects", cusQueryRes.StatusMessage);
+            }
             return lstRes;
         }
 
@@ -397,6 +415,7 @@ namespace JalveDor
                 {
                     sessionManager.EndSession();
                     sessionManager.CloseConnection();
+                    booSessionBegun = false;
                 }
             }
         }
@@ -609,6 +628,7 @@ namespace JalveDor
                 {
                     sessionManager.EndSession();
                     sessionManager.CloseConnection();
+                    booSessionBegun = false;
                 }
             }
         }

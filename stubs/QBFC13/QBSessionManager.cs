@@ -46,6 +46,8 @@ namespace Interop.QBFC13
 
         public void EndSession()
         {
+            if (companyFile == null)
+                throw new COMException("A QuickBooks session has not begun.", NotRunning);
             companyFile = null;
         }
 

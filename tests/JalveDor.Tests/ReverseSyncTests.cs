@@ -67,6 +67,22 @@ namespace JalveDor.Tests
         }
 
         [Fact]
+        public void FullSyncGoesOnPastACustomerItCannotReadBackAndPastAnEmptyList()
+        {
+            using (var h = new Harness(
+                company: qb => ((JArray)qb["Customer"]).Add(new JObject { ["ListID"] = "OLD-1", ["EditSequence"] = "1", ["Name"] = "Omega Holdings", ["FullName"] = "Omega Holdings", ["IsActive"] = false, ["TimeModified"] = new System.DateTime(2025, 1, 1) }),
+                user: u => u["Classes"] = new JArray()))
+            {
+                h.Run("s");
+                var qb = h.QB;
+                Assert.Equal("OLD-1", (string)Named(qb, "Customer", "Omega Holdings:Mobile App")["ParentRef"]["ListID"]);
+                Assert.Single(h.User["Errors"]);
+                Assert.Equal((string)Named(qb, "Account", "Software")["ListID"], (string)h.Record("Accounts", "AccountID", "1")["QBListID"]);
+                Assert.Contains("Sync Complete", h.Messages);
+            }
+        }
+
+        [Fact]
         public void RecordWhoseNameQuickBooksAlreadyHasIsReadBackInsteadOfAdded()
         {
             using (var h = new Harness(

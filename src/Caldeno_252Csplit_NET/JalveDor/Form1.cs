@@ -462,6 +462,7 @@ namespace JalveDor
             { 
                 sessionManager.EndSession();
                 sessionManager.CloseConnection();
+                booSessionBegun = false;
             }
         }
 
