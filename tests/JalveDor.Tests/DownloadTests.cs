@@ -137,6 +137,25 @@ namespace JalveDor.Tests
             }
         }
 
+        [Fact]
+        public void CreditCardExpensesSentPerItemMakeOneChargePerLine()
+        {
+            using (var h = new Harness(user: u =>
+            {
+                u["Home"]["SendCCEntryAsPerItem"] = true;
+                var lines = (JArray)u["Expenses"];
+                lines.Add(new JObject((JObject)lines[3]) { ["EmployeeExpenseItemID"] = 5, ["ExpenseAmount"] = 80.0 });
+                lines.Add(new JObject((JObject)lines[3]) { ["EmployeeExpenseID"] = 4, ["EmployeeExpenseItemID"] = 6, ["ExpenseAmount"] = 90.0, ["Memo"] = "Report 4" });
+            }))
+            {
+                h.Run("de");
+                var charges = h.QB["CreditCardCharge"];
+                Assert.Equal(3, charges.Count());
+                foreach (var id in new[] { 4, 5, 6 })
+                    Assert.Equal((double)Line(h, id)["ExpenseAmount"], (double)charges.Single(c => (string)c["TxnID"] == (string)Line(h, id)["QBTxnID"])["ExpenseLineAddList"][0]["Amount"]);
+            }
+        }
+
         [Theory]
         [InlineData(0)]
         [InlineData(1)]

@@ -376,6 +376,7 @@ namespace JalveDor
                                         beginSeesion();
                                         requestSet = getLatestMsgSetRequest(sessionManager);
                                         CC = requestSet.AppendCreditCardChargeAddRq();
+                                        transactionNumber = "";
                                         CC.AccountRef.FullName.SetValue(onlineEmpDet.CCAccountName);
                                         CC.PayeeEntityRef.FullName.SetValue(onlineEmpDet.VendorName);
                                         CC.TxnDate.SetValue(onlineEmpDet.ExpenseDate);
@@ -480,7 +481,7 @@ namespace JalveDor
                                         transactionNumber = transactionNumber + onlineEmpDet.EmployeeExpenseItemID + ",";
                                     }
                                 }
-                                if (checkCC == 3 && objHome["SendCCEntryAsPerItem"])
+                                if (checkCC == 3 && objHome["SendCCEntryAsPerItem"] && onlineEmpDet.EmployeeExpenseID == empId)
                                 {
                                     sendTransationInQB(txnID, checkCC, transactionNumber, requestSet);
                                     if ((x == 1) && shouldSync == true)
