@@ -55,7 +55,7 @@ namespace Interop.QBFC13
                     ["SupportedQBXMLVersionList"] = new JArray(Enumerable.Range(1, 13).Select(v => v + ".0")) }));
             string kind = rq.Substring(0, rq.Length - (rq.EndsWith("Query") ? 5 : 3));
             if (rq.EndsWith("Query"))
-                return kind == "Check" || kind == "Bill" || kind == "Charge" ? TxnQuery(rq, kind, req) : Query(rq, kind, req);
+                return kind == "Check" || kind == "Bill" || kind == "CreditCardCharge" ? TxnQuery(rq, kind, req) : Query(rq, kind, req);
             if (Transactions.Contains(kind))
                 return TxnAdd(rq, kind, req);
             return rq.EndsWith("Add") ? Add(rq, kind, req) : Mod(rq, kind, req);
@@ -89,15 +89,14 @@ namespace Interop.QBFC13
 
         QBNode TxnQuery(string rq, string kind, JObject req)
         {
-            JToken filter = req.SelectToken("$..TxnFilter") ?? req.SelectToken("$..BillFilter") ?? req.SelectToken("$..ChargeFilter") ?? new JObject();
+            JToken filter = req.SelectToken("$..TxnFilter") ?? req.SelectToken("$..BillFilter") ?? new JObject();
             DateTime from = (DateTime?)filter.SelectToken("$..FromTxnDate") ?? DateTime.MinValue, to = (DateTime?)filter.SelectToken("$..ToTxnDate") ?? DateTime.MaxValue;
             var entities = (filter.SelectToken("EntityFilter.OREntityFilter.FullNameList") ?? new JArray()).Select(n => (string)n).ToList();
             var accounts = (filter.SelectToken("AccountFilter.ORAccountFilter.FullNameList") ?? new JArray()).Select(n => (string)n).ToList();
-            string table = kind == "Charge" ? "CreditCardCharge" : kind;
-            var found = Rows(table).Where(t => (DateTime)t["TxnDate"] >= from.Date && (DateTime)t["TxnDate"] <= to.Date
+            var found = Rows(kind).Where(t => (DateTime)t["TxnDate"] >= from.Date && (DateTime)t["TxnDate"] <= to.Date
                 && (entities.Count == 0 || entities.Contains((string)(t.SelectToken("VendorRef.FullName") ?? t.SelectToken("PayeeEntityRef.FullName")), StringComparer.OrdinalIgnoreCase))
                 && (accounts.Count == 0 || t.SelectTokens("$..AccountRef.FullName").Any(a => accounts.Contains((string)a, StringComparer.OrdinalIgnoreCase))));
-            return Found(rq, "I" + table + "RetList", "ot" + kind + "RetList", found);
+            return Found(rq, "I" + kind + "RetList", "ot" + kind + "RetList", found);
         }
 
         QBNode Found(string rq, string listType, string objectType, IEnumerable<JObject> rets)

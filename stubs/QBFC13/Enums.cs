@@ -14,6 +14,6 @@ namespace Interop.QBFC13
         atAccountsPayable, atAccountsReceivable, atBank, atCostOfGoodsSold, atCreditCard, atEquity, atExpense, atFixedAsset,
         atIncome, atLongTermLiability, atNonPosting, atOtherAsset, atOtherCurrentAsset, atOtherCurrentLiability, atOtherExpense, atOtherIncome
     }
-    public enum ENResponseType { rtBillQueryRs, rtChargeQueryRs, rtCheckQueryRs }
-    public enum ENObjectType { otBillRetList, otChargeRetList, otCheckRetList }
+    public enum ENResponseType { rtBillQueryRs, rtCreditCardChargeQueryRs, rtCheckQueryRs }
+    public enum ENObjectType { otBillRetList, otCreditCardChargeRetList, otCheckRetList }
 }

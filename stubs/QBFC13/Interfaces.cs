@@ -17,7 +17,7 @@ namespace Interop.QBFC13
         IAccountQuery AppendAccountQueryRq();
         IBillAdd AppendBillAddRq();
         IBillQuery AppendBillQueryRq();
-        IChargeQuery AppendChargeQueryRq();
+        ICreditCardChargeQuery AppendCreditCardChargeQueryRq();
         ICheckAdd AppendCheckAddRq();
         ICheckQuery AppendCheckQueryRq();
         IClassAdd AppendClassAddRq();
@@ -222,10 +222,6 @@ namespace Interop.QBFC13
     {
         ITxnFilter BillFilter { get; }
     }
-    public interface IORChargeTxnQuery : IQBBase
-    {
-        ITxnFilter ChargeFilter { get; }
-    }
     public interface ICheckQuery : IQBBase
     {
         IQBENmetaDataType metaData { get; }
@@ -236,10 +232,10 @@ namespace Interop.QBFC13
         IQBENmetaDataType metaData { get; }
         IORBillQuery ORBillQuery { get; }
     }
-    public interface IChargeQuery : IQBBase
+    public interface ICreditCardChargeQuery : IQBBase
     {
         IQBENmetaDataType metaData { get; }
-        IORChargeTxnQuery ORChargeTxnQuery { get; }
+        IORTxnQuery ORTxnQuery { get; }
     }
     public interface IORTimeTrackingTxnQuery : IQBBase
     {

@@ -116,13 +116,17 @@ namespace JalveDor.Tests
         [Theory]
         [InlineData("Bill", 1, null)]
         [InlineData("Check", 2, "Checking")]
+        [InlineData("CreditCardCharge", 3, "Credit Card")]
         public void ExpenseAlreadyOnTheWayIsFoundInQuickBooksInsteadOfAddedAgain(string kind, int billCheckCC, string account)
         {
             var existing = new JObject { ["TxnID"] = "77-1700000000", ["TxnNumber"] = 1, ["TxnDate"] = new DateTime(2026, 11, 20), ["Memo"] = "Report 1", ["RefNumber"] = "1",
                 [kind == "Bill" ? "VendorRef" : "PayeeEntityRef"] = new JObject { ["FullName"] = "Office Depot" } };
             if (account != null)
                 existing["AccountRef"] = new JObject { ["FullName"] = account };
-            using (var h = new Harness(company: qb => qb[kind] = new JArray(existing), user: u =>
+            var noMemo = (JObject)existing.DeepClone();
+            noMemo["TxnID"] = "76-1700000000";
+            noMemo.Remove("Memo");
+            using (var h = new Harness(company: qb => qb[kind] = new JArray(noMemo, existing), user: u =>
             {
                 u["Expenses"] = new JArray(u["Expenses"][0]);
                 u["Expenses"][0]["BillCheckCC"] = billCheckCC;
@@ -131,7 +135,7 @@ namespace JalveDor.Tests
             }))
             {
                 h.Run("de");
-                Assert.Single(h.QB[kind]);
+                Assert.Equal(2, h.QB[kind].Count());
                 Assert.Equal("77-1700000000", (string)Line(h, 1)["QBTxnID"]);
                 Assert.Equal("77-1700000000", (string)Line(h, 1)["ChequeNumber"]);
             }

@@ -176,7 +176,7 @@ namespace JalveDor
                             ICheckRet checkRet = checkRetList.GetAt(i);
                             if (checkRet == null)
                                 return refNumber;
-                            if (checkRet.Memo.GetValue() == item.Memo)
+                            if (checkRet.Memo != null && checkRet.Memo.GetValue() == item.Memo)
                             {
                                 refNumber = checkRet.TxnID.GetValue();
                                 int ccAccountListId = checkRet.TxnNumber.GetValue();
@@ -249,7 +249,7 @@ namespace JalveDor
                             IBillRet billRet = billRetList.GetAt(i);
                             if (billRet == null)
                                 return refNumber;
-                            if (billRet.Memo.GetValue() == item.Memo)
+                            if (billRet.Memo != null && billRet.Memo.GetValue() == item.Memo)
                             {
                                 refNumber = billRet.TxnID.GetValue();
                                 int ccAccountListId = billRet.TxnNumber.GetValue();
@@ -280,14 +280,14 @@ namespace JalveDor
 
                 msgSetRequest.Attributes.OnError = ENRqOnError.roeContinue;
 
-                IChargeQuery chargeQuery = msgSetRequest.AppendChargeQueryRq();
+                ICreditCardChargeQuery chargeQuery = msgSetRequest.AppendCreditCardChargeQueryRq();
                 chargeQuery.metaData.SetValue(ENmetaData.mdNoMetaData);
 
-                chargeQuery.ORChargeTxnQuery.ChargeFilter.ORDateRangeFilter.TxnDateRangeFilter.ORTxnDateRangeFilter.TxnDateFilter.FromTxnDate.SetValue(item.ExpenseDate);
-                chargeQuery.ORChargeTxnQuery.ChargeFilter.ORDateRangeFilter.TxnDateRangeFilter.ORTxnDateRangeFilter.TxnDateFilter.ToTxnDate.SetValue(item.ExpenseDate);
+                chargeQuery.ORTxnQuery.TxnFilter.ORDateRangeFilter.TxnDateRangeFilter.ORTxnDateRangeFilter.TxnDateFilter.FromTxnDate.SetValue(item.ExpenseDate);
+                chargeQuery.ORTxnQuery.TxnFilter.ORDateRangeFilter.TxnDateRangeFilter.ORTxnDateRangeFilter.TxnDateFilter.ToTxnDate.SetValue(item.ExpenseDate);
 
-                chargeQuery.ORChargeTxnQuery.ChargeFilter.EntityFilter.OREntityFilter.FullNameList.Add(item.VendorName);
-                chargeQuery.ORChargeTxnQuery.ChargeFilter.AccountFilter.ORAccountFilter.FullNameList.Add(item.CCAccountName);
+                chargeQuery.ORTxnQuery.TxnFilter.EntityFilter.OREntityFilter.FullNameList.Add(item.VendorName);
+                chargeQuery.ORTxnQuery.TxnFilter.AccountFilter.ORAccountFilter.FullNameList.Add(item.CCAccountName);
 
                 msgSetRs = sessionManager.DoRequests(msgSetRequest);
                 if (msgSetRs == null | msgSetRs.ResponseList == null | msgSetRs.ResponseList.Count <= 0)
@@ -307,7 +307,7 @@ namespace JalveDor
                     }
                     if (response == null | response.Type == null | response.Detail == null | response.Detail.Type == null)
                         return refNumber;
-                    if ((ENResponseType)response.Type.GetValue() == ENResponseType.rtChargeQueryRs && (ENObjectType)response.Detail.Type.GetValue() == ENObjectType.otChargeRetList)
+                    if ((ENResponseType)response.Type.GetValue() == ENResponseType.rtCreditCardChargeQueryRs && (ENObjectType)response.Detail.Type.GetValue() == ENObjectType.otCreditCardChargeRetList)
                     {
 
                         chargeRetList = response.Detail as ICreditCardChargeRetList;
@@ -323,7 +323,7 @@ namespace JalveDor
                             ICreditCardChargeRet creditCardChargeRet = chargeRetList.GetAt(i);
                             if (creditCardChargeRet == null)
                                 return refNumber;
-                            if (creditCardChargeRet.Memo.GetValue() == item.Memo)
+                            if (creditCardChargeRet.Memo != null && creditCardChargeRet.Memo.GetValue() == item.Memo)
                             {
                                 refNumber = creditCardChargeRet.TxnID.GetValue();
                                 int ccAccountListId = creditCardChargeRet.TxnNumber.GetValue();
