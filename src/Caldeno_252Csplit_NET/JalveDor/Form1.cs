@@ -372,8 +372,8 @@ namespace JalveDor
         {
             using (RegistryKey ndpKey = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32).OpenSubKey("SOFTWARE\\Microsoft\\NET Framework Setup\\NDP\\v4\\Full\\"))
             {
-                int releaseKey = (int)ndpKey.GetValue("Release");
-                if (releaseKey != 378389)
+                object releaseKey = ndpKey?.GetValue("Release");
+                if (releaseKey == null || (int)releaseKey < 378389)
                 {
                     Process.Start("http://www.microsoft.com/en-in/download/confirmation.aspx?id=30653");
                     endSession();
