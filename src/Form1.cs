@@ -73,7 +73,7 @@ namespace JalveDor
                                 IOtherNameRet otherName = otherNames.GetAt(b);
 
                                 //Check by timestamps
-                                TimeSpan subtract = Convert.ToDateTime(objHome["EmployeeLastSyncDate"]) - otherName.TimeModified.GetValue();
+                                TimeSpan subtract = Convert.ToDateTime(objHome["EmployeeLastSyncDate"] == "" ? null : objHome["EmployeeLastSyncDate"]) - otherName.TimeModified.GetValue();
                                 string shouldSync = (subtract.TotalSeconds >= 0).ToString();
 
                                 if (shouldSync == "False")
@@ -117,7 +117,7 @@ namespace JalveDor
                             IOtherNameRet otherName = otherNames.GetAt(c);
 
                             //Check by timestamps
-                            TimeSpan subtract = Convert.ToDateTime(objHome["EmployeeLastSyncDate"]) - otherName.TimeModified.GetValue();
+                            TimeSpan subtract = Convert.ToDateTime(objHome["EmployeeLastSyncDate"] == "" ? null : objHome["EmployeeLastSyncDate"]) - otherName.TimeModified.GetValue();
                             string shouldSync = (subtract.TotalSeconds >= 0).ToString();
 
                             if (shouldSync == "False")

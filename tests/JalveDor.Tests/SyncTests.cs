@@ -29,10 +29,12 @@ namespace JalveDor.Tests
             }
         }
 
-        [Fact]
-        public void EmployeesJobSendsEmployeesAndOtherNames()
+        [Theory]
+        [InlineData(null)]
+        [InlineData("")]
+        public void EmployeesJobSendsEmployeesAndOtherNames(string lastSync)
         {
-            using (var h = new Harness())
+            using (var h = new Harness(user: u => u["Home"]["EmployeeLastSyncDate"] = lastSync))
             {
                 h.Run("e");
                 Assert.Equal(new[] { "Anna Smith", "Bob Jones", "Owner Draw" }, Names(h, "Employees"));

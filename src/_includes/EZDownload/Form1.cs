@@ -34,7 +34,7 @@ namespace JalveDor
                 requestSet.Attributes.OnError = ENRqOnError.roeContinue;
                 IEmployeeQuery EmployeeQueryRq = requestSet.AppendEmployeeQueryRq();
 
-                dynamic lastSyncDate = objHome["EmployeeLastSyncDate"];
+                dynamic lastSyncDate = objHome["EmployeeLastSyncDate"] == "" ? null : objHome["EmployeeLastSyncDate"];
                 if (lastSyncDate == null || empty)
                 {
                     EmployeeQueryRq.ORListQuery.ListFilter.ActiveStatus.SetValue(ENActiveStatus.asActiveOnly);
