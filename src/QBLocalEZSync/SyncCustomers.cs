@@ -28,18 +28,20 @@ namespace JalveDor
                 ICustomerQuery CustomerQueryRq = requestSet.AppendCustomerQueryRq();
 
                 dynamic lastSyncDate = objHome["CustomerLastSyncDate"];
+                DateTime syncStart = DateTime.Now;
+                bool failed = false;
 
                 if (lastSyncDate == null || empty)
                 {
                     CustomerQueryRq.ORCustomerListQuery.CustomerListFilter.ActiveStatus.SetValue(ENActiveStatus.asActiveOnly);
                     CustomerQueryRq.ORCustomerListQuery.CustomerListFilter.FromModifiedDate.SetValue(new DateTime(1990, 1, 1), true);//"1990-01-01"
-                    CustomerQueryRq.ORCustomerListQuery.CustomerListFilter.ToModifiedDate.SetValue(System.DateTime.Now, true);
+                    CustomerQueryRq.ORCustomerListQuery.CustomerListFilter.ToModifiedDate.SetValue(syncStart, true);
                 }
                 else
                 {
                     CustomerQueryRq.ORCustomerListQuery.CustomerListFilter.ActiveStatus.SetValue(ENActiveStatus.asAll);
                     CustomerQueryRq.ORCustomerListQuery.CustomerListFilter.FromModifiedDate.SetValue(Convert.ToDateTime(lastSyncDate), true);
-                    CustomerQueryRq.ORCustomerListQuery.CustomerListFilter.ToModifiedDate.SetValue(System.DateTime.Now, true);
+                    CustomerQueryRq.ORCustomerListQuery.CustomerListFilter.ToModifiedDate.SetValue(syncStart, true);
                 }
                 if (log) updateData(JalveDor.Data.APIUrl.logErrorFile, "Customer:Added filters for user:" + userId);
                 IMsgSetResponse responseSet = sessionManager.DoRequests(requestSet);
@@ -140,6 +142,7 @@ namespace JalveDor
                                 else
                                 {
                                     lblSuccess.Text = "Error in syncing " + customerRet.Name.GetValue();
+                                    failed = true;
                                 }
                                 lblSuccess.Update();
                                 pbSyncProgressBar.PerformStep();
@@ -161,8 +164,9 @@ namespace JalveDor
                         SendErrorToEZ("projects", response.StatusMessage);
                     }
                 }
-                // Update the entity last synced date after a successful sync
-                updateData(JalveDor.Data.APIUrl.updateLastSyncDate, "customer*" + userId + "*" + DateTime.Now.Year + "-" + DateTime.Now.Month + "-" + DateTime.Now.Day + "*" + DateTime.Now.Hour + "/" + DateTime.Now.Minute);
+                // Update the entity last synced date after a successful sync, to the time the sync asked up to
+                if (!failed)
+                    updateData(JalveDor.Data.APIUrl.updateLastSyncDate, "customer*" + userId + "*" + syncStart.Year + "-" + syncStart.Month + "-" + syncStart.Day + "*" + syncStart.Hour + "/" + syncStart.Minute);
 
                 lblSuccess.Text = "";
                 lblSyncNumber.Text = "";

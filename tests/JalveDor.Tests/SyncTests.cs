@@ -131,6 +131,25 @@ namespace JalveDor.Tests
         }
 
         [Fact]
+        public void CustomerThatCannotBeSentKeepsTheLastSyncDateForTheNextRun()
+        {
+            string since = DateTime.Now.AddHours(-1).ToString("yyyy-MM-dd HH:mm");
+            using (var h = new Harness(
+                company: qb => ((JArray)qb["Customer"]).Add(new JObject { ["ListID"] = "80000009-1700000000", ["EditSequence"] = "1", ["Name"] = "Phase 2", ["FullName"] = "Acme Corp:Website Redesign:Phase 2",
+                    ["IsActive"] = true, ["TimeModified"] = DateTime.Now.AddMinutes(-5), ["Sublevel"] = 2, ["ParentRef"] = new JObject { ["ListID"] = "80000003-1700000000", ["FullName"] = "Acme Corp:Website Redesign" } }),
+                user: u =>
+                {
+                    u["Home"]["CustomerLastSyncDate"] = since;
+                    ((JArray)u["Projects"]).Add(new JObject { ["ProjectID"] = 9, ["FullName"] = "Gamma Inc", ["QBListID"] = "80000005-1700000000" });
+                }))
+            {
+                h.Run("p");
+                Assert.Equal(new[] { "Gamma Inc" }, Names(h, "Projects"));
+                Assert.Equal(since, (string)h.User["Home"]["CustomerLastSyncDate"]);
+            }
+        }
+
+        [Fact]
         public void PagingSendsEveryRecordOnceWhenPagesAreFull()
         {
             using (var h = new Harness(company: qb =>

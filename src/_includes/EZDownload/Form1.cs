@@ -35,17 +35,19 @@ namespace JalveDor
                 IEmployeeQuery EmployeeQueryRq = requestSet.AppendEmployeeQueryRq();
 
                 dynamic lastSyncDate = objHome["EmployeeLastSyncDate"] == "" ? null : objHome["EmployeeLastSyncDate"];
+                DateTime syncStart = DateTime.Now;
+                bool failed = false;
                 if (lastSyncDate == null || empty)
                 {
                     EmployeeQueryRq.ORListQuery.ListFilter.ActiveStatus.SetValue(ENActiveStatus.asActiveOnly);
                     EmployeeQueryRq.ORListQuery.ListFilter.FromModifiedDate.SetValue(new DateTime(1990, 1, 1), true);
-                    EmployeeQueryRq.ORListQuery.ListFilter.ToModifiedDate.SetValue(DateTime.Now, true);
+                    EmployeeQueryRq.ORListQuery.ListFilter.ToModifiedDate.SetValue(syncStart, true);
                 }
                 else
                 {
                     EmployeeQueryRq.ORListQuery.ListFilter.ActiveStatus.SetValue(ENActiveStatus.asAll);
                     EmployeeQueryRq.ORListQuery.ListFilter.FromModifiedDate.SetValue(Convert.ToDateTime(lastSyncDate), true);
-                    EmployeeQueryRq.ORListQuery.ListFilter.ToModifiedDate.SetValue(Convert.ToDateTime(DateTime.Now), true);
+                    EmployeeQueryRq.ORListQuery.ListFilter.ToModifiedDate.SetValue(syncStart, true);
                 }
 
                 if (log)
@@ -150,6 +152,7 @@ namespace JalveDor
                                 else
                                 {
                                     lblSuccess.Text = "Error in syncing " + EmployeeRet.Name.GetValue();
+                                    failed = true;
                                 }
                                 lblSuccess.Update();
                                 pbSyncProgressBar.PerformStep();
@@ -169,7 +172,8 @@ namespace JalveDor
                         SendErrorToEZ("employees", response.StatusMessage);
                     }
                 }
-                updateData(APIUrl.updateLastSyncDate, "employee*" + userId + "*" + DateTime.Now.Year + "-" + DateTime.Now.Month + "-" + DateTime.Now.Day + "*" + DateTime.Now.Hour + "/" + DateTime.Now.Minute);
+                if (!failed)
+                    updateData(APIUrl.updateLastSyncDate, "employee*" + userId + "*" + syncStart.Year + "-" + syncStart.Month + "-" + syncStart.Day + "*" + syncStart.Hour + "/" + syncStart.Minute);
                 lblSuccess.Text = "";
                 lblSyncNumber.Text = "";
                 lblSyncing.Text = "";
