@@ -113,20 +113,35 @@ namespace JalveDor.Tests
             }
         }
 
-        [Fact]
-        public void ChildWhoseParentIsNotOnTheServiceSendsTheParentFirst()
+        [Theory]
+        [InlineData("Customer", "p", "Projects", "CustomerLastSyncDate", "Acme Corp", "Ace Acme Corp")]
+        [InlineData("Class", "c", "Classes", "ClassesLastSyncDate", "Field", "Airfield")]
+        [InlineData("Account", "a", "Accounts", "GLAccountsLastSyncDate", "Travel", "Air Travel")]
+        [InlineData("ItemService", "t", "Tasks", "TaskLastSyncDate", "Consulting", "Brand Consulting")]
+        [InlineData("ItemNonInventory", "t", "Tasks", "TaskLastSyncDate", "Supplies", "Craft Supplies")]
+        public void ChildWhoseParentIsNotOnTheServiceSendsTheParentFirst(string qbList, string entity, string list, string lastSync, string parent, string otherName)
         {
+            string parentId = null;
             using (var h = new Harness(
-                company: qb => qb["Customer"].First(c => (string)c["Name"] == "Website Redesign")["TimeModified"] = DateTime.Now.AddMinutes(-5),
+                company: qb =>
+                {
+                    var rows = (JArray)qb[qbList];
+                    var p = (JObject)rows.First(r => (string)r["FullName"] == parent);
+                    parentId = (string)p["ListID"];
+                    rows.Add(new JObject(p) { ["ListID"] = "OTHER-1", ["Name"] = otherName, ["FullName"] = otherName });
+                    rows.Add(new JObject(p) { ["ListID"] = "CHILD-1", ["Name"] = "New", ["FullName"] = parent + ":New", ["Sublevel"] = 1, ["TimeModified"] = DateTime.Now.AddMinutes(-5),
+                        ["ParentRef"] = new JObject { ["ListID"] = parentId, ["FullName"] = parent } });
+                },
                 user: u =>
                 {
-                    u["Home"]["CustomerLastSyncDate"] = DateTime.Now.AddHours(-1).ToString("yyyy-MM-dd HH:mm");
+                    u["Home"][lastSync] = DateTime.Now.AddHours(-1).ToString("yyyy-MM-dd HH:mm");
                     ((JArray)u["Projects"]).Add(new JObject { ["ProjectID"] = 9, ["FullName"] = "Gamma Inc", ["QBListID"] = "80000005-1700000000" });
                 }))
             {
-                h.Run("p");
-                Assert.Equal(new[] { "Acme Corp", "Acme Corp:Website Redesign", "Gamma Inc" }, Names(h, "Projects"));
-                AssertParent(h, "Projects", "Acme Corp:Website Redesign", "Acme Corp");
+                h.Run(entity);
+                Assert.Equal(parentId, (string)h.User[list].Single(r => (string)r["QBListID"] == "CHILD-1")["ParentRefId"]);
+                Assert.Single(h.User[list], r => (string)r["QBListID"] == parentId);
+                Assert.DoesNotContain(h.User[list], r => (string)r["QBListID"] == "OTHER-1");
             }
         }
 
