@@ -133,14 +133,14 @@ namespace JalveDor
                 {
                     if(log)
                     updateData(APIUrl.logErrorFile, "Account:ACcountfullName for user:" + userId + ":" + mGLRet.FullName.GetValue().Replace("\\", "\\\\"));
-                    jsonStr += "\"AccountFullName\":\"" + WebUtility.HtmlEncode(mGLRet.FullName.GetValue().Replace("\\", "\\\\")) + "\",";
+                    jsonStr += "\"AccountFullName\":\"" + JsonText(WebUtility.HtmlEncode(mGLRet.FullName.GetValue())) + "\",";
                 }
                
                 if (mGLRet.Name != null)
                 {
                     if (log)
                     updateData(APIUrl.logErrorFile, "Account:AccountName for user:" + userId + ":" + mGLRet.Name.GetValue().Replace("\\", "\\\\"));
-                    jsonStr += "\"AccountName\":\"" + WebUtility.HtmlEncode(mGLRet.Name.GetValue().Replace("\\", "\\\\")) + "\",";
+                    jsonStr += "\"AccountName\":\"" + JsonText(WebUtility.HtmlEncode(mGLRet.Name.GetValue())) + "\",";
                 }
                 if (mGLRet.AccountType != null)
                 {
@@ -156,7 +156,7 @@ namespace JalveDor
                 }
                 if (mGLRet.Desc != null)
                 {
-                    jsonStr = jsonStr + "\"Description\":\"" + WebUtility.HtmlEncode(mGLRet.Desc.GetValue().Replace("\\", "\\\\")) + "\",";
+                    jsonStr = jsonStr + "\"Description\":\"" + JsonText(WebUtility.HtmlEncode(mGLRet.Desc.GetValue())) + "\",";
                 }
                 if (mGLRet.AccountNumber != null)
                 {
@@ -202,7 +202,7 @@ namespace JalveDor
                     /*SalesOrPurchase*/
                     if (mItemRet.ORSalesPurchase.SalesOrPurchase.Desc != null)
                     {
-                        jsonStr += "\"Description\":\"" + WebUtility.HtmlEncode(mItemRet.ORSalesPurchase.SalesOrPurchase.Desc.GetValue().Replace("\\", "\\\\")) + "\",";
+                        jsonStr += "\"Description\":\"" + JsonText(WebUtility.HtmlEncode(mItemRet.ORSalesPurchase.SalesOrPurchase.Desc.GetValue())) + "\",";
                     }
                     if (mItemRet.ORSalesPurchase.SalesOrPurchase.ORPrice != null)
                     {
@@ -221,7 +221,7 @@ namespace JalveDor
                         if (mItemRet.ORSalesPurchase.SalesOrPurchase.AccountRef.FullName != null)
                         {
                             //account details
-                            jsonStr += "\"AccountName\":\"" + WebUtility.HtmlEncode(mItemRet.ORSalesPurchase.SalesOrPurchase.AccountRef.FullName.GetValue().Replace("\\", "\\\\")) + "\",";
+                            jsonStr += "\"AccountName\":\"" + JsonText(WebUtility.HtmlEncode(mItemRet.ORSalesPurchase.SalesOrPurchase.AccountRef.FullName.GetValue())) + "\",";
 
                         }
                     }
@@ -232,7 +232,7 @@ namespace JalveDor
                 {
                     if (mItemRet.ORSalesPurchase.SalesAndPurchase.SalesDesc != null)
                     {
-                        jsonStr += "\"Description\":\"" + WebUtility.HtmlEncode(mItemRet.ORSalesPurchase.SalesAndPurchase.SalesDesc.GetValue().Replace("\\", "\\\\")) + "\",";
+                        jsonStr += "\"Description\":\"" + JsonText(WebUtility.HtmlEncode(mItemRet.ORSalesPurchase.SalesAndPurchase.SalesDesc.GetValue())) + "\",";
                     }
                     if (mItemRet.ORSalesPurchase.SalesAndPurchase.SalesPrice != null)
                     {
@@ -243,7 +243,7 @@ namespace JalveDor
                         if (mItemRet.ORSalesPurchase.SalesAndPurchase.IncomeAccountRef.FullName != null)
                         {
                             //account details
-                            jsonStr += "\"AccountName\":\"" + WebUtility.HtmlEncode(mItemRet.ORSalesPurchase.SalesAndPurchase.IncomeAccountRef.FullName.GetValue().Replace("\\", "\\\\")) + "\",";
+                            jsonStr += "\"AccountName\":\"" + JsonText(WebUtility.HtmlEncode(mItemRet.ORSalesPurchase.SalesAndPurchase.IncomeAccountRef.FullName.GetValue())) + "\",";
                         }
                     }
 
@@ -265,13 +265,13 @@ namespace JalveDor
                 {
                     if (log)
                     updateData(APIUrl.logErrorFile, "ServiceItem:TaskName for user:" + userId + ":" + mItemRet.Name.GetValue());
-                    jsonStr += "\"TaskName\":\"" + WebUtility.HtmlEncode(mItemRet.Name.GetValue().Replace("\\", "\\\\")) + "\",";
+                    jsonStr += "\"TaskName\":\"" + JsonText(WebUtility.HtmlEncode(mItemRet.Name.GetValue())) + "\",";
                 }
                 if (mItemRet.FullName != null)
                 {
                     if (log)
                     updateData(APIUrl.logErrorFile, "ServiceItem:Full NAme for user:" + userId + ":" + mItemRet.FullName.GetValue());
-                    jsonStr += "\"FullName\":\"" + WebUtility.HtmlEncode(mItemRet.FullName.GetValue().Replace("\\", "\\\\")) + "\",";
+                    jsonStr += "\"FullName\":\"" + JsonText(WebUtility.HtmlEncode(mItemRet.FullName.GetValue())) + "\",";
                 }
                 if (mItemRet.ParentRef != null)
                 {
@@ -310,7 +310,7 @@ namespace JalveDor
                     /*SalesOrPurchase*/
                     if (mItemRet.ORSalesPurchase.SalesOrPurchase.Desc != null)
                     {
-                        jsonStr += "\"Description\":\"" + WebUtility.HtmlEncode(mItemRet.ORSalesPurchase.SalesOrPurchase.Desc.GetValue().Replace("\\", "\\\\")) + "\",";
+                        jsonStr += "\"Description\":\"" + JsonText(WebUtility.HtmlEncode(mItemRet.ORSalesPurchase.SalesOrPurchase.Desc.GetValue())) + "\",";
                     }
                     if (mItemRet.ORSalesPurchase.SalesOrPurchase.ORPrice != null)
                     {
@@ -329,7 +329,7 @@ namespace JalveDor
                         if (mItemRet.ORSalesPurchase.SalesOrPurchase.AccountRef.FullName != null)
                         {
                             //account details
-                            jsonStr += "\"AccountName\":\"" + WebUtility.HtmlEncode(mItemRet.ORSalesPurchase.SalesOrPurchase.AccountRef.FullName.GetValue().Replace("\\", "\\\\")) + "\",";
+                            jsonStr += "\"AccountName\":\"" + JsonText(WebUtility.HtmlEncode(mItemRet.ORSalesPurchase.SalesOrPurchase.AccountRef.FullName.GetValue())) + "\",";
 
                         }
                     }
@@ -340,7 +340,7 @@ namespace JalveDor
                 {
                     if (mItemRet.ORSalesPurchase.SalesAndPurchase.SalesDesc != null)
                     {
-                        jsonStr += "\"Description\":\"" + WebUtility.HtmlEncode(mItemRet.ORSalesPurchase.SalesAndPurchase.SalesDesc.GetValue().Replace("\\", "\\\\")) + "\",";
+                        jsonStr += "\"Description\":\"" + JsonText(WebUtility.HtmlEncode(mItemRet.ORSalesPurchase.SalesAndPurchase.SalesDesc.GetValue())) + "\",";
                     }
                     if (mItemRet.ORSalesPurchase.SalesAndPurchase.SalesPrice != null)
                     {
@@ -351,7 +351,7 @@ namespace JalveDor
                         if (mItemRet.ORSalesPurchase.SalesAndPurchase.IncomeAccountRef.FullName != null)
                         {
                             //account details
-                            jsonStr += "\"AccountName\":\"" + WebUtility.HtmlEncode(mItemRet.ORSalesPurchase.SalesAndPurchase.IncomeAccountRef.FullName.GetValue().Replace("\\", "\\\\")) + "\",";
+                            jsonStr += "\"AccountName\":\"" + JsonText(WebUtility.HtmlEncode(mItemRet.ORSalesPurchase.SalesAndPurchase.IncomeAccountRef.FullName.GetValue())) + "\",";
                         }
                     }
 
@@ -373,13 +373,13 @@ namespace JalveDor
                 {
                     if(log)
                     updateData(APIUrl.logErrorFile, "NonInventory:Task Name for user:" + userId + ":" + mItemRet.Name.GetValue().Replace("\\", "\\\\"));
-                    jsonStr += "\"TaskName\":\"" + WebUtility.HtmlEncode(mItemRet.Name.GetValue().Replace("\\", "\\\\")) + "\",";
+                    jsonStr += "\"TaskName\":\"" + JsonText(WebUtility.HtmlEncode(mItemRet.Name.GetValue())) + "\",";
                 }
                 if (mItemRet.FullName != null)
                 {
                     if (log)
                     updateData(APIUrl.logErrorFile, "NonInventory:Full Name for user:" + userId + ":" + mItemRet.FullName.GetValue().Replace("\\", "\\\\"));
-                    jsonStr += "\"FullName\":\"" + WebUtility.HtmlEncode(mItemRet.FullName.GetValue().Replace("\\", "\\\\")) + "\",";
+                    jsonStr += "\"FullName\":\"" + JsonText(WebUtility.HtmlEncode(mItemRet.FullName.GetValue())) + "\",";
                 }
                 if (mItemRet.ParentRef != null)
                 {
@@ -419,7 +419,7 @@ namespace JalveDor
                     /*SalesOrPurchase*/
                     if (mItemRet.ORSalesPurchase.SalesOrPurchase.Desc != null)
                     {
-                        jsonStr += "\"Description\":\"" + WebUtility.HtmlEncode(mItemRet.ORSalesPurchase.SalesOrPurchase.Desc.GetValue().Replace("\\", "\\\\")) + "\",";
+                        jsonStr += "\"Description\":\"" + JsonText(WebUtility.HtmlEncode(mItemRet.ORSalesPurchase.SalesOrPurchase.Desc.GetValue())) + "\",";
                     }
                     if (mItemRet.ORSalesPurchase.SalesOrPurchase.ORPrice != null)
                     {
@@ -438,7 +438,7 @@ namespace JalveDor
                         if (mItemRet.ORSalesPurchase.SalesOrPurchase.AccountRef.FullName != null)
                         {
                             //account details
-                            jsonStr += "\"AccountName\":\"" + WebUtility.HtmlEncode(mItemRet.ORSalesPurchase.SalesOrPurchase.AccountRef.FullName.GetValue().Replace("\\", "\\\\")) + "\",";
+                            jsonStr += "\"AccountName\":\"" + JsonText(WebUtility.HtmlEncode(mItemRet.ORSalesPurchase.SalesOrPurchase.AccountRef.FullName.GetValue())) + "\",";
 
                         }
                     }
@@ -449,7 +449,7 @@ namespace JalveDor
                 {
                     if (mItemRet.ORSalesPurchase.SalesAndPurchase.SalesDesc != null)
                     {
-                        jsonStr += "\"Description\":\"" + WebUtility.HtmlEncode(mItemRet.ORSalesPurchase.SalesAndPurchase.SalesDesc.GetValue().Replace("\\", "\\\\")) + "\",";
+                        jsonStr += "\"Description\":\"" + JsonText(WebUtility.HtmlEncode(mItemRet.ORSalesPurchase.SalesAndPurchase.SalesDesc.GetValue())) + "\",";
                     }
                     if (mItemRet.ORSalesPurchase.SalesAndPurchase.SalesPrice != null)
                     {
@@ -460,7 +460,7 @@ namespace JalveDor
                         if (mItemRet.ORSalesPurchase.SalesAndPurchase.IncomeAccountRef.FullName != null)
                         {
                             //account details
-                            jsonStr += "\"AccountName\":\"" + WebUtility.HtmlEncode(mItemRet.ORSalesPurchase.SalesAndPurchase.IncomeAccountRef.FullName.GetValue().Replace("\\", "\\\\")) + "\",";
+                            jsonStr += "\"AccountName\":\"" + JsonText(WebUtility.HtmlEncode(mItemRet.ORSalesPurchase.SalesAndPurchase.IncomeAccountRef.FullName.GetValue())) + "\",";
                         }
                     }
 
@@ -482,13 +482,13 @@ namespace JalveDor
                 {
                     if(log)
                     updateData(APIUrl.logErrorFile, "OtherCharge:Task Name for user:" + userId + ":" + mItemRet.Name.GetValue().Replace("\\", "\\\\"));
-                    jsonStr += "\"TaskName\":\"" + WebUtility.HtmlEncode(mItemRet.Name.GetValue().Replace("\\", "\\\\")) + "\",";
+                    jsonStr += "\"TaskName\":\"" + JsonText(WebUtility.HtmlEncode(mItemRet.Name.GetValue())) + "\",";
                 }
                 if (mItemRet.FullName != null)
                 {
                     if (log)
                     updateData(APIUrl.logErrorFile,"OtherCharge:Full Name for user:"+userId+":"+ mItemRet.FullName.GetValue().Replace("\\", "\\\\"));
-                    jsonStr += "\"FullName\":\"" + WebUtility.HtmlEncode(mItemRet.FullName.GetValue().Replace("\\", "\\\\")) + "\",";
+                    jsonStr += "\"FullName\":\"" + JsonText(WebUtility.HtmlEncode(mItemRet.FullName.GetValue())) + "\",";
                 }
                 if (mItemRet.ParentRef != null)
                 {
@@ -530,7 +530,7 @@ namespace JalveDor
                     if (mItemRet.ExpenseAccountRef.FullName != null)
                     {
                         //account details
-                        jsonStr += "\"AccountName\":\"" + WebUtility.HtmlEncode(mItemRet.ExpenseAccountRef.FullName.GetValue().Replace("\\", "\\\\")) + "\",";
+                        jsonStr += "\"AccountName\":\"" + JsonText(WebUtility.HtmlEncode(mItemRet.ExpenseAccountRef.FullName.GetValue())) + "\",";
                     }
                 }
                 if (mItemRet.EditSequence != null)
@@ -541,7 +541,7 @@ namespace JalveDor
                 {
                     if (log)
                     updateData(APIUrl.logErrorFile, "PayrollWage:TaskName for user:" + userId + ":" + mItemRet.Name.GetValue().Replace("\\", "\\\\"));
-                    jsonStr += "\"TaskName\":\"" + WebUtility.HtmlEncode(mItemRet.Name.GetValue().Replace("\\", "\\\\")) + "\",";
+                    jsonStr += "\"TaskName\":\"" + JsonText(WebUtility.HtmlEncode(mItemRet.Name.GetValue())) + "\",";
                 }
                 jsonStr += "\"TaskType\":\"" + taskType + "\",";
                 jsonStr += "\"userId\":\"" + userId + "\",";

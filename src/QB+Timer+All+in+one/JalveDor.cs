@@ -27,7 +27,7 @@ namespace JalveDor
                 {
                     if (log)
                         updateData(JalveDor.Data.APIUrl.logErrorFile, "Customer:ProjectName for user:" + userId + ":" + mProjRet.Name.GetValue());
-                    _ActiveOnQB = _ActiveOnQB + "\"ProjectName\":\"" + WebUtility.HtmlEncode(mProjRet.Name.GetValue().Replace(@"\", @"\\")) + "\",";
+                    _ActiveOnQB = _ActiveOnQB + "\"ProjectName\":\"" + JsonText(WebUtility.HtmlEncode(mProjRet.Name.GetValue())) + "\",";
 
                 }
                 if (mProjRet.IsActive != null)
@@ -37,7 +37,7 @@ namespace JalveDor
 
                 if (mProjRet.Salutation != null)
                 {
-                    _ActiveOnQB = _ActiveOnQB + "\"Salutation\":\"" + WebUtility.HtmlEncode(mProjRet.Salutation.GetValue().Replace(@"\", @"\\")) + "\",";
+                    _ActiveOnQB = _ActiveOnQB + "\"Salutation\":\"" + JsonText(WebUtility.HtmlEncode(mProjRet.Salutation.GetValue())) + "\",";
                 }
 
                 if (mProjRet.FirstName != null)
@@ -46,7 +46,7 @@ namespace JalveDor
                         updateData(JalveDor.Data.APIUrl.logErrorFile, "Customer:FirstName for user:" + userId + ":" + mProjRet.FirstName.GetValue());
 
 
-                    _ActiveOnQB = _ActiveOnQB + "\"FirstName\":\"" + WebUtility.HtmlEncode(mProjRet.FirstName.GetValue().Replace(@"\", @"\\")) + "\",";
+                    _ActiveOnQB = _ActiveOnQB + "\"FirstName\":\"" + JsonText(WebUtility.HtmlEncode(mProjRet.FirstName.GetValue())) + "\",";
 
                 }
                 if (mProjRet.LastName != null)
@@ -55,7 +55,7 @@ namespace JalveDor
                         updateData(JalveDor.Data.APIUrl.logErrorFile, "Customer:LastName for user:" + userId + ":" + mProjRet.LastName.GetValue() );
 
 
-                    _ActiveOnQB = _ActiveOnQB + "\"LastName\":\"" + WebUtility.HtmlEncode(mProjRet.LastName.GetValue().Replace(@"\", @"\\")) + "\",";
+                    _ActiveOnQB = _ActiveOnQB + "\"LastName\":\"" + JsonText(WebUtility.HtmlEncode(mProjRet.LastName.GetValue())) + "\",";
 
                 }
                 if (mProjRet.Sublevel != null)
@@ -67,7 +67,7 @@ namespace JalveDor
                     if (log)
                         updateData(JalveDor.Data.APIUrl.logErrorFile, "Customer:CompanyName for user:" + userId + ":" + mProjRet.CompanyName.GetValue());
 
-                    _ActiveOnQB = _ActiveOnQB + "\"CompanyName\":\"" + WebUtility.HtmlEncode(mProjRet.CompanyName.GetValue().Replace(@"\", @"\\")) + "\",";
+                    _ActiveOnQB = _ActiveOnQB + "\"CompanyName\":\"" + JsonText(WebUtility.HtmlEncode(mProjRet.CompanyName.GetValue())) + "\",";
                 }
                 if (mProjRet.ListID != null)
                 {
@@ -83,7 +83,7 @@ namespace JalveDor
                 }
                 if (mProjRet.FullName != null)
                 {
-                    _ActiveOnQB = _ActiveOnQB + "\"FullName\":\"" + WebUtility.HtmlEncode(mProjRet.FullName.GetValue().Replace(@"\", @"\\")) + "\",";
+                    _ActiveOnQB = _ActiveOnQB + "\"FullName\":\"" + JsonText(WebUtility.HtmlEncode(mProjRet.FullName.GetValue())) + "\",";
                 }
                 if (mProjRet.JobStartDate != null)
                 {
@@ -91,11 +91,11 @@ namespace JalveDor
                 }
                 if (mProjRet.JobDesc != null)
                 {
-                    _ActiveOnQB = _ActiveOnQB + "\"Description\":\"" + WebUtility.HtmlEncode(mProjRet.JobDesc.GetValue()) + "\",";
+                    _ActiveOnQB = _ActiveOnQB + "\"Description\":\"" + JsonText(WebUtility.HtmlEncode(mProjRet.JobDesc.GetValue())) + "\",";
                 }
                 if (mProjRet.MiddleName != null)
                 {
-                    _ActiveOnQB = _ActiveOnQB + "\"MI\":\"" + WebUtility.HtmlEncode(mProjRet.MiddleName.GetValue().Replace(@"\", @"\\")) + "\",";
+                    _ActiveOnQB = _ActiveOnQB + "\"MI\":\"" + JsonText(WebUtility.HtmlEncode(mProjRet.MiddleName.GetValue())) + "\",";
                 }
                 if (mProjRet.ParentRef != null)
                 {
@@ -107,40 +107,40 @@ namespace JalveDor
                 if (mProjRet.BillAddress != null)
                 {
                     if (mProjRet.BillAddress.Addr1 != null)
-                        _ActiveOnQB = _ActiveOnQB + "\"BillAddress1\":\"" + WebUtility.HtmlEncode(mProjRet.BillAddress.Addr1.GetValue().Replace(@"\", @"\\")) + "\",";
+                        _ActiveOnQB = _ActiveOnQB + "\"BillAddress1\":\"" + JsonText(WebUtility.HtmlEncode(mProjRet.BillAddress.Addr1.GetValue())) + "\",";
                     if (mProjRet.BillAddress.Addr2 != null)
-                        _ActiveOnQB = _ActiveOnQB + "\"BillAddress2\":\"" + WebUtility.HtmlEncode(mProjRet.BillAddress.Addr2.GetValue().Replace(@"\", @"\\")) + "\",";
+                        _ActiveOnQB = _ActiveOnQB + "\"BillAddress2\":\"" + JsonText(WebUtility.HtmlEncode(mProjRet.BillAddress.Addr2.GetValue())) + "\",";
                     if (mProjRet.BillAddress.Addr3 != null)
-                        _ActiveOnQB = _ActiveOnQB + "\"BillAddress3\":\"" + WebUtility.HtmlEncode(mProjRet.BillAddress.Addr3.GetValue().Replace(@"\", @"\\")) + "\",";
+                        _ActiveOnQB = _ActiveOnQB + "\"BillAddress3\":\"" + JsonText(WebUtility.HtmlEncode(mProjRet.BillAddress.Addr3.GetValue())) + "\",";
                     if (mProjRet.BillAddress.Addr4 != null)
-                        _ActiveOnQB = _ActiveOnQB + "\"BillAddress4\":\"" + WebUtility.HtmlEncode(mProjRet.BillAddress.Addr4.GetValue().Replace(@"\", @"\\")) + "\",";
+                        _ActiveOnQB = _ActiveOnQB + "\"BillAddress4\":\"" + JsonText(WebUtility.HtmlEncode(mProjRet.BillAddress.Addr4.GetValue())) + "\",";
                     if (mProjRet.BillAddress.City != null)
-                        _ActiveOnQB = _ActiveOnQB + "\"BillCity\":\"" + WebUtility.HtmlEncode(mProjRet.BillAddress.City.GetValue().Replace(@"\", @"\\")) + "\",";
+                        _ActiveOnQB = _ActiveOnQB + "\"BillCity\":\"" + JsonText(WebUtility.HtmlEncode(mProjRet.BillAddress.City.GetValue())) + "\",";
                     if (mProjRet.BillAddress.State != null)
-                        _ActiveOnQB = _ActiveOnQB + "\"BillState\":\"" + WebUtility.HtmlEncode(mProjRet.BillAddress.State.GetValue().Replace(@"\", @"\\")) + "\",";
+                        _ActiveOnQB = _ActiveOnQB + "\"BillState\":\"" + JsonText(WebUtility.HtmlEncode(mProjRet.BillAddress.State.GetValue())) + "\",";
                     if (mProjRet.BillAddress.Country != null)
-                        _ActiveOnQB = _ActiveOnQB + "\"BillCountry\":\"" + WebUtility.HtmlEncode(mProjRet.BillAddress.Country.GetValue().Replace(@"\", @"\\")) + "\",";
+                        _ActiveOnQB = _ActiveOnQB + "\"BillCountry\":\"" + JsonText(WebUtility.HtmlEncode(mProjRet.BillAddress.Country.GetValue())) + "\",";
                     if (mProjRet.BillAddress.PostalCode != null)
-                        _ActiveOnQB = _ActiveOnQB + "\"BillZipCode\":\"" + WebUtility.HtmlEncode(mProjRet.BillAddress.PostalCode.GetValue().Replace(@"\", @"\\")) + "\",";
+                        _ActiveOnQB = _ActiveOnQB + "\"BillZipCode\":\"" + JsonText(WebUtility.HtmlEncode(mProjRet.BillAddress.PostalCode.GetValue())) + "\",";
                 }
                 if (mProjRet.ShipAddress != null)
                 {
                     if (mProjRet.ShipAddress.Addr1 != null)
-                        _ActiveOnQB = _ActiveOnQB + "\"ShipAddress1\":\"" + WebUtility.HtmlEncode(mProjRet.ShipAddress.Addr1.GetValue().Replace(@"\", @"\\")) + "\",";
+                        _ActiveOnQB = _ActiveOnQB + "\"ShipAddress1\":\"" + JsonText(WebUtility.HtmlEncode(mProjRet.ShipAddress.Addr1.GetValue())) + "\",";
                     if (mProjRet.ShipAddress.Addr2 != null)
-                        _ActiveOnQB = _ActiveOnQB + "\"ShipAddress2\":\"" + WebUtility.HtmlEncode(mProjRet.ShipAddress.Addr2.GetValue().Replace(@"\", @"\\")) + "\",";
+                        _ActiveOnQB = _ActiveOnQB + "\"ShipAddress2\":\"" + JsonText(WebUtility.HtmlEncode(mProjRet.ShipAddress.Addr2.GetValue())) + "\",";
                     if (mProjRet.ShipAddress.Addr3 != null)
-                        _ActiveOnQB = _ActiveOnQB + "\"ShipAddress3\":\"" + WebUtility.HtmlEncode(mProjRet.ShipAddress.Addr3.GetValue().Replace(@"\", @"\\")) + "\",";
+                        _ActiveOnQB = _ActiveOnQB + "\"ShipAddress3\":\"" + JsonText(WebUtility.HtmlEncode(mProjRet.ShipAddress.Addr3.GetValue())) + "\",";
                     if (mProjRet.ShipAddress.Addr4 != null)
-                        _ActiveOnQB = _ActiveOnQB + "\"ShipAddress4\":\"" + WebUtility.HtmlEncode(mProjRet.ShipAddress.Addr4.GetValue().Replace(@"\", @"\\")) + "\",";
+                        _ActiveOnQB = _ActiveOnQB + "\"ShipAddress4\":\"" + JsonText(WebUtility.HtmlEncode(mProjRet.ShipAddress.Addr4.GetValue())) + "\",";
                     if (mProjRet.ShipAddress.City != null)
-                        _ActiveOnQB = _ActiveOnQB + "\"ShipCity\":\"" + WebUtility.HtmlEncode(mProjRet.ShipAddress.City.GetValue().Replace(@"\", @"\\")) + "\",";
+                        _ActiveOnQB = _ActiveOnQB + "\"ShipCity\":\"" + JsonText(WebUtility.HtmlEncode(mProjRet.ShipAddress.City.GetValue())) + "\",";
                     if (mProjRet.ShipAddress.State != null)
-                        _ActiveOnQB = _ActiveOnQB + "\"ShipState\":\"" + WebUtility.HtmlEncode(mProjRet.ShipAddress.State.GetValue().Replace(@"\", @"\\")) + "\",";
+                        _ActiveOnQB = _ActiveOnQB + "\"ShipState\":\"" + JsonText(WebUtility.HtmlEncode(mProjRet.ShipAddress.State.GetValue())) + "\",";
                     if (mProjRet.ShipAddress.Country != null)
-                        _ActiveOnQB = _ActiveOnQB + "\"ShipCountry\":\"" + WebUtility.HtmlEncode(mProjRet.ShipAddress.Country.GetValue().Replace(@"\", @"\\")) + "\",";
+                        _ActiveOnQB = _ActiveOnQB + "\"ShipCountry\":\"" + JsonText(WebUtility.HtmlEncode(mProjRet.ShipAddress.Country.GetValue())) + "\",";
                     if (mProjRet.ShipAddress.PostalCode != null)
-                        _ActiveOnQB = _ActiveOnQB + "\"ShipZipCode\":\"" + WebUtility.HtmlEncode(mProjRet.ShipAddress.PostalCode.GetValue().Replace(@"\", @"\\")) + "\",";
+                        _ActiveOnQB = _ActiveOnQB + "\"ShipZipCode\":\"" + JsonText(WebUtility.HtmlEncode(mProjRet.ShipAddress.PostalCode.GetValue())) + "\",";
                 }
 
                 if (mProjRet.Phone != null)
@@ -157,7 +157,7 @@ namespace JalveDor
                 }
                 if (mProjRet.Email != null)
                 {
-                    _ActiveOnQB = _ActiveOnQB + "\"Email\":\"" + WebUtility.HtmlEncode(mProjRet.Email.GetValue().Replace(@"\", @"\\")) + "\",";
+                    _ActiveOnQB = _ActiveOnQB + "\"Email\":\"" + JsonText(WebUtility.HtmlEncode(mProjRet.Email.GetValue())) + "\",";
                 }
                 if (JalveDor.Data.Global.InvoiceUser)
                 {
@@ -204,14 +204,14 @@ namespace JalveDor
 
                 if (mEmpRet.Salutation != null)
                 {
-                    _ActiveOnQB = _ActiveOnQB + "\"Salutation\":\"" + WebUtility.HtmlEncode(mEmpRet.Salutation.GetValue().Replace(@"\", @"\\")) + "\",";
+                    _ActiveOnQB = _ActiveOnQB + "\"Salutation\":\"" + JsonText(WebUtility.HtmlEncode(mEmpRet.Salutation.GetValue())) + "\",";
                 }
                 if (mEmpRet.FirstName != null)
                 {
                     if (log)
                         updateData(JalveDor.Data.APIUrl.logErrorFile, "OtherName:First name for user:" + userId + ":" + mEmpRet.FirstName.GetValue());
 
-                    _ActiveOnQB = _ActiveOnQB + "\"FirstName\":\"" + WebUtility.HtmlEncode(mEmpRet.FirstName.GetValue().Replace(@"\", @"\\")) + "\",";
+                    _ActiveOnQB = _ActiveOnQB + "\"FirstName\":\"" + JsonText(WebUtility.HtmlEncode(mEmpRet.FirstName.GetValue())) + "\",";
 
                 }
                 
@@ -220,7 +220,7 @@ namespace JalveDor
                     if (log)
                         updateData(JalveDor.Data.APIUrl.logErrorFile, "OtherName:Middle name for user:" + userId + ":" + mEmpRet.MiddleName.GetValue());
 
-                    _ActiveOnQB = _ActiveOnQB + "\"MI\":\"" + WebUtility.HtmlEncode(mEmpRet.MiddleName.GetValue().Replace(@"\", @"\\")) + "\",";
+                    _ActiveOnQB = _ActiveOnQB + "\"MI\":\"" + JsonText(WebUtility.HtmlEncode(mEmpRet.MiddleName.GetValue())) + "\",";
                 }
                 if (mEmpRet.LastName != null)
                 {
@@ -228,7 +228,7 @@ namespace JalveDor
                         updateData(JalveDor.Data.APIUrl.logErrorFile, "OtherName:LastName for user:" + userId + ":" + mEmpRet.LastName.GetValue());
 
 
-                    _ActiveOnQB = _ActiveOnQB + "\"LastName\":\"" + WebUtility.HtmlEncode(mEmpRet.LastName.GetValue().Replace(@"\", @"\\")) + "\",";
+                    _ActiveOnQB = _ActiveOnQB + "\"LastName\":\"" + JsonText(WebUtility.HtmlEncode(mEmpRet.LastName.GetValue())) + "\",";
 
                 }
               
@@ -237,12 +237,12 @@ namespace JalveDor
                     if (log)
                         updateData(JalveDor.Data.APIUrl.logErrorFile, "OtherName:FullName for user:" + userId + ":" + mEmpRet.Name.GetValue());
 
-                    _ActiveOnQB = _ActiveOnQB + "\"FullName\":\"" + WebUtility.HtmlEncode(mEmpRet.Name.GetValue().Replace(@"\", @"\\")) + "\",";
+                    _ActiveOnQB = _ActiveOnQB + "\"FullName\":\"" + JsonText(WebUtility.HtmlEncode(mEmpRet.Name.GetValue())) + "\",";
                 }
                
                 if (mEmpRet.Email != null)
                 {
-                    _ActiveOnQB = _ActiveOnQB + "\"EmailAddress\":\"" + WebUtility.HtmlEncode(mEmpRet.Email.GetValue().Replace(@"\", @"\\")) + "\",";
+                    _ActiveOnQB = _ActiveOnQB + "\"EmailAddress\":\"" + JsonText(WebUtility.HtmlEncode(mEmpRet.Email.GetValue())) + "\",";
                 }
                
                 if (mEmpRet.ListID != null)
@@ -260,21 +260,21 @@ namespace JalveDor
                 if (mEmpRet.OtherNameAddress != null)
                 {
                     if (mEmpRet.OtherNameAddress.Addr1 != null)
-                        _ActiveOnQB = _ActiveOnQB + "\"HomeLine1\":\"" + WebUtility.HtmlEncode(mEmpRet.OtherNameAddress.Addr1.GetValue().Replace(@"\", @"\\")) + "\",";
+                        _ActiveOnQB = _ActiveOnQB + "\"HomeLine1\":\"" + JsonText(WebUtility.HtmlEncode(mEmpRet.OtherNameAddress.Addr1.GetValue())) + "\",";
                     if (mEmpRet.OtherNameAddress.Addr2 != null)
-                        _ActiveOnQB = _ActiveOnQB + "\"HomeLine2\":\"" + WebUtility.HtmlEncode(mEmpRet.OtherNameAddress.Addr2.GetValue().Replace(@"\", @"\\")) + "\",";
+                        _ActiveOnQB = _ActiveOnQB + "\"HomeLine2\":\"" + JsonText(WebUtility.HtmlEncode(mEmpRet.OtherNameAddress.Addr2.GetValue())) + "\",";
                     if (mEmpRet.OtherNameAddress.Addr3 != null)
-                        _ActiveOnQB = _ActiveOnQB + "\"HomeLine3\":\"" + WebUtility.HtmlEncode(mEmpRet.OtherNameAddress.Addr3.GetValue().Replace(@"\", @"\\")) + "\",";
+                        _ActiveOnQB = _ActiveOnQB + "\"HomeLine3\":\"" + JsonText(WebUtility.HtmlEncode(mEmpRet.OtherNameAddress.Addr3.GetValue())) + "\",";
                     if (mEmpRet.OtherNameAddress.Addr4 != null)
-                        _ActiveOnQB = _ActiveOnQB + "\"HomeLine4\":\"" + WebUtility.HtmlEncode(mEmpRet.OtherNameAddress.Addr4.GetValue().Replace(@"\", @"\\")) + "\",";
+                        _ActiveOnQB = _ActiveOnQB + "\"HomeLine4\":\"" + JsonText(WebUtility.HtmlEncode(mEmpRet.OtherNameAddress.Addr4.GetValue())) + "\",";
                     if (mEmpRet.OtherNameAddress.City != null)
-                        _ActiveOnQB = _ActiveOnQB + "\"HomeCity\":\"" + WebUtility.HtmlEncode(mEmpRet.OtherNameAddress.City.GetValue().Replace(@"\", @"\\")) + "\",";
+                        _ActiveOnQB = _ActiveOnQB + "\"HomeCity\":\"" + JsonText(WebUtility.HtmlEncode(mEmpRet.OtherNameAddress.City.GetValue())) + "\",";
                     if (mEmpRet.OtherNameAddress.State != null)
-                        _ActiveOnQB = _ActiveOnQB + "\"HomeState\":\"" + WebUtility.HtmlEncode(mEmpRet.OtherNameAddress.State.GetValue().Replace(@"\", @"\\")) + "\",";
+                        _ActiveOnQB = _ActiveOnQB + "\"HomeState\":\"" + JsonText(WebUtility.HtmlEncode(mEmpRet.OtherNameAddress.State.GetValue())) + "\",";
                     if (mEmpRet.OtherNameAddress.PostalCode != null)
-                        _ActiveOnQB = _ActiveOnQB + "\"HomeZipCode\":\"" + WebUtility.HtmlEncode(mEmpRet.OtherNameAddress.PostalCode.GetValue().Replace(@"\", @"\\")) + "\",";
+                        _ActiveOnQB = _ActiveOnQB + "\"HomeZipCode\":\"" + JsonText(WebUtility.HtmlEncode(mEmpRet.OtherNameAddress.PostalCode.GetValue())) + "\",";
                     if (mEmpRet.OtherNameAddress.Country != null)
-                        _ActiveOnQB = _ActiveOnQB + "\"HomeCountry\":\"" + WebUtility.HtmlEncode(mEmpRet.OtherNameAddress.Country.GetValue().Replace(@"\", @"\\")) + "\",";
+                        _ActiveOnQB = _ActiveOnQB + "\"HomeCountry\":\"" + JsonText(WebUtility.HtmlEncode(mEmpRet.OtherNameAddress.Country.GetValue())) + "\",";
                     
                 }
 
@@ -315,21 +315,21 @@ namespace JalveDor
 
                 if (mEmpRet.Salutation != null)
                 {
-                    _ActiveOnQB = _ActiveOnQB + "\"Salutation\":\"" + WebUtility.HtmlEncode(mEmpRet.Salutation.GetValue().Replace(@"\", @"\\")) + "\",";
+                    _ActiveOnQB = _ActiveOnQB + "\"Salutation\":\"" + JsonText(WebUtility.HtmlEncode(mEmpRet.Salutation.GetValue())) + "\",";
                 }
                 if (mEmpRet.FirstName != null)
                 {
                     if (log)
                         updateData(JalveDor.Data.APIUrl.logErrorFile, "Employee:First name for user:" + userId + ":" + mEmpRet.FirstName.GetValue());
 
-                    _ActiveOnQB = _ActiveOnQB + "\"FirstName\":\"" + WebUtility.HtmlEncode(mEmpRet.FirstName.GetValue().Replace(@"\", @"\\")) + "\",";
+                    _ActiveOnQB = _ActiveOnQB + "\"FirstName\":\"" + JsonText(WebUtility.HtmlEncode(mEmpRet.FirstName.GetValue())) + "\",";
                 }
                 if (mEmpRet.MiddleName != null)
                 {
                     if (log)
                         updateData(JalveDor.Data.APIUrl.logErrorFile, "Employee:Middle for user:" + userId + ":" + mEmpRet.MiddleName.GetValue());
 
-                    _ActiveOnQB = _ActiveOnQB + "\"MI\":\"" + WebUtility.HtmlEncode(mEmpRet.MiddleName.GetValue().Replace(@"\", @"\\")) + "\",";
+                    _ActiveOnQB = _ActiveOnQB + "\"MI\":\"" + JsonText(WebUtility.HtmlEncode(mEmpRet.MiddleName.GetValue())) + "\",";
                 }
                 if (mEmpRet.LastName != null)
                 {
@@ -337,7 +337,7 @@ namespace JalveDor
                         updateData(JalveDor.Data.APIUrl.logErrorFile, "Employee:Last Name  for user:" + userId + ":" + mEmpRet.LastName.GetValue());
 
 
-                    _ActiveOnQB = _ActiveOnQB + "\"LastName\":\"" + WebUtility.HtmlEncode(mEmpRet.LastName.GetValue().Replace(@"\", @"\\")) + "\",";
+                    _ActiveOnQB = _ActiveOnQB + "\"LastName\":\"" + JsonText(WebUtility.HtmlEncode(mEmpRet.LastName.GetValue())) + "\",";
 
                 }
                 if (mEmpRet.Name != null)
@@ -345,7 +345,7 @@ namespace JalveDor
                     if (log)
                         updateData(JalveDor.Data.APIUrl.logErrorFile, "Employee:Full name for user:" + userId + ":" + mEmpRet.Name.GetValue());
 
-                    _ActiveOnQB = _ActiveOnQB + "\"FullName\":\"" + WebUtility.HtmlEncode(mEmpRet.Name.GetValue().Replace(@"\", @"\\")) + "\",";
+                    _ActiveOnQB = _ActiveOnQB + "\"FullName\":\"" + JsonText(WebUtility.HtmlEncode(mEmpRet.Name.GetValue())) + "\",";
                 }
                 if (mEmpRet.EmployeeType != null)
                 {
@@ -375,7 +375,7 @@ namespace JalveDor
                 }
                 if (mEmpRet.Email != null)
                 {
-                    _ActiveOnQB = _ActiveOnQB + "\"EmailAddress\":\"" + WebUtility.HtmlEncode(mEmpRet.Email.GetValue().Replace(@"\", @"\\")) + "\",";
+                    _ActiveOnQB = _ActiveOnQB + "\"EmailAddress\":\"" + JsonText(WebUtility.HtmlEncode(mEmpRet.Email.GetValue())) + "\",";
                 }
                 if (mEmpRet.ReleasedDate != null)
                 {
@@ -395,7 +395,7 @@ namespace JalveDor
                 }
                 if (mEmpRet.PrintAs != null)
                 {
-                    _ActiveOnQB = _ActiveOnQB + "\"PrintAs\":\"" + WebUtility.HtmlEncode(mEmpRet.PrintAs.GetValue().Replace(@"\", @"\\")) + "\",";
+                    _ActiveOnQB = _ActiveOnQB + "\"PrintAs\":\"" + JsonText(WebUtility.HtmlEncode(mEmpRet.PrintAs.GetValue())) + "\",";
                 }
                 if (mEmpRet.AccountNumber != null)
                 {
@@ -408,21 +408,21 @@ namespace JalveDor
                 if (mEmpRet.EmployeeAddress != null)
                 {
                     if (mEmpRet.EmployeeAddress.Addr1 != null)
-                        _ActiveOnQB = _ActiveOnQB + "\"HomeLine1\":\"" + WebUtility.HtmlEncode(mEmpRet.EmployeeAddress.Addr1.GetValue().Replace(@"\", @"\\")) + "\",";
+                        _ActiveOnQB = _ActiveOnQB + "\"HomeLine1\":\"" + JsonText(WebUtility.HtmlEncode(mEmpRet.EmployeeAddress.Addr1.GetValue())) + "\",";
                     if (mEmpRet.EmployeeAddress.Addr2 != null)
-                        _ActiveOnQB = _ActiveOnQB + "\"HomeLine2\":\"" + WebUtility.HtmlEncode(mEmpRet.EmployeeAddress.Addr2.GetValue().Replace(@"\", @"\\")) + "\",";
+                        _ActiveOnQB = _ActiveOnQB + "\"HomeLine2\":\"" + JsonText(WebUtility.HtmlEncode(mEmpRet.EmployeeAddress.Addr2.GetValue())) + "\",";
                     if (mEmpRet.EmployeeAddress.Addr3 != null)
-                        _ActiveOnQB = _ActiveOnQB + "\"HomeLine3\":\"" + WebUtility.HtmlEncode(mEmpRet.EmployeeAddress.Addr3.GetValue().Replace(@"\", @"\\")) + "\",";
+                        _ActiveOnQB = _ActiveOnQB + "\"HomeLine3\":\"" + JsonText(WebUtility.HtmlEncode(mEmpRet.EmployeeAddress.Addr3.GetValue())) + "\",";
                     if (mEmpRet.EmployeeAddress.Addr4 != null)
-                        _ActiveOnQB = _ActiveOnQB + "\"HomeLine4\":\"" + WebUtility.HtmlEncode(mEmpRet.EmployeeAddress.Addr4.GetValue().Replace(@"\", @"\\")) + "\",";
+                        _ActiveOnQB = _ActiveOnQB + "\"HomeLine4\":\"" + JsonText(WebUtility.HtmlEncode(mEmpRet.EmployeeAddress.Addr4.GetValue())) + "\",";
                     if (mEmpRet.EmployeeAddress.City != null)
-                        _ActiveOnQB = _ActiveOnQB + "\"HomeCity\":\"" + WebUtility.HtmlEncode(mEmpRet.EmployeeAddress.City.GetValue().Replace(@"\", @"\\")) + "\",";
+                        _ActiveOnQB = _ActiveOnQB + "\"HomeCity\":\"" + JsonText(WebUtility.HtmlEncode(mEmpRet.EmployeeAddress.City.GetValue())) + "\",";
                     if (mEmpRet.EmployeeAddress.State != null)
-                        _ActiveOnQB = _ActiveOnQB + "\"HomeState\":\"" + WebUtility.HtmlEncode(mEmpRet.EmployeeAddress.State.GetValue().Replace(@"\", @"\\")) + "\",";
+                        _ActiveOnQB = _ActiveOnQB + "\"HomeState\":\"" + JsonText(WebUtility.HtmlEncode(mEmpRet.EmployeeAddress.State.GetValue())) + "\",";
                     if (mEmpRet.EmployeeAddress.PostalCode != null)
-                        _ActiveOnQB = _ActiveOnQB + "\"HomeZipCode\":\"" + WebUtility.HtmlEncode(mEmpRet.EmployeeAddress.PostalCode.GetValue().Replace(@"\", @"\\")) + "\",";
+                        _ActiveOnQB = _ActiveOnQB + "\"HomeZipCode\":\"" + JsonText(WebUtility.HtmlEncode(mEmpRet.EmployeeAddress.PostalCode.GetValue())) + "\",";
                     if (mEmpRet.EmployeeAddress.Country != null)
-                        _ActiveOnQB = _ActiveOnQB + "\"HomeCountry\":\"" + WebUtility.HtmlEncode(mEmpRet.EmployeeAddress.Country.GetValue().Replace(@"\", @"\\")) + "\",";
+                        _ActiveOnQB = _ActiveOnQB + "\"HomeCountry\":\"" + JsonText(WebUtility.HtmlEncode(mEmpRet.EmployeeAddress.Country.GetValue())) + "\",";
                
                 }
 

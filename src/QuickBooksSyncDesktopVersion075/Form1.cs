@@ -27,14 +27,14 @@ namespace JalveDor
                 }
                 if (mVendRet.Salutation != null)
                 {
-                    sendJson += "\"Salutation\":\"" + WebUtility.HtmlEncode(mVendRet.Salutation.GetValue().Replace(@"\", @"\\")) + "\",";
+                    sendJson += "\"Salutation\":\"" + JsonText(WebUtility.HtmlEncode(mVendRet.Salutation.GetValue())) + "\",";
                 }
                 if (mVendRet.FirstName != null)
                 {
                     if (log)
                         updateData(APIUrl.logErrorFile, "Vendor:FirstNaem for user:" + userId + ":" + mVendRet.FirstName.GetValue().Replace(@"\", @"\\"));
 
-                    sendJson += "\"FirstName\":\"" + WebUtility.HtmlEncode(mVendRet.FirstName.GetValue().Replace(@"\", @"\\")) + "\",";
+                    sendJson += "\"FirstName\":\"" + JsonText(WebUtility.HtmlEncode(mVendRet.FirstName.GetValue())) + "\",";
 
                 }
                 if (mVendRet.MiddleName != null)
@@ -42,33 +42,33 @@ namespace JalveDor
                     if (log)
                         updateData(APIUrl.logErrorFile, "Vendor:MiddleName for user:" + userId + ":" + mVendRet.MiddleName.GetValue().Replace(@"\", @"\\"));
 
-                    sendJson += "\"MI\":\"" + WebUtility.HtmlEncode(mVendRet.MiddleName.GetValue().Replace(@"\", @"\\")) + "\",";
+                    sendJson += "\"MI\":\"" + JsonText(WebUtility.HtmlEncode(mVendRet.MiddleName.GetValue())) + "\",";
                 }
                 if (mVendRet.LastName != null)
                 {
                     if (log)
                         updateData(APIUrl.logErrorFile, "Vendor:LastName for user:" + userId + ":" + mVendRet.LastName.GetValue().Replace(@"\", @"\\"));
 
-                    sendJson += "\"LastName\":\"" + WebUtility.HtmlEncode(mVendRet.LastName.GetValue().Replace(@"\", @"\\")) + "\",";
+                    sendJson += "\"LastName\":\"" + JsonText(WebUtility.HtmlEncode(mVendRet.LastName.GetValue())) + "\",";
                 }
                 if (mVendRet.CompanyName != null)
                 {
-                    sendJson += "\"VendorCompanyName\":\"" + WebUtility.HtmlEncode(mVendRet.CompanyName.GetValue().Replace(@"\", @"\\")) + "\",";
+                    sendJson += "\"VendorCompanyName\":\"" + JsonText(WebUtility.HtmlEncode(mVendRet.CompanyName.GetValue())) + "\",";
                 }
                 if (mVendRet.Name != null)
                 {
                     if (log)
                         updateData(APIUrl.logErrorFile, "Vendor:FullNAmefor user:" + userId + ":" + mVendRet.Name.GetValue().Replace(@"\", @"\\"));
                     
-                    sendJson += "\"FullName\":\"" + WebUtility.HtmlEncode(mVendRet.Name.GetValue().Replace(@"\", @"\\")) + "\",";
+                    sendJson += "\"FullName\":\"" + JsonText(WebUtility.HtmlEncode(mVendRet.Name.GetValue())) + "\",";
                 }
                 if (mVendRet.Contact != null)
                 {
-                    sendJson += "\"ContactName\":\"" + WebUtility.HtmlEncode(mVendRet.Contact.GetValue()) + "\",";
+                    sendJson += "\"ContactName\":\"" + JsonText(WebUtility.HtmlEncode(mVendRet.Contact.GetValue())) + "\",";
                 }
                 if (mVendRet.NameOnCheck != null)
                 {
-                    sendJson += "\"NameOnCheck\":\"" + WebUtility.HtmlEncode(mVendRet.NameOnCheck.GetValue().Replace(@"\", @"\\")) + "\",";
+                    sendJson += "\"NameOnCheck\":\"" + JsonText(WebUtility.HtmlEncode(mVendRet.NameOnCheck.GetValue())) + "\",";
                 }
                 if (mVendRet.AltContact != null)
                 {
@@ -118,14 +118,14 @@ namespace JalveDor
                     if (log)
                         updateData(APIUrl.logErrorFile, "Classes:fullname for user:" + userId + ":" + mClsRet.FullName.GetValue().Replace(@"\", @"\\"));
                         
-                    sendJson += "\"FullName\":\"" + WebUtility.HtmlEncode(mClsRet.FullName.GetValue().Replace(@"\", @"\\")) + "\",";
+                    sendJson += "\"FullName\":\"" + JsonText(WebUtility.HtmlEncode(mClsRet.FullName.GetValue())) + "\",";
                 }
                 if (mClsRet.Name != null)
                 {
                     if (log)
                         updateData(APIUrl.logErrorFile, "Classes:className for user:" + userId + ":" + mClsRet.Name.GetValue().Replace(@"\", @"\\"));
                         
-                    sendJson += "\"ClassName\":\"" + WebUtility.HtmlEncode(mClsRet.Name.GetValue().Replace(@"\", @"\\")) + "\",";
+                    sendJson += "\"ClassName\":\"" + JsonText(WebUtility.HtmlEncode(mClsRet.Name.GetValue())) + "\",";
                 }
                 if (mClsRet.Sublevel != null)
                 {
