@@ -558,11 +558,11 @@ namespace JalveDor
         {
             string jsonStr = "";
             if (errExpId > 0)
-                jsonStr = "{\"tleid\":\"" + errExpId + "\",\"entity\":\"" + entity + "\",\"userId\":\"" + userId + "\",\"error\":\"" + WebUtility.HtmlEncode(error) + "\"}";
+                jsonStr = "{\"tleid\":\"" + errExpId + "\",\"entity\":\"" + entity + "\",\"userId\":\"" + userId + "\",\"error\":\"" + JsonText(WebUtility.HtmlEncode(error)) + "\"}";
             else if (errTimeId > 0)
-                jsonStr = "{\"tleid\":\"" + errTimeId + "\",\"entity\":\"" + entity + "\",\"userId\":\"" + userId + "\",\"error\":\"" + WebUtility.HtmlEncode(error) + "\"}";
+                jsonStr = "{\"tleid\":\"" + errTimeId + "\",\"entity\":\"" + entity + "\",\"userId\":\"" + userId + "\",\"error\":\"" + JsonText(WebUtility.HtmlEncode(error)) + "\"}";
             else
-                jsonStr = "{\"tleid\":\"" + 0 + "\",\"entity\":\"" + entity + "\",\"userId\":\"" + userId + "\",\"error\":\"" + WebUtility.HtmlEncode(error) + "\"}";
+                jsonStr = "{\"tleid\":\"" + 0 + "\",\"entity\":\"" + entity + "\",\"userId\":\"" + userId + "\",\"error\":\"" + JsonText(WebUtility.HtmlEncode(error)) + "\"}";
             updateData(APIUrl.logError, jsonStr);
             return "0";
         }

@@ -96,10 +96,12 @@ namespace JalveDor.Tests
             }
         }
 
-        [Fact]
-        public void ExpenseThatQuickBooksRefusesIsSetBackAndLogged()
+        [Theory]
+        [InlineData("Nobody Inc")]
+        [InlineData(@"Nobody\Inc")]
+        public void ExpenseThatQuickBooksRefusesIsSetBackAndLogged(string vendor)
         {
-            using (var h = new Harness(user: u => u["Expenses"][2]["VendorName"] = "Nobody Inc"))
+            using (var h = new Harness(user: u => u["Expenses"][2]["VendorName"] = vendor))
             {
                 h.Run("de");
                 Assert.Empty(h.QB["Check"]);
@@ -108,7 +110,7 @@ namespace JalveDor.Tests
                 var error = h.User["Errors"].Single();
                 Assert.Equal("employeeexpenseitem", (string)error["entity"]);
                 Assert.Equal("2", (string)error["tleid"]);
-                Assert.Contains("Nobody Inc", (string)error["error"]);
+                Assert.Contains(vendor, (string)error["error"]);
                 Assert.NotNull(Line(h, 1)["QBTxnID"]);
             }
         }
