@@ -70,9 +70,9 @@ namespace JalveDor
                 {
                     sendJson += "\"NameOnCheck\":\"" + JsonText(WebUtility.HtmlEncode(mVendRet.NameOnCheck.GetValue())) + "\",";
                 }
-                if (mVendRet.AltContact != null)
+                if (mVendRet.AltPhone != null)
                 {
-                    sendJson += "\"AltPhoneNo\":\"" + WebUtility.HtmlEncode(mVendRet.AltContact.GetValue()) + "\",";
+                    sendJson += "\"AltPhoneNo\":\"" + WebUtility.HtmlEncode(mVendRet.AltPhone.GetValue()) + "\",";
                 }
                 if (mVendRet.ListID != null)
                 {

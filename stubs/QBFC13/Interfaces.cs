@@ -526,7 +526,7 @@ namespace Interop.QBFC13
         IQBStringType MiddleName { get; }
         IQBStringType LastName { get; }
         IQBStringType Contact { get; }
-        IQBStringType AltContact { get; }
+        IQBStringType AltPhone { get; }
         IQBStringType NameOnCheck { get; }
         IQBStringType AccountNumber { get; }
     }

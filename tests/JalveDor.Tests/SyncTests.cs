@@ -48,10 +48,16 @@ namespace JalveDor.Tests
         [InlineData("ta")]
         public void VendorsJobSendsVendorsAndSalesTaxItems(string entity)
         {
-            using (var h = new Harness())
+            using (var h = new Harness(company: qb =>
+            {
+                var staples = qb["Vendor"].First(v => (string)v["Name"] == "Staples");
+                staples["AltPhone"] = "555-0142";
+                staples["AltContact"] = "Sam Lee";
+            }))
             {
                 h.Run(entity);
                 Assert.Equal(new[] { "AmEx Travel", "City Power", "Office Depot", "Staples" }, Names(h, "Vendors"));
+                Assert.Equal("555-0142", (string)h.Record("Vendors", "FullName", "Staples")["AltPhoneNo"]);
                 var tax = h.User["TaxRates"].Single();
                 Assert.Equal("State Tax", (string)tax["TaxItemName"]);
                 Assert.Equal((string)h.Record("Vendors", "FullName", "City Power")["VendorID"], (string)tax["VendorID"]);
