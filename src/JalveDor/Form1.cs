@@ -59,7 +59,7 @@ namespace JalveDor
 
         private void checkQbDll()
         {
-            string path = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonProgramFiles), @"Intuit\QuickBooks\InterOp.QBFC11.dll");
+            string path = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonProgramFiles), @"Intuit\QuickBooks\InterOp.QBFC13.dll");
             if (!System.IO.File.Exists(path))
             {
                 System.Diagnostics.Process.Start("https://downloads.example/QuickBooksSyncTool_ServerSetup/Install/QBFC13_0Installer.exe");
