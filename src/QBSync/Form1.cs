@@ -368,6 +368,10 @@ namespace JalveDor
                                     return;
                                 break;
                             case "t":
+                                if (Global.fromApplication == false)
+                                    updateFalseAccount = true;
+                                else
+                                    updateFalseAccount = false;
                                 SyncAccounts_Click();
                                 if (this.stopFlow)
                                     return;
