@@ -513,7 +513,7 @@ namespace JalveDor
                         List<string> linkArray = url.Split('/').ToList();
                         if (queryParameters.Count > 3)
                         {
-                            message = "Error Message:" + ecp.Message + "\r\nUS:" + userId + "\r\n\"SC\":\"" + queryParameters[0] + "\",\"SK\":\"" + "***" + "\r\n\"FN\":\"" + queryParameters[2] + "\r\nMTHD:" + linkArray[linkArray.Count - 1] + "\r\nOBJ:" + obj;
+                            message = "Error Message:" + ecp.Message + "\r\nUS:" + userId + "\r\n\"SC\":\"" + queryParameters[0] + "\",\"SK\":\"" + "***" + "\r\n\"FN\":\"" + queryParameters[2] + "\r\nMTHD:" + linkArray[linkArray.Count - 1] + "\r\nOBJ:" + obj.Replace("\"SiteKey\":\"" + queryParameters[1] + "\"", "\"SiteKey\":\"***\"");
 
                         }
                         else
