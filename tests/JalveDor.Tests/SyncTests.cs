@@ -148,6 +148,7 @@ namespace JalveDor.Tests
                 Assert.Equal(parentId, (string)h.User[list].Single(r => (string)r["QBListID"] == "CHILD-1")["ParentRefId"]);
                 Assert.Single(h.User[list], r => (string)r["QBListID"] == parentId);
                 Assert.DoesNotContain(h.User[list], r => (string)r["QBListID"] == "OTHER-1");
+                Assert.Equal(list == "Projects" ? 3 : 2, h.User[list].Count(r => r["QBListID"] != null));
             }
         }
 
