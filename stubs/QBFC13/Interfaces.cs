@@ -1,5 +1,5 @@
 // Stand-in for the QuickBooks SDK (QBFC13): the interop interfaces that the program names and the
-// original interop files under src/Interop.QBFC13.dll/ do not hold, with only the members it calls.
+// original interop files under src/Interop.QBFC13/ do not hold, with only the members it calls.
 // QBNode serves every one of them; the company file behind them is Company.cs.
 namespace Interop.QBFC13
 {

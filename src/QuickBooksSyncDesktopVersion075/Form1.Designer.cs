@@ -1,6 +1,0 @@
-namespace JalveDor
-{
-    partial class Form1
-    {
-    }
-}
