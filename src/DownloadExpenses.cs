@@ -88,7 +88,7 @@ namespace JalveDor
                             pbSyncProgressBar.Refresh();
                         }
 
-                        beginSeesion();
+                        beginSession();
                         requestSet = getLatestMsgSetRequest(sessionManager);
 
                         txnID = "";
@@ -373,7 +373,7 @@ namespace JalveDor
                                 {
                                     if (newTxn || objHome["SendCCEntryAsPerItem"] != false)
                                     {
-                                        beginSeesion();
+                                        beginSession();
                                         requestSet = getLatestMsgSetRequest(sessionManager);
                                         CC = requestSet.AppendCreditCardChargeAddRq();
                                         transactionNumber = "";
@@ -483,7 +483,7 @@ namespace JalveDor
                                 }
                                 if (checkCC == 3 && objHome["SendCCEntryAsPerItem"] && onlineEmpDet.EmployeeExpenseID == empId)
                                 {
-                                    sendTransationInQB(txnID, checkCC, transactionNumber, requestSet);
+                                    sendTransactionInQB(txnID, checkCC, transactionNumber, requestSet);
                                     if ((x == 1) && shouldSync == true)
                                     {
                                         pbSyncProgressBar.PerformStep();
@@ -494,7 +494,7 @@ namespace JalveDor
                         }
                         if (checkCC == 1 || checkCC == 2 || (checkCC == 3 && objHome["SendCCEntryAsPerItem"]) == false)
                         {
-                            sendTransationInQB(txnID, checkCC, transactionNumber, requestSet);
+                            sendTransactionInQB(txnID, checkCC, transactionNumber, requestSet);
                             if ((x == 1) && shouldSync == true)
                             {
                                 pbSyncProgressBar.PerformStep();

@@ -30,7 +30,7 @@ namespace JalveDor
                     updateData(APIUrl.updateSyncStatus, syncData);
                 }
                 pbSyncProgressBar.Maximum = listTime.Count;
-                beginSeesion();
+                beginSession();
                 int x = 0;
                 foreach (TimeSheet timeSheet in listTime)
                 {

@@ -13,7 +13,7 @@ namespace JalveDor
 {
     public partial class Form1 : Form
     {
-        private void sendTransationInQB(string qbListId, int billCheckCC, string tempIds, IMsgSetRequest msgSetRequest)
+        private void sendTransactionInQB(string qbListId, int billCheckCC, string tempIds, IMsgSetRequest msgSetRequest)
         {
             try
             {
@@ -445,7 +445,7 @@ namespace JalveDor
             }
         }
 
-        private void beginSeesion()
+        private void beginSession()
         {
             if (!booSessionBegun)
             {

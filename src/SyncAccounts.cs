@@ -30,7 +30,7 @@ namespace JalveDor
 
             try
             {
-                beginSeesion();
+                beginSession();
                 requestSet = getLatestMsgSetRequest(sessionManager);
                 requestSet.Attributes.OnError = ENRqOnError.roeContinue;
 

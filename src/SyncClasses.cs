@@ -31,7 +31,7 @@ namespace JalveDor
             Boolean next = true;
             try
             {
-                beginSeesion();
+                beginSession();
                 requestSet = getLatestMsgSetRequest(sessionManager);
                 requestSet.Attributes.OnError = ENRqOnError.roeContinue;
                 IClassQuery addSet = requestSet.AppendClassQueryRq();

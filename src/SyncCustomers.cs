@@ -22,7 +22,7 @@ namespace JalveDor
             lblSyncing.Update();
             try
             {
-                beginSeesion();
+                beginSession();
                 requestSet = getLatestMsgSetRequest(sessionManager);
                 requestSet.Attributes.OnError = ENRqOnError.roeContinue;
                 ICustomerQuery CustomerQueryRq = requestSet.AppendCustomerQueryRq();

@@ -29,7 +29,7 @@ namespace JalveDor
             Boolean flag = true;
             try
             {
-                beginSeesion();
+                beginSession();
                 requestSet = getLatestMsgSetRequest(sessionManager);
                 requestSet.Attributes.OnError = ENRqOnError.roeContinue;
                 IEmployeeQuery EmployeeQueryRq = requestSet.AppendEmployeeQueryRq();

@@ -25,7 +25,7 @@ namespace JalveDor
             bool isFirstCall = true;
             try
             {
-                beginSeesion();
+                beginSession();
                 requestSet = getLatestMsgSetRequest(sessionManager);
                 requestSet.Attributes.OnError = ENRqOnError.roeContinue;
                 IItemNonInventoryQuery ItemQueryRq = requestSet.AppendItemNonInventoryQueryRq();
@@ -180,7 +180,7 @@ namespace JalveDor
             bool isFirstCall = true;
             try
             {
-                beginSeesion();
+                beginSession();
                 requestSet = getLatestMsgSetRequest(sessionManager);
                 requestSet.Attributes.OnError = ENRqOnError.roeContinue;
                 IItemOtherChargeQuery ItemQueryRq = requestSet.AppendItemOtherChargeQueryRq();

@@ -28,7 +28,7 @@ namespace JalveDor
             bool repeater = true;
             try
             {
-                beginSeesion();
+                beginSession();
                 requestSet = getLatestMsgSetRequest(sessionManager);
                 requestSet.Attributes.OnError = ENRqOnError.roeContinue;
                 IOtherNameQuery OtherName = requestSet.AppendOtherNameQueryRq();

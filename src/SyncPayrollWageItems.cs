@@ -29,7 +29,7 @@ namespace JalveDor
             bool morewageitems = true;
             try
             {
-                beginSeesion();
+                beginSession();
                 requestSet = getLatestMsgSetRequest(sessionManager);
                 requestSet.Attributes.OnError = ENRqOnError.roeContinue;
                 IPayrollItemWageQuery PayrollItemWageQuery = requestSet.AppendPayrollItemWageQueryRq();

@@ -31,7 +31,7 @@ namespace JalveDor
 	                try {
 			
 		                //Step 1 : Get message set request object
-		                beginSeesion ();
+		                beginSession ();
 
 		                requestSet = getLatestMsgSetRequest (sessionManager);
 		  

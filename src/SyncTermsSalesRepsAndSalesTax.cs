@@ -20,7 +20,7 @@ namespace JalveDor
             try
             {
                 //requestSet is global variable declared in this class file
-                beginSeesion();
+                beginSession();
                 requestSet = getLatestMsgSetRequest(sessionManager);
                 requestSet.Attributes.OnError = Interop.QBFC13.ENRqOnError.roeContinue;
 
@@ -95,7 +95,7 @@ namespace JalveDor
             try
             {
                 //requestSet is global variable declared in this class file
-                beginSeesion();
+                beginSession();
                 requestSet = getLatestMsgSetRequest(sessionManager);
                 requestSet.Attributes.OnError = Interop.QBFC13.ENRqOnError.roeContinue;
 
@@ -169,7 +169,7 @@ namespace JalveDor
             try
             {
                 //requestSet is global variable declared in this class file
-                beginSeesion();
+                beginSession();
                 requestSet = getLatestMsgSetRequest(sessionManager);
                 requestSet.Attributes.OnError = Interop.QBFC13.ENRqOnError.roeContinue;
 

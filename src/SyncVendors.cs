@@ -25,7 +25,7 @@ namespace JalveDor
             bool break_cond = true;
             try
             {
-                beginSeesion();
+                beginSession();
                 // Step 2b: Set up the request
 
                 requestSet = getLatestMsgSetRequest(sessionManager);
