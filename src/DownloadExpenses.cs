@@ -57,7 +57,7 @@ namespace JalveDor
                 pbSyncProgressBar.Maximum = listEmpID.Count();
                 int x = 0;
                 List<int> listEmpItemID = new List<int>();
-                string transactionNumber = "";
+                string expenseItemIds = "";
                 listExpense = listExpense.OrderBy(i => i.ExpenseAmount).ToList();
                 foreach (Expense onlineEmployee in listExpense)
                 {
@@ -92,7 +92,7 @@ namespace JalveDor
                         requestSet = getLatestMsgSetRequest(sessionManager);
 
                         txnID = "";
-                        transactionNumber = "";
+                        expenseItemIds = "";
                         int empId = onlineEmployee.EmployeeExpenseID;
                         errExpId = empId;
                         checkCC = onlineEmployee.BillCheckCC;
@@ -159,7 +159,7 @@ namespace JalveDor
                                     }
                                     if (onlineEmpDet.ChequeNumber == "9")
                                     {
-                                        transactionNumber = transactionNumber + onlineEmpDet.EmployeeExpenseItemID + ",";
+                                        expenseItemIds = expenseItemIds + onlineEmpDet.EmployeeExpenseItemID + ",";
                                         txnID = FindBillTransactionInQB(onlineEmpDet);
                                         break;
                                     }
@@ -255,7 +255,7 @@ namespace JalveDor
                                         listEmpItemID.Add(onlineEmpDet.EmployeeExpenseItemID);
                                         string param3 = "{\"EmployeeExpenseItemID\":\"" + onlineEmpDet.EmployeeExpenseItemID + "\",\"userId\":\"" + userId + "\",\"ChequeNumber\":\"" + 9 + "\"}";
                                         updateData(APIUrl.updateQBListIdExpense, param3);
-                                        transactionNumber = transactionNumber + onlineEmpDet.EmployeeExpenseItemID + ",";
+                                        expenseItemIds = expenseItemIds + onlineEmpDet.EmployeeExpenseItemID + ",";
                                     }
                                 }
                                 else if (onlineEmpDet.BillCheckCC == 2 && onlineEmpDet.EmployeeExpenseID == empId)//Check
@@ -275,7 +275,7 @@ namespace JalveDor
                                     }
                                     if (onlineEmpDet.ChequeNumber == "9")
                                     {
-                                        transactionNumber = transactionNumber + onlineEmpDet.EmployeeExpenseItemID + ",";
+                                        expenseItemIds = expenseItemIds + onlineEmpDet.EmployeeExpenseItemID + ",";
                                         txnID = FindCheckTransactionInQB(onlineEmpDet);
                                         break;
                                     }
@@ -366,7 +366,7 @@ namespace JalveDor
                                         listEmpItemID.Add(onlineEmpDet.EmployeeExpenseItemID);
                                         string param3 = "{\"EmployeeExpenseItemID\":\"" + onlineEmpDet.EmployeeExpenseItemID + "\",\"userId\":\"" + userId + "\",\"ChequeNumber\":\"" + 9 + "\"}";
                                         updateData(APIUrl.updateQBListIdExpense, param3);
-                                        transactionNumber = transactionNumber + onlineEmpDet.EmployeeExpenseItemID + ",";
+                                        expenseItemIds = expenseItemIds + onlineEmpDet.EmployeeExpenseItemID + ",";
                                     }
                                 }
                                 else if (onlineEmpDet.BillCheckCC == 3 && onlineEmpDet.EmployeeExpenseID == empId)//CC
@@ -376,7 +376,7 @@ namespace JalveDor
                                         beginSession();
                                         requestSet = getLatestMsgSetRequest(sessionManager);
                                         CC = requestSet.AppendCreditCardChargeAddRq();
-                                        transactionNumber = "";
+                                        expenseItemIds = "";
                                         CC.AccountRef.FullName.SetValue(onlineEmpDet.CCAccountName);
                                         CC.PayeeEntityRef.FullName.SetValue(onlineEmpDet.VendorName);
                                         CC.TxnDate.SetValue(onlineEmpDet.ExpenseDate);
@@ -386,7 +386,7 @@ namespace JalveDor
                                     }
                                     if (onlineEmpDet.ChequeNumber == "9")
                                     {
-                                        transactionNumber = transactionNumber + onlineEmpDet.EmployeeExpenseItemID + ",";
+                                        expenseItemIds = expenseItemIds + onlineEmpDet.EmployeeExpenseItemID + ",";
                                         txnID = FindCCTransactionInQB(onlineEmpDet);
                                         break;
                                     }
@@ -478,12 +478,12 @@ namespace JalveDor
                                         listEmpItemID.Add(onlineEmpDet.EmployeeExpenseItemID);
                                         string param3 = "{\"EmployeeExpenseItemID\":\"" + onlineEmpDet.EmployeeExpenseItemID + "\",\"userId\":\"" + userId + "\",\"ChequeNumber\":\"" + 9 + "\"}";
                                         updateData(APIUrl.updateQBListIdExpense, param3);
-                                        transactionNumber = transactionNumber + onlineEmpDet.EmployeeExpenseItemID + ",";
+                                        expenseItemIds = expenseItemIds + onlineEmpDet.EmployeeExpenseItemID + ",";
                                     }
                                 }
                                 if (checkCC == 3 && objHome["SendCCEntryAsPerItem"] && onlineEmpDet.EmployeeExpenseID == empId)
                                 {
-                                    sendTransactionInQB(txnID, checkCC, transactionNumber, requestSet);
+                                    sendTransactionInQB(txnID, checkCC, expenseItemIds, requestSet);
                                     if ((x == 1) && shouldSync == true)
                                     {
                                         pbSyncProgressBar.PerformStep();
@@ -494,7 +494,7 @@ namespace JalveDor
                         }
                         if (checkCC == 1 || checkCC == 2 || (checkCC == 3 && objHome["SendCCEntryAsPerItem"]) == false)
                         {
-                            sendTransactionInQB(txnID, checkCC, transactionNumber, requestSet);
+                            sendTransactionInQB(txnID, checkCC, expenseItemIds, requestSet);
                             if ((x == 1) && shouldSync == true)
                             {
                                 pbSyncProgressBar.PerformStep();

@@ -18,16 +18,16 @@ namespace JalveDor
         {
             getHomeCompanyInfo();
             int count = 0;
-            int TimeSheetCount = 0;
+            int invoicesRead = 0;
 
             int i = 1;
             pbSyncProgressBar.Minimum = 1;
             pbSyncProgressBar.Value = 1;
             pbSyncProgressBar.Step = 1;
             booSessionBegun = false;
-            int? QBTimeId;
-            string EditSequence = "", strQBDate = "", PayableID = "";
-            int qbTimeSheetID = 0;
+            int? qbInvoiceNumber;
+            string txnId = "", strQBDate = "", txnNumber = "";
+            int refNumber = 0;
             sessionManager = new QBSessionManager();
             if (log) updateData(APIUrl.logErrorFile, "Invoiceheader"+userId);
             try
@@ -74,7 +74,7 @@ namespace JalveDor
                             {
                                 errTimeId = inv.header.DocumentID;
 
-                                QBTimeId = inv.header.QBInvoiceNumber;
+                                qbInvoiceNumber = inv.header.QBInvoiceNumber;
                                 lblSyncing.Text = "Downloading invoice: ";
                                 lblSyncing.Update();
                                 lblSyncNumber.Text = i + " of " + count;
@@ -84,7 +84,7 @@ namespace JalveDor
                                 lblSuccess.Text = "Downloading invoice for... ";
                                 lblSuccess.Update();
                                 System.Threading.Thread.Sleep(100);
-                                if (((QBTimeId ?? 0) == 0))
+                                if (((qbInvoiceNumber ?? 0) == 0))
                                 {
 
                                     IMsgSetRequest requestMsgSetAdd = sessionManager.CreateMsgSetRequest("US", 13, 0);
@@ -406,28 +406,28 @@ namespace JalveDor
                                         ICreditMemoRet cmRet;
                                         invRet = response.Detail as IInvoiceRet;
                                         cmRet = response.Detail as ICreditMemoRet;
-                                        EditSequence = "";
-                                        PayableID = "";
+                                        txnId = "";
+                                        txnNumber = "";
                                         strQBDate = "";
-                                        qbTimeSheetID = 0;
+                                        refNumber = 0;
                                         if (invRet != null)
                                         {
 
-                                            EditSequence = invRet.TxnID.GetValue();
-                                            PayableID = invRet.TxnNumber.GetValue().ToString();
+                                            txnId = invRet.TxnID.GetValue();
+                                            txnNumber = invRet.TxnNumber.GetValue().ToString();
                                             strQBDate = invRet.TxnDate.GetValue().ToString().Trim();
-                                            qbTimeSheetID = Convert.ToInt32(invRet.RefNumber.GetValue());
+                                            refNumber = Convert.ToInt32(invRet.RefNumber.GetValue());
                                         }
 
                                         if (cmRet != null)
                                         {
 
-                                            EditSequence = cmRet.TxnID.GetValue();
-                                            PayableID = cmRet.TxnNumber.GetValue().ToString();
+                                            txnId = cmRet.TxnID.GetValue();
+                                            txnNumber = cmRet.TxnNumber.GetValue().ToString();
                                             strQBDate = cmRet.TxnDate.GetValue().ToString().Trim();
-                                            qbTimeSheetID = Convert.ToInt32(cmRet.RefNumber.GetValue());
+                                            refNumber = Convert.ToInt32(cmRet.RefNumber.GetValue());
                                         }
-                                        if (EditSequence == null || EditSequence == "")
+                                        if (txnId == null || txnId == "")
                                         {
                                             SendErrorToEZ("Invoiceheaders", response.StatusMessage);
                                             updateData(APIUrl.logErrorFile, "Invoiceheaders:" + userId);
@@ -442,7 +442,7 @@ namespace JalveDor
                                             continue;
                                         }
 
-                                        string param2 = "{\"QBModifiedDate\":\"" + strQBDate + "\",\"QBEditSequence\":\"" + EditSequence + "\",\"userId\":\"" + userId + "\",\"QBInvoiceNumber\":\"" + PayableID + "\",\"DocumentID\":\"" + inv.header.DocumentID + "\",\"ExtDocumentID\":\"" + qbTimeSheetID + "\"}";
+                                        string param2 = "{\"QBModifiedDate\":\"" + strQBDate + "\",\"QBEditSequence\":\"" + txnId + "\",\"userId\":\"" + userId + "\",\"QBInvoiceNumber\":\"" + txnNumber + "\",\"DocumentID\":\"" + inv.header.DocumentID + "\",\"ExtDocumentID\":\"" + refNumber + "\"}";
                                         updateData(APIUrl.UpdateInvoice, param2);
                                         timeSheetDownLoaded++;
                                     }
@@ -465,8 +465,8 @@ namespace JalveDor
                             }
 
                         }
-                        TimeSheetCount += AllInvs.Count;
-                    } while (TimeSheetCount < count && AllInvs.Count > 0);
+                        invoicesRead += AllInvs.Count;
+                    } while (invoicesRead < count && AllInvs.Count > 0);
 
                 }
                 sessionManager.EndSession();

@@ -13,7 +13,7 @@ namespace JalveDor
 {
     public partial class Form1 : Form
     {
-        private void sendTransactionInQB(string qbListId, int billCheckCC, string tempIds, IMsgSetRequest msgSetRequest)
+        private void sendTransactionInQB(string qbListId, int billCheckCC, string expenseItemIds, IMsgSetRequest msgSetRequest)
         {
             try
             {
@@ -23,22 +23,22 @@ namespace JalveDor
                     if (msgSetRs.ResponseList.Count == 1)
                     {
                         IResponse response = msgSetRs.ResponseList.GetAt(0);
-                        string refNumber = "";
-                        int ccAccountListId = 0;
+                        string txnId = "";
+                        int txnNumber = 0;
                         DateTime transactionDate = new DateTime();
                         if (billCheckCC == 1)
                         {
                             IBillRet billRet = response.Detail as IBillRet;
                             if (billRet != null)
                             {
-                                refNumber = billRet.TxnID.GetValue();
-                                ccAccountListId = billRet.TxnNumber.GetValue();
+                                txnId = billRet.TxnID.GetValue();
+                                txnNumber = billRet.TxnNumber.GetValue();
                                 transactionDate = billRet.TxnDate.GetValue();
                             }
 
-                            if (refNumber == "" || refNumber == null)
+                            if (txnId == "" || txnId == null)
                             {
-                                string updateJson = "{\"Description\":\"" + tempIds.Substring(0, tempIds.Length - 1) + "\",\"userId\":\"" + userId + "\",\"ChequeNumber\":\"\"}";
+                                string updateJson = "{\"Description\":\"" + expenseItemIds.Substring(0, expenseItemIds.Length - 1) + "\",\"userId\":\"" + userId + "\",\"ChequeNumber\":\"\"}";
                                 updateData(APIUrl.updateQBListIdExpense, updateJson);
                                 SendErrorToEZ("employeeexpenseitem", response.StatusCode.ToString() + response.StatusMessage.ToString() + response.StatusSeverity.ToString());
                                 lblSuccess.Text = "Error in Downloading";
@@ -46,7 +46,7 @@ namespace JalveDor
                             }
                             else
                             {
-                                string updateJson = "{\"ChequeDate\":\"" + transactionDate + "\",\"ChequeAccountID\":\"" + ccAccountListId + "\",\"userId\":\"" + userId + "\",\"ChequeNumber\":\"" + refNumber + "\",\"Description\":\"" + tempIds.Substring(0, tempIds.Length - 1) + "\",\"IsOpen\":\"" + (BillableStatus == 1) + "\"}";
+                                string updateJson = "{\"ChequeDate\":\"" + transactionDate + "\",\"ChequeAccountID\":\"" + txnNumber + "\",\"userId\":\"" + userId + "\",\"ChequeNumber\":\"" + txnId + "\",\"Description\":\"" + expenseItemIds.Substring(0, expenseItemIds.Length - 1) + "\",\"IsOpen\":\"" + (BillableStatus == 1) + "\"}";
                                 updateData(APIUrl.updateExpense, updateJson);
                                 lblSuccess.Text = "Download Successful";
                                 lblSuccess.Update();
@@ -59,14 +59,14 @@ namespace JalveDor
                             ICheckRet checkRet = response.Detail as ICheckRet;
                             if (checkRet != null)
                             {
-                                refNumber = checkRet.TxnID.GetValue();
-                                ccAccountListId = checkRet.TxnNumber.GetValue();
+                                txnId = checkRet.TxnID.GetValue();
+                                txnNumber = checkRet.TxnNumber.GetValue();
                                 transactionDate = checkRet.TxnDate.GetValue();
                             }
 
-                            if (refNumber == "" || refNumber == null)
+                            if (txnId == "" || txnId == null)
                             {
-                                string updateJson = "{\"Description\":\"" + tempIds.Substring(0, tempIds.Length - 1) + "\",\"userId\":\"" + userId + "\",\"ChequeNumber\":\"\"}";
+                                string updateJson = "{\"Description\":\"" + expenseItemIds.Substring(0, expenseItemIds.Length - 1) + "\",\"userId\":\"" + userId + "\",\"ChequeNumber\":\"\"}";
                                 updateData(APIUrl.updateQBListIdExpense, updateJson);
                                 SendErrorToEZ("employeeexpenseitem", response.StatusCode.ToString() + response.StatusMessage.ToString() + response.StatusSeverity.ToString());
                                 lblSuccess.Text = "Error in Downloading";
@@ -74,7 +74,7 @@ namespace JalveDor
                             }
                             else
                             {
-                                string updateJson = "{\"ChequeDate\":\"" + transactionDate + "\",\"ChequeAccountID\":\"" + ccAccountListId + "\",\"userId\":\"" + userId + "\",\"ChequeNumber\":\"" + refNumber + "\",\"Description\":\"" + tempIds.Substring(0, tempIds.Length - 1) + "\",\"IsOpen\":\"" + (BillableStatus == 1) + "\"}";
+                                string updateJson = "{\"ChequeDate\":\"" + transactionDate + "\",\"ChequeAccountID\":\"" + txnNumber + "\",\"userId\":\"" + userId + "\",\"ChequeNumber\":\"" + txnId + "\",\"Description\":\"" + expenseItemIds.Substring(0, expenseItemIds.Length - 1) + "\",\"IsOpen\":\"" + (BillableStatus == 1) + "\"}";
                                 updateData(APIUrl.updateExpense, updateJson);
                                 lblSuccess.Text = "Download Successful";
                                 lblSuccess.Update();
@@ -86,14 +86,14 @@ namespace JalveDor
                             ICreditCardChargeRet creditCardRet = response.Detail as ICreditCardChargeRet;
                             if (creditCardRet != null)
                             {
-                                refNumber = creditCardRet.TxnID.GetValue();
-                                ccAccountListId = creditCardRet.TxnNumber.GetValue();
+                                txnId = creditCardRet.TxnID.GetValue();
+                                txnNumber = creditCardRet.TxnNumber.GetValue();
                                 transactionDate = creditCardRet.TxnDate.GetValue();
                             }
 
-                            if (refNumber == "" || refNumber == null)
+                            if (txnId == "" || txnId == null)
                             {
-                                string updateJson = "{\"Description\":\"" + tempIds.Substring(0, tempIds.Length - 1) + "\",\"userId\":\"" + userId + "\",\"ChequeNumber\":\"\"}";
+                                string updateJson = "{\"Description\":\"" + expenseItemIds.Substring(0, expenseItemIds.Length - 1) + "\",\"userId\":\"" + userId + "\",\"ChequeNumber\":\"\"}";
                                 updateData(APIUrl.updateQBListIdExpense, updateJson);
                                 SendErrorToEZ("employeeexpenseitem", response.StatusCode.ToString() + response.StatusMessage.ToString() + response.StatusSeverity.ToString());
                                 lblSuccess.Text = "Error in Downloading";
@@ -101,7 +101,7 @@ namespace JalveDor
                             }
                             else
                             {
-                                string updateJson = "{\"ChequeDate\":\"" + transactionDate + "\",\"ChequeAccountID\":\"" + ccAccountListId + "\",\"userId\":\"" + userId + "\",\"ChequeNumber\":\"" + refNumber + "\",\"Description\":\"" + tempIds.Substring(0, tempIds.Length - 1) + "\",\"IsOpen\":\"" + (BillableStatus == 1) + "\"}";
+                                string updateJson = "{\"ChequeDate\":\"" + transactionDate + "\",\"ChequeAccountID\":\"" + txnNumber + "\",\"userId\":\"" + userId + "\",\"ChequeNumber\":\"" + txnId + "\",\"Description\":\"" + expenseItemIds.Substring(0, expenseItemIds.Length - 1) + "\",\"IsOpen\":\"" + (BillableStatus == 1) + "\"}";
                                 updateData(APIUrl.updateExpense, updateJson);
                                 lblSuccess.Text = "Download Successful";
                                 lblSuccess.Update();
@@ -112,7 +112,7 @@ namespace JalveDor
                 }
                 else
                 {
-                    string updateJson = "{\"Description\":\"" + tempIds.Substring(0, tempIds.Length - 1) + "\",\"userId\":\"" + userId + "\",\"ChequeNumber\":\"" + qbListId + "\"}";
+                    string updateJson = "{\"Description\":\"" + expenseItemIds.Substring(0, expenseItemIds.Length - 1) + "\",\"userId\":\"" + userId + "\",\"ChequeNumber\":\"" + qbListId + "\"}";
                     updateData(APIUrl.updateQBListIdExpense, updateJson);
                 }
             }
@@ -124,7 +124,7 @@ namespace JalveDor
 
         private string FindCheckTransactionInQB(Expense item)
         {
-            string refNumber = "";
+            string txnId = "";
             try
             {
                 
@@ -145,7 +145,7 @@ namespace JalveDor
                 msgSetRs = sessionManager.DoRequests(msgSetRequest);
                 if (msgSetRs == null | msgSetRs.ResponseList == null | msgSetRs.ResponseList.Count <= 0)
                 {
-                    return refNumber;
+                    return txnId;
                 } 
                  
                 if (msgSetRs.ResponseList.Count > 0)
@@ -155,18 +155,18 @@ namespace JalveDor
                     {
                         if (response.StatusCode != 0)//0 is success
                         {
-                            return refNumber;
+                            return txnId;
                         }  
                     } 
                     if (response == null | response.Type == null | response.Detail == null | response.Detail.Type == null)
-                        return refNumber;
+                        return txnId;
                     if ((ENResponseType)response.Type.GetValue() == ENResponseType.rtCheckQueryRs && (ENObjectType)response.Detail.Type.GetValue() == ENObjectType.otCheckRetList)
                     {
 
                         checkRetList = response.Detail as ICheckRetList;
                     }
                     else
-                        return refNumber;
+                        return txnId;
 
 
                     if (checkRetList != null)
@@ -175,13 +175,13 @@ namespace JalveDor
                         {
                             ICheckRet checkRet = checkRetList.GetAt(i);
                             if (checkRet == null)
-                                return refNumber;
+                                return txnId;
                             if (checkRet.Memo != null && checkRet.Memo.GetValue() == item.Memo)
                             {
-                                refNumber = checkRet.TxnID.GetValue();
-                                int ccAccountListId = checkRet.TxnNumber.GetValue();
+                                txnId = checkRet.TxnID.GetValue();
+                                int txnNumber = checkRet.TxnNumber.GetValue();
                                 DateTime transactionDate = checkRet.TxnDate.GetValue();
-                                String updateJson = "{\"ChequeDate\":\"" + transactionDate + "\",\"ChequeAccountID\":\"" + ccAccountListId + "\",\"userId\":\"" + userId + "\",\"ChequeNumber\":\"" + refNumber + "\",\"EmployeeExpenseItemID\":\"" + item.EmployeeExpenseItemID + "\"}";
+                                String updateJson = "{\"ChequeDate\":\"" + transactionDate + "\",\"ChequeAccountID\":\"" + txnNumber + "\",\"userId\":\"" + userId + "\",\"ChequeNumber\":\"" + txnId + "\",\"EmployeeExpenseItemID\":\"" + item.EmployeeExpenseItemID + "\"}";
                                 updateData(APIUrl.updateExpense, updateJson);
                             }
                         }
@@ -193,12 +193,12 @@ namespace JalveDor
 
                 throw;
             }
-            return refNumber;
+            return txnId;
         }
 
         public string FindBillTransactionInQB(Expense item)
         {
-            string refNumber = "";
+            string txnId = "";
             try
             {
                 IBillRetList billRetList = null;
@@ -218,7 +218,7 @@ namespace JalveDor
                 msgSetRs = sessionManager.DoRequests(msgSetRequest);
                 if (msgSetRs == null | msgSetRs.ResponseList == null | msgSetRs.ResponseList.Count <= 0)
                 {
-                    return refNumber;
+                    return txnId;
                 }
 
                 if (msgSetRs.ResponseList.Count > 0)
@@ -228,18 +228,18 @@ namespace JalveDor
                     {
                         if (response.StatusCode != 0)//0 is success
                         {
-                            return refNumber;
+                            return txnId;
                         }
                     }
                     if (response == null | response.Type == null | response.Detail == null | response.Detail.Type == null)
-                        return refNumber;
+                        return txnId;
                     if ((ENResponseType)response.Type.GetValue() == ENResponseType.rtBillQueryRs && (ENObjectType)response.Detail.Type.GetValue() == ENObjectType.otBillRetList)
                     {
 
                         billRetList = response.Detail as IBillRetList;
                     }
                     else
-                        return refNumber;
+                        return txnId;
 
 
                     if (billRetList != null)
@@ -248,13 +248,13 @@ namespace JalveDor
                         {
                             IBillRet billRet = billRetList.GetAt(i);
                             if (billRet == null)
-                                return refNumber;
+                                return txnId;
                             if (billRet.Memo != null && billRet.Memo.GetValue() == item.Memo)
                             {
-                                refNumber = billRet.TxnID.GetValue();
-                                int ccAccountListId = billRet.TxnNumber.GetValue();
+                                txnId = billRet.TxnID.GetValue();
+                                int txnNumber = billRet.TxnNumber.GetValue();
                                 DateTime transactionDate = billRet.TxnDate.GetValue();
-                                String updateJson = "{\"ChequeDate\":\"" + transactionDate + "\",\"ChequeAccountID\":\"" + ccAccountListId + "\",\"userId\":\"" + userId + "\",\"ChequeNumber\":\"" + refNumber + "\",\"EmployeeExpenseItemID\":\"" + item.EmployeeExpenseItemID + "\"}";
+                                String updateJson = "{\"ChequeDate\":\"" + transactionDate + "\",\"ChequeAccountID\":\"" + txnNumber + "\",\"userId\":\"" + userId + "\",\"ChequeNumber\":\"" + txnId + "\",\"EmployeeExpenseItemID\":\"" + item.EmployeeExpenseItemID + "\"}";
                                 updateData(APIUrl.updateExpense, updateJson);
 
                             }
@@ -267,12 +267,12 @@ namespace JalveDor
 
                 throw;
             }
-            return refNumber;
+            return txnId;
         }
 
         public string FindCCTransactionInQB(Expense item)
         {
-            string refNumber = "";
+            string txnId = "";
             try
             {
                 ICreditCardChargeRetList chargeRetList = null;
@@ -292,7 +292,7 @@ namespace JalveDor
                 msgSetRs = sessionManager.DoRequests(msgSetRequest);
                 if (msgSetRs == null | msgSetRs.ResponseList == null | msgSetRs.ResponseList.Count <= 0)
                 {
-                    return refNumber;
+                    return txnId;
                 }
 
                 if (msgSetRs.ResponseList.Count > 0)
@@ -302,18 +302,18 @@ namespace JalveDor
                     {
                         if (response.StatusCode != 0)//0 is success
                         {
-                            return refNumber;
+                            return txnId;
                         }
                     }
                     if (response == null | response.Type == null | response.Detail == null | response.Detail.Type == null)
-                        return refNumber;
+                        return txnId;
                     if ((ENResponseType)response.Type.GetValue() == ENResponseType.rtCreditCardChargeQueryRs && (ENObjectType)response.Detail.Type.GetValue() == ENObjectType.otCreditCardChargeRetList)
                     {
 
                         chargeRetList = response.Detail as ICreditCardChargeRetList;
                     }
                     else
-                        return refNumber;
+                        return txnId;
 
 
                     if (chargeRetList != null)
@@ -322,13 +322,13 @@ namespace JalveDor
                         {
                             ICreditCardChargeRet creditCardChargeRet = chargeRetList.GetAt(i);
                             if (creditCardChargeRet == null)
-                                return refNumber;
+                                return txnId;
                             if (creditCardChargeRet.Memo != null && creditCardChargeRet.Memo.GetValue() == item.Memo)
                             {
-                                refNumber = creditCardChargeRet.TxnID.GetValue();
-                                int ccAccountListId = creditCardChargeRet.TxnNumber.GetValue();
+                                txnId = creditCardChargeRet.TxnID.GetValue();
+                                int txnNumber = creditCardChargeRet.TxnNumber.GetValue();
                                 DateTime transactionDate = creditCardChargeRet.TxnDate.GetValue();
-                                String updateJson = "{\"ChequeDate\":\"" + transactionDate + "\",\"ChequeAccountID\":\"" + ccAccountListId + "\",\"userId\":\"" + userId + "\",\"ChequeNumber\":\"" + refNumber + "\",\"EmployeeExpenseItemID\":\"" + item.EmployeeExpenseItemID + "\"}";
+                                String updateJson = "{\"ChequeDate\":\"" + transactionDate + "\",\"ChequeAccountID\":\"" + txnNumber + "\",\"userId\":\"" + userId + "\",\"ChequeNumber\":\"" + txnId + "\",\"EmployeeExpenseItemID\":\"" + item.EmployeeExpenseItemID + "\"}";
                                 updateData(APIUrl.updateExpense, updateJson);
                             }
                         }
@@ -340,7 +340,7 @@ namespace JalveDor
 
                 throw;
             }
-            return refNumber;
+            return txnId;
         }
         
 

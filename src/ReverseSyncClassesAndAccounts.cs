@@ -503,17 +503,17 @@ namespace JalveDor
         {
             List<string> ids = new List<string>();
             IMsgSetRequest requestMsgSet = getLatestMsgSetRequest(sessionManager);
-            IAccountQuery customerQueryRq = requestMsgSet.AppendAccountQueryRq();
-            customerQueryRq.ORAccountListQuery.AccountListFilter.ORNameFilter.NameRangeFilter.FromName.SetValue(item.AccountFullName);
-            customerQueryRq.ORAccountListQuery.AccountListFilter.ORNameFilter.NameRangeFilter.ToName.SetValue(item.AccountFullName);
+            IAccountQuery accountQueryRq = requestMsgSet.AppendAccountQueryRq();
+            accountQueryRq.ORAccountListQuery.AccountListFilter.ORNameFilter.NameRangeFilter.FromName.SetValue(item.AccountFullName);
+            accountQueryRq.ORAccountListQuery.AccountListFilter.ORNameFilter.NameRangeFilter.ToName.SetValue(item.AccountFullName);
             IMsgSetResponse responseMsgSet = sessionManager.DoRequests(requestMsgSet);
             IResponse response = responseMsgSet.ResponseList.GetAt(0);
             //If not found among active accounts, look among inactive ones
             if (response.StatusCode != 0)
             {
-                customerQueryRq.ORAccountListQuery.AccountListFilter.ActiveStatus.SetValue(ENActiveStatus.asInactiveOnly);
-                customerQueryRq.ORAccountListQuery.AccountListFilter.ORNameFilter.NameRangeFilter.FromName.SetValue(item.AccountFullName);
-                customerQueryRq.ORAccountListQuery.AccountListFilter.ORNameFilter.NameRangeFilter.ToName.SetValue(item.AccountFullName);
+                accountQueryRq.ORAccountListQuery.AccountListFilter.ActiveStatus.SetValue(ENActiveStatus.asInactiveOnly);
+                accountQueryRq.ORAccountListQuery.AccountListFilter.ORNameFilter.NameRangeFilter.FromName.SetValue(item.AccountFullName);
+                accountQueryRq.ORAccountListQuery.AccountListFilter.ORNameFilter.NameRangeFilter.ToName.SetValue(item.AccountFullName);
                 responseMsgSet = sessionManager.DoRequests(requestMsgSet);
                 response = responseMsgSet.ResponseList.GetAt(0);
             }

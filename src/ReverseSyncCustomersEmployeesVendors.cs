@@ -31,9 +31,9 @@ namespace JalveDor
                 JavaScriptSerializer JSS = new JavaScriptSerializer();
                 var postData = JSS.Serialize(projId);
 
-                String Data = updateData(APIUrl.getCust, postData);
+                String data = updateData(APIUrl.getCust, postData);
                 List<project> objproject = new List<project>();
-                objproject = JSS.Deserialize<List<project>>(Data);
+                objproject = JSS.Deserialize<List<project>>(data);
                 if (objproject.Count > 0)
                 {
                     int listcount = objproject.Count;
@@ -243,9 +243,9 @@ namespace JalveDor
                 JavaScriptSerializer JSS = new JavaScriptSerializer();
                 var postData = JSS.Serialize(empId);
 
-                String Data = updateData(APIUrl.getEmp, postData);
+                String data = updateData(APIUrl.getEmp, postData);
                 List<employee> objEmp = new List<employee>();
-                objEmp = JSS.Deserialize<List<employee>>(Data);
+                objEmp = JSS.Deserialize<List<employee>>(data);
                 if (objEmp.Count > 0)
                 {
                     int listcount = objEmp.Count;
@@ -423,18 +423,18 @@ namespace JalveDor
         private List<string> getEmpListId(employee item)
         {
             List<string> lstRes = new List<string>();
-            IMsgSetRequest manCust3 = getLatestMsgSetRequest(this.sessionManager);
-            IEmployeeQuery empQuery = manCust3.AppendEmployeeQueryRq();
+            IMsgSetRequest manEmp3 = getLatestMsgSetRequest(this.sessionManager);
+            IEmployeeQuery empQuery = manEmp3.AppendEmployeeQueryRq();
             empQuery.ORListQuery.ListFilter.ORNameFilter.NameRangeFilter.FromName.SetValue(item.FullName);
             empQuery.ORListQuery.ListFilter.ORNameFilter.NameRangeFilter.ToName.SetValue(item.FullName);
-            IMsgSetResponse empSetRes = this.sessionManager.DoRequests(manCust3);
+            IMsgSetResponse empSetRes = this.sessionManager.DoRequests(manEmp3);
             IResponse empQueryRes = empSetRes.ResponseList.GetAt(0);
             if (empQueryRes.StatusCode != 0)
             {
                 empQuery.ORListQuery.ListFilter.ActiveStatus.SetValue(ENActiveStatus.asInactiveOnly);
                 empQuery.ORListQuery.ListFilter.ORNameFilter.NameRangeFilter.FromName.SetValue(item.FullName);
                 empQuery.ORListQuery.ListFilter.ORNameFilter.NameRangeFilter.ToName.SetValue(item.FullName);
-                empSetRes = this.sessionManager.DoRequests(manCust3);
+                empSetRes = this.sessionManager.DoRequests(manEmp3);
                 empQueryRes = empSetRes.ResponseList.GetAt(0);
             }
             if (empQueryRes.StatusCode == 0)
@@ -470,9 +470,9 @@ namespace JalveDor
                 JavaScriptSerializer JSS = new JavaScriptSerializer();
                 var postData = JSS.Serialize(vendIds);
 
-                String Data = updateData(APIUrl.getVen, postData);
+                String data = updateData(APIUrl.getVen, postData);
                 List<vendor> objVen = new List<vendor>();
-                objVen = JSS.Deserialize<List<vendor>>(Data);
+                objVen = JSS.Deserialize<List<vendor>>(data);
                 if (objVen.Count > 0)
                 {
                     int listcount = objVen.Count;
@@ -567,18 +567,18 @@ namespace JalveDor
 
                                     break;
                                 case "1": //QB
-                                    IMsgSetRequest manCust3 = getLatestMsgSetRequest(this.sessionManager);
-                                    IVendorQuery venQuery = manCust3.AppendVendorQueryRq();
+                                    IMsgSetRequest manVendor3 = getLatestMsgSetRequest(this.sessionManager);
+                                    IVendorQuery venQuery = manVendor3.AppendVendorQueryRq();
                                     venQuery.ORVendorListQuery.VendorListFilter.ORNameFilter.NameRangeFilter.FromName.SetValue(row.FullName);
                                     venQuery.ORVendorListQuery.VendorListFilter.ORNameFilter.NameRangeFilter.ToName.SetValue(row.FullName);
-                                    IMsgSetResponse venSetRes2 = this.sessionManager.DoRequests(manCust3);
+                                    IMsgSetResponse venSetRes2 = this.sessionManager.DoRequests(manVendor3);
                                     IResponse venQueryRes2 = venSetRes2.ResponseList.GetAt(0);
                                     if (venQueryRes2.StatusCode != 0)
                                     {
                                         venQuery.ORVendorListQuery.VendorListFilter.ActiveStatus.SetValue(ENActiveStatus.asInactiveOnly);
                                         venQuery.ORVendorListQuery.VendorListFilter.ORNameFilter.NameRangeFilter.FromName.SetValue(row.FullName);
                                         venQuery.ORVendorListQuery.VendorListFilter.ORNameFilter.NameRangeFilter.ToName.SetValue(row.FullName);
-                                        venSetRes2 = this.sessionManager.DoRequests(manCust3);
+                                        venSetRes2 = this.sessionManager.DoRequests(manVendor3);
                                         venQueryRes2 = venSetRes2.ResponseList.GetAt(0);
                                     }
                                     if (venQueryRes2.StatusCode == 0)

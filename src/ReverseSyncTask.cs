@@ -73,8 +73,8 @@ namespace JalveDor{
                             IResponse oResponse = responseMsgSet.ResponseList.GetAt(0);
                             IItemServiceRet itemRet = (IItemServiceRet)oResponse.Detail;
                             if (oResponse.StatusCode == 0){
-                                var url = "{\"TaskID\":\"" + taskData.TaskID + "\",\"QBListID\":\"" + itemRet.ListID.GetValue() + "\",\"QBEditSequence\":\"" + itemRet.EditSequence.GetValue() + "\"}";
-                                updateData(APIUrl.updateTaskQBListID, url);
+                                var postDataStr = "{\"TaskID\":\"" + taskData.TaskID + "\",\"QBListID\":\"" + itemRet.ListID.GetValue() + "\",\"QBEditSequence\":\"" + itemRet.EditSequence.GetValue() + "\"}";
+                                updateData(APIUrl.updateTaskQBListID, postDataStr);
                                 lblSuccess.Text = taskData.FullName + " synced successfully";
                             }
                             else{
@@ -119,8 +119,8 @@ namespace JalveDor{
                                             }
                                             else
                                             {
-                                                var url = "{\"TaskID\":\"" + taskData.TaskID + "\",\"QBListID\":\"" + listids[0] + "\",\"QBEditSequence\":\"" + ((IItemServiceRet)oResponse.Detail).EditSequence.GetValue() + "\"}";
-                                                updateData(APIUrl.updateTaskQBListID, url);
+                                                var postDataStr = "{\"TaskID\":\"" + taskData.TaskID + "\",\"QBListID\":\"" + listids[0] + "\",\"QBEditSequence\":\"" + ((IItemServiceRet)oResponse.Detail).EditSequence.GetValue() + "\"}";
+                                                updateData(APIUrl.updateTaskQBListID, postDataStr);
                                             }
                                         }
                                          break;
@@ -187,8 +187,8 @@ namespace JalveDor{
                             oResponse = responseMsgSet.ResponseList.GetAt(0);
                             IItemNonInventoryRet inventoryItemRet = (IItemNonInventoryRet)oResponse.Detail;
                             if (oResponse.StatusCode == 0){
-                                var url = "{\"TaskID\":\"" + taskData.TaskID + "\",\"QBListID\":\"" + inventoryItemRet.ListID.GetValue() + "\",\"QBEditSequence\":\"" + inventoryItemRet.EditSequence.GetValue() + "\"}";
-                                updateData(APIUrl.updateTaskQBListID, url);
+                                var postDataStr = "{\"TaskID\":\"" + taskData.TaskID + "\",\"QBListID\":\"" + inventoryItemRet.ListID.GetValue() + "\",\"QBEditSequence\":\"" + inventoryItemRet.EditSequence.GetValue() + "\"}";
+                                updateData(APIUrl.updateTaskQBListID, postDataStr);
                                 lblSuccess.Text = taskData.FullName + " synced successfully";
                             }
                             else{
@@ -233,8 +233,8 @@ namespace JalveDor{
                                             }
                                             else
                                             {
-                                                var url = "{\"TaskID\":\"" + taskData.TaskID + "\",\"QBListID\":\"" + listids[0] + "\",\"QBEditSequence\":\"" + ((IItemNonInventoryRet)oResponse.Detail).EditSequence.GetValue() + "\"}";
-                                                updateData(APIUrl.updateTaskQBListID, url);
+                                                var postDataStr = "{\"TaskID\":\"" + taskData.TaskID + "\",\"QBListID\":\"" + listids[0] + "\",\"QBEditSequence\":\"" + ((IItemNonInventoryRet)oResponse.Detail).EditSequence.GetValue() + "\"}";
+                                                updateData(APIUrl.updateTaskQBListID, postDataStr);
                                             }
                                         }
                                          break;
@@ -301,8 +301,8 @@ namespace JalveDor{
                             oResponse = responseMsgSet.ResponseList.GetAt(0);
                             IItemOtherChargeRet otherchargeItemRet = (IItemOtherChargeRet)oResponse.Detail;
                             if (oResponse.StatusCode == 0){
-                                var url = "{\"TaskID\":\"" + taskData.TaskID + "\",\"QBListID\":\"" + otherchargeItemRet.ListID.GetValue() + "\",\"QBEditSequence\":\"" + otherchargeItemRet.EditSequence.GetValue() + "\"}";
-                                updateData(APIUrl.updateTaskQBListID, url);
+                                var postDataStr = "{\"TaskID\":\"" + taskData.TaskID + "\",\"QBListID\":\"" + otherchargeItemRet.ListID.GetValue() + "\",\"QBEditSequence\":\"" + otherchargeItemRet.EditSequence.GetValue() + "\"}";
+                                updateData(APIUrl.updateTaskQBListID, postDataStr);
                                 lblSuccess.Text = taskData.FullName + " synced successfully";
                             }
                             else{
@@ -347,8 +347,8 @@ namespace JalveDor{
                                             }
                                             else
                                             {
-                                                var url = "{\"TaskID\":\"" + taskData.TaskID + "\",\"QBListID\":\"" + listids[0] + "\",\"QBEditSequence\":\"" + ((IItemOtherChargeRet)oResponse.Detail).EditSequence.GetValue() + "\"}";
-                                                updateData(APIUrl.updateTaskQBListID, url);
+                                                var postDataStr = "{\"TaskID\":\"" + taskData.TaskID + "\",\"QBListID\":\"" + listids[0] + "\",\"QBEditSequence\":\"" + ((IItemOtherChargeRet)oResponse.Detail).EditSequence.GetValue() + "\"}";
+                                                updateData(APIUrl.updateTaskQBListID, postDataStr);
                                             }
                                         }
                                          break;
@@ -405,8 +405,8 @@ namespace JalveDor{
                             oResponse = responseMsgSet.ResponseList.GetAt(0);
                             IPayrollItemWageRet payrollItemWageRet = (IPayrollItemWageRet)oResponse.Detail;
                             if (oResponse.StatusCode == 0){
-                                var url = "{\"TaskID\":\"" + taskData.TaskID + "\",\"QBListID\":\"" + payrollItemWageRet.ListID.GetValue() + "\",\"QBEditSequence\":\"" + payrollItemWageRet.EditSequence.GetValue() + "\"}";
-                                updateData(APIUrl.updateTaskQBListID, url);
+                                var postDataStr = "{\"TaskID\":\"" + taskData.TaskID + "\",\"QBListID\":\"" + payrollItemWageRet.ListID.GetValue() + "\",\"QBEditSequence\":\"" + payrollItemWageRet.EditSequence.GetValue() + "\"}";
+                                updateData(APIUrl.updateTaskQBListID, postDataStr);
                                 lblSuccess.Text = taskData.FullName + " synced successfully";
                             }
                             else{

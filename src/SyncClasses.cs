@@ -34,19 +34,19 @@ namespace JalveDor
                 beginSession();
                 requestSet = getLatestMsgSetRequest(sessionManager);
                 requestSet.Attributes.OnError = ENRqOnError.roeContinue;
-                IClassQuery addSet = requestSet.AppendClassQueryRq();
-                dynamic querytype = objHome["ClassesLastSyncDate"];
-                if (querytype == null || empty)
+                IClassQuery classQueryRq = requestSet.AppendClassQueryRq();
+                dynamic lastSyncDate = objHome["ClassesLastSyncDate"];
+                if (lastSyncDate == null || empty)
                 {
-                    addSet.ORListQuery.ListFilter.ActiveStatus.SetValue(ENActiveStatus.asActiveOnly);
-                    addSet.ORListQuery.ListFilter.FromModifiedDate.SetValue(new DateTime(1990, 1, 1), true);
-                    addSet.ORListQuery.ListFilter.ToModifiedDate.SetValue(DateTime.Now, true);
+                    classQueryRq.ORListQuery.ListFilter.ActiveStatus.SetValue(ENActiveStatus.asActiveOnly);
+                    classQueryRq.ORListQuery.ListFilter.FromModifiedDate.SetValue(new DateTime(1990, 1, 1), true);
+                    classQueryRq.ORListQuery.ListFilter.ToModifiedDate.SetValue(DateTime.Now, true);
                 }
                 else
                 {
-                    addSet.ORListQuery.ListFilter.ActiveStatus.SetValue(ENActiveStatus.asAll);
-                    addSet.ORListQuery.ListFilter.FromModifiedDate.SetValue(Convert.ToDateTime(querytype), true);
-                    addSet.ORListQuery.ListFilter.ToModifiedDate.SetValue(Convert.ToDateTime(DateTime.Now), true);
+                    classQueryRq.ORListQuery.ListFilter.ActiveStatus.SetValue(ENActiveStatus.asAll);
+                    classQueryRq.ORListQuery.ListFilter.FromModifiedDate.SetValue(Convert.ToDateTime(lastSyncDate), true);
+                    classQueryRq.ORListQuery.ListFilter.ToModifiedDate.SetValue(Convert.ToDateTime(DateTime.Now), true);
                 }
                 if (log == true)
                     updateData(APIUrl.logErrorFile, "Classes:FilterAdded for user:" + userId);
@@ -76,7 +76,7 @@ namespace JalveDor
                     for (int i = 0; i < retList.Count; i++)
                     {
                         IClassRet Class = retList.GetAt(i);
-                        if (Convert.ToDateTime(querytype).Subtract(Class.TimeModified.GetValue()).TotalSeconds < 0 || empty)
+                        if (Convert.ToDateTime(lastSyncDate).Subtract(Class.TimeModified.GetValue()).TotalSeconds < 0 || empty)
                         {
                             totalCount++;
                         }
@@ -99,8 +99,8 @@ namespace JalveDor
                     return;
                 }
                 string fromName = "!";
-                addSet.ORListQuery.ListFilter.MaxReturned.SetValue(maxRecords);
-                addSet.ORListQuery.ListFilter.ORNameFilter.NameRangeFilter.FromName.SetValue(fromName);
+                classQueryRq.ORListQuery.ListFilter.MaxReturned.SetValue(maxRecords);
+                classQueryRq.ORListQuery.ListFilter.ORNameFilter.NameRangeFilter.FromName.SetValue(fromName);
                 responseSet = sessionManager.DoRequests(requestSet);
                 response = responseSet.ResponseList.GetAt(0);
                 retList = response.Detail as IClassRetList;
@@ -116,7 +116,7 @@ namespace JalveDor
                         for (int i = j; i <= retList.Count - 1; i++)
                         {
                             IClassRet Class = retList.GetAt(i);
-                            if (Convert.ToDateTime(querytype).Subtract(Class.TimeModified.GetValue()).TotalSeconds < 0 || empty)
+                            if (Convert.ToDateTime(lastSyncDate).Subtract(Class.TimeModified.GetValue()).TotalSeconds < 0 || empty)
                             {
                                 lblSyncing.Text = "Syncing " + strClasses + ": (" + currentRecord.ToString() + " of " + totalCount.ToString() + ")";
                                 lblSyncing.Update();
@@ -153,7 +153,7 @@ namespace JalveDor
                         }
                         fromName = retList.GetAt(retList.Count - 1).FullName.GetValue();
                     }
-                    addSet.ORListQuery.ListFilter.ORNameFilter.NameRangeFilter.FromName.SetValue(fromName);
+                    classQueryRq.ORListQuery.ListFilter.ORNameFilter.NameRangeFilter.FromName.SetValue(fromName);
                     responseSet = sessionManager.DoRequests(requestSet);
                     response = responseSet.ResponseList.GetAt(0);
                     retList = response.Detail as IClassRetList;

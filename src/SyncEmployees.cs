@@ -143,11 +143,11 @@ namespace JalveDor
                             {
                                 lblSyncing.Text = "Syncing " + strEmp + ": (" + u + " of " + iRecords + ")";
                                 lblSyncing.Update();
-                                String iDQBSyncToken = SendEmployeeToEZ(EmployeeRet);
-                                if (Convert.ToInt32(iDQBSyncToken) > 0)
+                                String id = SendEmployeeToEZ(EmployeeRet);
+                                if (Convert.ToInt32(id) > 0)
                                 {
                                     lblSuccess.Text = EmployeeRet.Name.GetValue() + " synced successfully";
-                                    empId.Add(Convert.ToInt32(iDQBSyncToken));
+                                    empId.Add(Convert.ToInt32(id));
                                 }
                                 else
                                 {

@@ -22,7 +22,7 @@ namespace JalveDor
             pbSyncProgressBar.Step = 1;
             int noOfItems = 0;
             int count = 1;
-            bool isFirstCall = true;
+            bool moreItems = true;
             try
             {
                 beginSession();
@@ -84,20 +84,20 @@ namespace JalveDor
                     var msg2 = "{\"count\":\"" + noOfItems.ToString() + "\",\"entity\":\"s\",\"userId\":\"" + userId + "\"}";
                     updateData(Data.APIUrl.updateSyncStatus, msg2);
                 }
-                string listID = "!";
+                string fromName = "!";
                 ItemQueryRq.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.MaxReturned.SetValue(maxRecords);
-                ItemQueryRq.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.ORNameFilter.NameRangeFilter.FromName.SetValue(listID);
+                ItemQueryRq.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.ORNameFilter.NameRangeFilter.FromName.SetValue(fromName);
                 responseSet = sessionManager.DoRequests(requestSet);
                 response = responseSet.ResponseList.GetAt(0);
                 retList = response.Detail as IItemNonInventoryRetList;
                 int retListIndex = 0;
                 if (log)
                     updateData(Data.APIUrl.logErrorFile, "NonInventory:send for user:" + userId);
-                while ((response.StatusCode == 0 && response != null && retList.Count > 0) && isFirstCall == true)
+                while ((response.StatusCode == 0 && response != null && retList.Count > 0) && moreItems == true)
                 {
 
                     if (retList.Count < maxRecords)
-                        isFirstCall = false;
+                        moreItems = false;
                     pbSyncProgressBar.Maximum = noOfItems;
                     if (retList.Count != 0)
                     {
@@ -141,9 +141,9 @@ namespace JalveDor
                             }
 
                         }
-                        listID = retList.GetAt(retList.Count - 1).FullName.GetValue();
+                        fromName = retList.GetAt(retList.Count - 1).FullName.GetValue();
                     }
-                    ItemQueryRq.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.ORNameFilter.NameRangeFilter.FromName.SetValue(listID);
+                    ItemQueryRq.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.ORNameFilter.NameRangeFilter.FromName.SetValue(fromName);
                     responseSet = sessionManager.DoRequests(requestSet);
                     response = responseSet.ResponseList.GetAt(0);
                     retList = response.Detail as IItemNonInventoryRetList;
@@ -177,7 +177,7 @@ namespace JalveDor
             pbSyncProgressBar.Step = 1;
             int noOfItems = 0;
             int count = 1;
-            bool isFirstCall = true;
+            bool moreItems = true;
             try
             {
                 beginSession();
@@ -239,20 +239,20 @@ namespace JalveDor
                     var msg2 = "{\"count\":\"" + noOfItems.ToString() + "\",\"entity\":\"s\",\"userId\":\"" + userId + "\"}";
                     updateData(Data.APIUrl.updateSyncStatus, msg2);
                 }
-                string listID = "!";
+                string fromName = "!";
                 ItemQueryRq.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.MaxReturned.SetValue(maxRecords);
-                ItemQueryRq.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.ORNameFilter.NameRangeFilter.FromName.SetValue(listID);
+                ItemQueryRq.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.ORNameFilter.NameRangeFilter.FromName.SetValue(fromName);
                 responseSet = sessionManager.DoRequests(requestSet);
                 response = responseSet.ResponseList.GetAt(0);
                 retList = response.Detail as IItemOtherChargeRetList;
                 int retListIndex = 0;
                 if (log)
                     updateData(Data.APIUrl.logErrorFile, "OtherCharge:send for user:" + userId);
-                while ((response.StatusCode == 0 && response != null && retList.Count > 0) && isFirstCall == true)
+                while ((response.StatusCode == 0 && response != null && retList.Count > 0) && moreItems == true)
                 {
 
                     if (retList.Count < maxRecords)
-                        isFirstCall = false;
+                        moreItems = false;
                     pbSyncProgressBar.Maximum = noOfItems;
                     if (retList.Count != 0)
                     {
@@ -279,9 +279,9 @@ namespace JalveDor
                             }
 
                         }
-                        listID = retList.GetAt(retList.Count - 1).FullName.GetValue();
+                        fromName = retList.GetAt(retList.Count - 1).FullName.GetValue();
                     }
-                    ItemQueryRq.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.ORNameFilter.NameRangeFilter.FromName.SetValue(listID);
+                    ItemQueryRq.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.ORNameFilter.NameRangeFilter.FromName.SetValue(fromName);
                     responseSet = sessionManager.DoRequests(requestSet);
                     response = responseSet.ResponseList.GetAt(0);
                     retList = response.Detail as IItemOtherChargeRetList;

@@ -31,23 +31,23 @@ namespace JalveDor
                 beginSession();
                 requestSet = getLatestMsgSetRequest(sessionManager);
                 requestSet.Attributes.OnError = ENRqOnError.roeContinue;
-                IOtherNameQuery OtherName = requestSet.AppendOtherNameQueryRq();
+                IOtherNameQuery otherNameQueryRq = requestSet.AppendOtherNameQueryRq();
 
                 /// <summary>
                 /// Check to see if initial Sync, sync all Other Name.
                 /// </summary>
                 if (objHome["EmployeeLastSyncDate"] == null || objHome["EmployeeLastSyncDate"] == "")
                 {
-                    OtherName.ORListQuery.ListFilter.ActiveStatus.SetValue(ENActiveStatus.asActiveOnly);
-                    OtherName.ORListQuery.ListFilter.FromModifiedDate.SetValue(new DateTime(1990, 1, 1), true);
-                    OtherName.ORListQuery.ListFilter.ToModifiedDate.SetValue(DateTime.Now, true);
+                    otherNameQueryRq.ORListQuery.ListFilter.ActiveStatus.SetValue(ENActiveStatus.asActiveOnly);
+                    otherNameQueryRq.ORListQuery.ListFilter.FromModifiedDate.SetValue(new DateTime(1990, 1, 1), true);
+                    otherNameQueryRq.ORListQuery.ListFilter.ToModifiedDate.SetValue(DateTime.Now, true);
 
                 }
                 else
                 {
-                    OtherName.ORListQuery.ListFilter.ActiveStatus.SetValue(ENActiveStatus.asAll);
-                    OtherName.ORListQuery.ListFilter.FromModifiedDate.SetValue(Convert.ToDateTime(objHome["EmployeeLastSyncDate"]), true);
-                    OtherName.ORListQuery.ListFilter.ToModifiedDate.SetValue(Convert.ToDateTime(DateTime.Now), true);
+                    otherNameQueryRq.ORListQuery.ListFilter.ActiveStatus.SetValue(ENActiveStatus.asAll);
+                    otherNameQueryRq.ORListQuery.ListFilter.FromModifiedDate.SetValue(Convert.ToDateTime(objHome["EmployeeLastSyncDate"]), true);
+                    otherNameQueryRq.ORListQuery.ListFilter.ToModifiedDate.SetValue(Convert.ToDateTime(DateTime.Now), true);
                 }
 
                 if (log) updateData(APIUrl.logErrorFile, "OtherName:Addded Filter for user:" + userId);
@@ -93,9 +93,9 @@ namespace JalveDor
 
                 }
 
-                String fromEmployeeID = "!";
-                OtherName.ORListQuery.ListFilter.MaxReturned.SetValue(maxRecords);
-                OtherName.ORListQuery.ListFilter.ORNameFilter.NameRangeFilter.FromName.SetValue(fromEmployeeID);
+                String fromName = "!";
+                otherNameQueryRq.ORListQuery.ListFilter.MaxReturned.SetValue(maxRecords);
+                otherNameQueryRq.ORListQuery.ListFilter.ORNameFilter.NameRangeFilter.FromName.SetValue(fromName);
 
                 responseMsgSet = sessionManager.DoRequests(requestSet);
                 responseList = responseMsgSet.ResponseList.GetAt(0);
@@ -144,9 +144,9 @@ namespace JalveDor
 
 
                         }
-                        fromEmployeeID = otherNames.GetAt((int)otherNames.Count - 1).Name.GetValue();
+                        fromName = otherNames.GetAt((int)otherNames.Count - 1).Name.GetValue();
                     }
-                    OtherName.ORListQuery.ListFilter.ORNameFilter.NameRangeFilter.FromName.SetValue(fromEmployeeID);
+                    otherNameQueryRq.ORListQuery.ListFilter.ORNameFilter.NameRangeFilter.FromName.SetValue(fromName);
 
                     responseMsgSet = sessionManager.DoRequests(requestSet);
                     responseList = responseMsgSet.ResponseList.GetAt(0);

@@ -33,8 +33,8 @@ namespace JalveDor
                 requestSet = getLatestMsgSetRequest(sessionManager);
                 requestSet.Attributes.OnError = ENRqOnError.roeContinue;
                 IPayrollItemWageQuery PayrollItemWageQuery = requestSet.AppendPayrollItemWageQueryRq();
-                dynamic ExTime = objHome["TaskLastSyncDate"];
-                if (ExTime == null || empty)
+                dynamic lastSyncDate = objHome["TaskLastSyncDate"];
+                if (lastSyncDate == null || empty)
                 {
                     PayrollItemWageQuery.ORListQuery.ListFilter.ActiveStatus.SetValue(ENActiveStatus.asActiveOnly);
                     PayrollItemWageQuery.ORListQuery.ListFilter.FromModifiedDate.SetValue(new DateTime(1990, 01, 01), true);
@@ -43,7 +43,7 @@ namespace JalveDor
                 else
                 {
                     PayrollItemWageQuery.ORListQuery.ListFilter.ActiveStatus.SetValue(ENActiveStatus.asAll);
-                    PayrollItemWageQuery.ORListQuery.ListFilter.FromModifiedDate.SetValue(Convert.ToDateTime(ExTime), true);
+                    PayrollItemWageQuery.ORListQuery.ListFilter.FromModifiedDate.SetValue(Convert.ToDateTime(lastSyncDate), true);
                     PayrollItemWageQuery.ORListQuery.ListFilter.ToModifiedDate.SetValue(Convert.ToDateTime(DateTime.Now), true);
                 }
                 if (log)
@@ -55,10 +55,10 @@ namespace JalveDor
                 updateData(APIUrl.logErrorFile, "PayrollWage:Got Response for user:" + userId);
                 if (WageResponse.StatusCode == 0 && WageResponse != null && WageRetList.Count > 0)
                 {
-                    for (int SubtemCc = 0; SubtemCc < WageRetList.Count; SubtemCc++)
+                    for (int i = 0; i < WageRetList.Count; i++)
                     {
-                        IPayrollItemWageRet WageRet = WageRetList.GetAt(SubtemCc);
-                        var dt = Convert.ToDateTime(ExTime).Subtract(WageRet.TimeModified.GetValue()).TotalSeconds;
+                        IPayrollItemWageRet WageRet = WageRetList.GetAt(i);
+                        var dt = Convert.ToDateTime(lastSyncDate).Subtract(WageRet.TimeModified.GetValue()).TotalSeconds;
                         if (dt < 0 || empty) //For Full Time Sync and -ve value of Sec if old Sync Date
                         {
                             Count++;
@@ -67,14 +67,14 @@ namespace JalveDor
                 }
                 if (updateSyncStatus)
                 {
-                    String syncDownload = "{\"count\":\"" + Count + "\",\"entity\":\"t\",\"userId\":\"" + userId + "\"}";
-                    updateData(APIUrl.updateSyncStatus, syncDownload);
+                    String syncData = "{\"count\":\"" + Count + "\",\"entity\":\"t\",\"userId\":\"" + userId + "\"}";
+                    updateData(APIUrl.updateSyncStatus, syncData);
                 }
 
                 if (updateFullSync)
                 {
-                    String syncDownload = "{\"count\":\"" + Count + "\",\"entity\":\"s\",\"userId\":\"" + userId + "\"}";
-                    updateData(APIUrl.updateSyncStatus, syncDownload);
+                    String syncData = "{\"count\":\"" + Count + "\",\"entity\":\"s\",\"userId\":\"" + userId + "\"}";
+                    updateData(APIUrl.updateSyncStatus, syncData);
                 }
 
                 if (Count == 0)
@@ -98,7 +98,7 @@ namespace JalveDor
                 responseSet = sessionManager.DoRequests(requestSet);
                 WageResponse = responseSet.ResponseList.GetAt(0);
                 WageRetList = WageResponse.Detail as IPayrollItemWageRetList;
-                int op = 0;
+                int start = 0;
                 if (log)
                     updateData(APIUrl.logErrorFile, "PayrollWage:Send for user:" + userId);
                 while (WageResponse.StatusCode == 0 && WageResponse != null && WageRetList.Count > 0 && morewageitems)
@@ -108,16 +108,16 @@ namespace JalveDor
                     pbSyncProgressBar.Maximum = Count;
                     if (WageRetList.Count != 0)
                     {
-                        for (int schedremRet = op; schedremRet <= WageRetList.Count - 1; schedremRet++)
+                        for (int i = start; i <= WageRetList.Count - 1; i++)
                         {
-                            IPayrollItemWageRet WageRet = WageRetList.GetAt(schedremRet);
+                            IPayrollItemWageRet WageRet = WageRetList.GetAt(i);
                             lblSyncing.Text = "Syncing Payroll Wage Items: (" + SyncCnt + " of " + Count + ")";
                             lblSyncing.Update();
-                            var sendPayrollItemWageError = SendPayrollItemWageToEZ(WageRet, 5);
-                            if (Convert.ToInt32(sendPayrollItemWageError) > 0)
+                            var id = SendPayrollItemWageToEZ(WageRet, 5);
+                            if (Convert.ToInt32(id) > 0)
                             {
                                 lblSuccess.Text = WageRet.Name.GetValue() + " synced successfully";
-                                taskIds.Add(Convert.ToInt32(sendPayrollItemWageError));
+                                taskIds.Add(Convert.ToInt32(id));
                             }
                             else
                             {
@@ -134,7 +134,7 @@ namespace JalveDor
                     responseSet = sessionManager.DoRequests(requestSet);
                     WageResponse = responseSet.ResponseList.GetAt(0);
                     WageRetList = WageResponse.Detail as IPayrollItemWageRetList;
-                    op = 1;
+                    start = 1;
                     if (WageResponse == null || WageResponse.StatusCode != 0)
                     {
                         SendErrorToEZ("tasks", WageResponse.StatusMessage);

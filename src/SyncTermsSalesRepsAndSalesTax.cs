@@ -54,10 +54,10 @@ namespace JalveDor
                             {
                                 try
                                 {
-                                    Interop.QBFC13.IORTermsRet optn = paymentTermsList.GetAt(i);
+                                    Interop.QBFC13.IORTermsRet termsRet = paymentTermsList.GetAt(i);
                                     lblSyncing.Text = "Syncing " + strPaymentterms + ": (" + iStep + " of " + iCount + ")";
                                     lblSyncing.Update();
-                                    string result = SendPaymentTermsToEZ(optn);
+                                    string result = SendPaymentTermsToEZ(termsRet);
                                     pbSyncProgressBar.PerformStep();
                                     iStep++;
                                 }
@@ -128,10 +128,10 @@ namespace JalveDor
                             {
                                 try
                                 {
-                                    Interop.QBFC13.ISalesRepRet optn = SalesRepList.GetAt(i);
+                                    Interop.QBFC13.ISalesRepRet salesRepRet = SalesRepList.GetAt(i);
                                     lblSyncing.Text = "Syncing " + strSalesRep + ": (" + iStep + " of " + iCount + ")";
                                     lblSyncing.Update();
-                                    string result = SendSalesRepToEZ(optn);
+                                    string result = SendSalesRepToEZ(salesRepRet);
                                     pbSyncProgressBar.PerformStep();
                                     iStep++;
                                 }
@@ -202,10 +202,10 @@ namespace JalveDor
                             {
                                 try
                                 {
-                                    Interop.QBFC13.IItemSalesTaxRet optn = SalesTaxItemList.GetAt(i);
+                                    Interop.QBFC13.IItemSalesTaxRet salesTaxItemRet = SalesTaxItemList.GetAt(i);
                                     lblSyncing.Text = "Syncing " + strSalesTaxItems + ": (" + iStep + " of " + iCount + ")";
                                     lblSyncing.Update();
-                                    string result = SendSalesTaxItemstoEZ(optn);
+                                    string result = SendSalesTaxItemstoEZ(salesTaxItemRet);
                                     pbSyncProgressBar.PerformStep();
                                     iStep++;
                                 }

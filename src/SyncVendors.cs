@@ -143,12 +143,12 @@ namespace JalveDor
                                 lblSyncing.Text = "Syncing " + strVen + ": (" + idx + " of " + cnt + ")";
                                 lblSyncing.Update();
                                 //Build JSON request
-                                var jsonText = SendVendorToEZ(vendorDetailRet);
+                                var id = SendVendorToEZ(vendorDetailRet);
 
-                                if (Convert.ToInt32(jsonText) > 0)
+                                if (Convert.ToInt32(id) > 0)
                                 {
                                     lblSuccess.Text = vendorDetailRet.Name.GetValue() + " synced successfully";
-                                    vendIds.Add(Convert.ToInt32(jsonText));
+                                    vendIds.Add(Convert.ToInt32(id));
                                 }
                                 else
                                 {
