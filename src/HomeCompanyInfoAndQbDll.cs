@@ -25,26 +25,26 @@ namespace JalveDor
                 string data = updateData(Data.APIUrl.getHomeInfo, userId);
                 var jss = new JavaScriptSerializer();
                 objHome = jss.Deserialize<Dictionary<string, object>>(data);
-                if (((dynamic)(objHome["CustomerLexiconP"]) != null) && ((dynamic)(objHome["ProjectLexiconP"]) != null))
+                if (objHome["CustomerLexiconP"] != null && objHome["ProjectLexiconP"] != null)
                 {
-                    strCust = (dynamic)(objHome["CustomerLexiconP"]) + ":" + (dynamic)(objHome["ProjectLexiconP"]);
+                    strCust = objHome["CustomerLexiconP"] + ":" + objHome["ProjectLexiconP"];
                 }
-                if (((dynamic)(objHome["EmployeeLexiconP"]) != null))
+                if (objHome["EmployeeLexiconP"] != null)
                 {
-                    strEmp = (dynamic)(objHome["EmployeeLexiconP"]);
+                    strEmp = objHome["EmployeeLexiconP"];
                 }
-                if (((dynamic)(objHome["ClassLexiconP"]) != null))
+                if (objHome["ClassLexiconP"] != null)
                 {
-                    strClasses = (dynamic)(objHome["ClassLexiconP"]);
+                    strClasses = objHome["ClassLexiconP"];
                 }
-                if (((dynamic)(objHome["TaskLexiconP"]) != null))
+                if (objHome["TaskLexiconP"] != null)
                 {
-                    strServiceItems = (dynamic)(objHome["TaskLexiconP"]);
+                    strServiceItems = objHome["TaskLexiconP"];
                 }
-                qbFilePath = (dynamic)(objHome["QuickBooksFilePath"]);
+                qbFilePath = objHome["QuickBooksFilePath"];
                 try
                 {
-                    log = (dynamic)(objHome["Switch6"]);
+                    log = objHome["Switch6"];
                 }
                 catch (Exception ex)
                 {

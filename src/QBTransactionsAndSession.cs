@@ -40,7 +40,7 @@ namespace JalveDor
                             {
                                 string updateJson = "{\"Description\":\"" + expenseItemIds.Substring(0, expenseItemIds.Length - 1) + "\",\"userId\":\"" + userId + "\",\"ChequeNumber\":\"\"}";
                                 updateData(APIUrl.updateQBListIdExpense, updateJson);
-                                SendErrorToEZ("employeeexpenseitem", response.StatusCode.ToString() + response.StatusMessage.ToString() + response.StatusSeverity.ToString());
+                                SendErrorToEZ("employeeexpenseitem", response.StatusCode.ToString() + response.StatusMessage + response.StatusSeverity);
                                 lblSuccess.Text = "Error in Downloading";
                                 lblSuccess.Update();
                             }
@@ -68,7 +68,7 @@ namespace JalveDor
                             {
                                 string updateJson = "{\"Description\":\"" + expenseItemIds.Substring(0, expenseItemIds.Length - 1) + "\",\"userId\":\"" + userId + "\",\"ChequeNumber\":\"\"}";
                                 updateData(APIUrl.updateQBListIdExpense, updateJson);
-                                SendErrorToEZ("employeeexpenseitem", response.StatusCode.ToString() + response.StatusMessage.ToString() + response.StatusSeverity.ToString());
+                                SendErrorToEZ("employeeexpenseitem", response.StatusCode.ToString() + response.StatusMessage + response.StatusSeverity);
                                 lblSuccess.Text = "Error in Downloading";
                                 lblSuccess.Update();
                             }
@@ -95,7 +95,7 @@ namespace JalveDor
                             {
                                 string updateJson = "{\"Description\":\"" + expenseItemIds.Substring(0, expenseItemIds.Length - 1) + "\",\"userId\":\"" + userId + "\",\"ChequeNumber\":\"\"}";
                                 updateData(APIUrl.updateQBListIdExpense, updateJson);
-                                SendErrorToEZ("employeeexpenseitem", response.StatusCode.ToString() + response.StatusMessage.ToString() + response.StatusSeverity.ToString());
+                                SendErrorToEZ("employeeexpenseitem", response.StatusCode.ToString() + response.StatusMessage + response.StatusSeverity);
                                 lblSuccess.Text = "Error in Downloading";
                                 lblSuccess.Update();
                             }
@@ -160,7 +160,7 @@ namespace JalveDor
                     } 
                     if (response == null | response.Type == null | response.Detail == null | response.Detail.Type == null)
                         return txnId;
-                    if ((ENResponseType)response.Type.GetValue() == ENResponseType.rtCheckQueryRs && (ENObjectType)response.Detail.Type.GetValue() == ENObjectType.otCheckRetList)
+                    if (response.Type.GetValue() == ENResponseType.rtCheckQueryRs && response.Detail.Type.GetValue() == ENObjectType.otCheckRetList)
                     {
 
                         checkRetList = response.Detail as ICheckRetList;
@@ -233,7 +233,7 @@ namespace JalveDor
                     }
                     if (response == null | response.Type == null | response.Detail == null | response.Detail.Type == null)
                         return txnId;
-                    if ((ENResponseType)response.Type.GetValue() == ENResponseType.rtBillQueryRs && (ENObjectType)response.Detail.Type.GetValue() == ENObjectType.otBillRetList)
+                    if (response.Type.GetValue() == ENResponseType.rtBillQueryRs && response.Detail.Type.GetValue() == ENObjectType.otBillRetList)
                     {
 
                         billRetList = response.Detail as IBillRetList;
@@ -307,7 +307,7 @@ namespace JalveDor
                     }
                     if (response == null | response.Type == null | response.Detail == null | response.Detail.Type == null)
                         return txnId;
-                    if ((ENResponseType)response.Type.GetValue() == ENResponseType.rtCreditCardChargeQueryRs && (ENObjectType)response.Detail.Type.GetValue() == ENObjectType.otCreditCardChargeRetList)
+                    if (response.Type.GetValue() == ENResponseType.rtCreditCardChargeQueryRs && response.Detail.Type.GetValue() == ENObjectType.otCreditCardChargeRetList)
                     {
 
                         chargeRetList = response.Detail as ICreditCardChargeRetList;

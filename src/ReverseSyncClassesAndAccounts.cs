@@ -38,7 +38,7 @@ namespace JalveDor
             }
             if (response.StatusCode == 0)
             {
-                IVendorRetList vendorList = (IVendorRetList)response.Detail as IVendorRetList;
+                IVendorRetList vendorList = response.Detail as IVendorRetList;
                 IVendorRet theVendorRet = vendorList.GetAt(0);
                 ids.Add(theVendorRet.ListID.GetValue());
                 ids.Add(theVendorRet.EditSequence.GetValue());
@@ -164,7 +164,7 @@ namespace JalveDor
                                     }
                                     if (response.StatusCode == 0)
                                     {
-                                        IClassRetList classRetList = (IClassRetList)response.Detail as IClassRetList;
+                                        IClassRetList classRetList = response.Detail as IClassRetList;
                                         IClassRet theClassRetOlditem = classRetList.GetAt(0);
                                         SendClassToEZ(theClassRetOlditem);
                                     }
@@ -238,7 +238,7 @@ namespace JalveDor
             }
             if (response.StatusCode == 0)
             {
-                IClassRetList classList = (IClassRetList)response.Detail as IClassRetList;
+                IClassRetList classList = response.Detail as IClassRetList;
                 IClassRet theClassRet = classList.GetAt(0);
                 ids.Add(theClassRet.ListID.GetValue());
                 ids.Add(theClassRet.EditSequence.GetValue());
@@ -445,7 +445,7 @@ namespace JalveDor
                                     }
                                     if (response.StatusCode == 0)
                                     {
-                                        IAccountRetList accountRetList = (IAccountRetList)response.Detail as IAccountRetList;
+                                        IAccountRetList accountRetList = response.Detail as IAccountRetList;
                                         IAccountRet theAccountRetOlditem = accountRetList.GetAt(0);
                                         SendAccountToEZ(theAccountRetOlditem);
                                     }
@@ -519,7 +519,7 @@ namespace JalveDor
             }
             if (response.StatusCode == 0)
             {
-                IAccountRetList accountList = (IAccountRetList)response.Detail as IAccountRetList;
+                IAccountRetList accountList = response.Detail as IAccountRetList;
                 IAccountRet theAccountRet = accountList.GetAt(0);
                 ids.Add(theAccountRet.ListID.GetValue());
                 ids.Add(theAccountRet.EditSequence.GetValue());

@@ -47,7 +47,7 @@ namespace JalveDor
                 {
                     accountQueryRq.ORAccountListQuery.AccountListFilter.ActiveStatus.SetValue(ENActiveStatus.asAll);
                     accountQueryRq.ORAccountListQuery.AccountListFilter.FromModifiedDate.SetValue(Convert.ToDateTime(lastSyncDate), true);
-                    accountQueryRq.ORAccountListQuery.AccountListFilter.ToModifiedDate.SetValue(Convert.ToDateTime(System.DateTime.Now), true);
+                    accountQueryRq.ORAccountListQuery.AccountListFilter.ToModifiedDate.SetValue(System.DateTime.Now, true);
 
                 }
                 if(log)

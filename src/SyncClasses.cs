@@ -46,7 +46,7 @@ namespace JalveDor
                 {
                     classQueryRq.ORListQuery.ListFilter.ActiveStatus.SetValue(ENActiveStatus.asAll);
                     classQueryRq.ORListQuery.ListFilter.FromModifiedDate.SetValue(Convert.ToDateTime(lastSyncDate), true);
-                    classQueryRq.ORListQuery.ListFilter.ToModifiedDate.SetValue(Convert.ToDateTime(DateTime.Now), true);
+                    classQueryRq.ORListQuery.ListFilter.ToModifiedDate.SetValue(DateTime.Now, true);
                 }
                 if (log == true)
                     updateData(APIUrl.logErrorFile, "Classes:FilterAdded for user:" + userId);
@@ -118,7 +118,7 @@ namespace JalveDor
                             IClassRet Class = retList.GetAt(i);
                             if (Convert.ToDateTime(lastSyncDate).Subtract(Class.TimeModified.GetValue()).TotalSeconds < 0 || empty)
                             {
-                                lblSyncing.Text = "Syncing " + strClasses + ": (" + currentRecord.ToString() + " of " + totalCount.ToString() + ")";
+                                lblSyncing.Text = "Syncing " + strClasses + ": (" + currentRecord + " of " + totalCount + ")";
                                 lblSyncing.Update();
                                 String retLast;
                                 int retryCounter = 0;

@@ -41,7 +41,7 @@ namespace JalveDor
                 { //User has performed a sync at some point
                     ItemQueryRq.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.ActiveStatus.SetValue(ENActiveStatus.asAll);
                     ItemQueryRq.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.FromModifiedDate.SetValue(Convert.ToDateTime(objHome["TaskLastSyncDate"]), true);
-                    ItemQueryRq.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.ToModifiedDate.SetValue(Convert.ToDateTime(DateTime.Now), true);
+                    ItemQueryRq.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.ToModifiedDate.SetValue(DateTime.Now, true);
                 }
 
                 if (log)
@@ -76,12 +76,12 @@ namespace JalveDor
                 }
                 if (updateSyncStatus)
                 {
-                    var msg1 = "{\"count\":\"" + noOfItems.ToString() + "\",\"entity\":\"t\",\"userId\":\"" + userId + "\"}";
+                    var msg1 = "{\"count\":\"" + noOfItems + "\",\"entity\":\"t\",\"userId\":\"" + userId + "\"}";
                     updateData(Data.APIUrl.updateSyncStatus, msg1);
                 }
                 if (updateFullSync)
                 {
-                    var msg2 = "{\"count\":\"" + noOfItems.ToString() + "\",\"entity\":\"s\",\"userId\":\"" + userId + "\"}";
+                    var msg2 = "{\"count\":\"" + noOfItems + "\",\"entity\":\"s\",\"userId\":\"" + userId + "\"}";
                     updateData(Data.APIUrl.updateSyncStatus, msg2);
                 }
                 string fromName = "!";
@@ -196,7 +196,7 @@ namespace JalveDor
                 { //User has performed a sync at some point
                     ItemQueryRq.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.ActiveStatus.SetValue(ENActiveStatus.asAll);
                     ItemQueryRq.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.FromModifiedDate.SetValue(Convert.ToDateTime(objHome["TaskLastSyncDate"]), true);
-                    ItemQueryRq.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.ToModifiedDate.SetValue(Convert.ToDateTime(DateTime.Now), true);
+                    ItemQueryRq.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.ToModifiedDate.SetValue(DateTime.Now, true);
                 }
 
                 if (log)
@@ -231,12 +231,12 @@ namespace JalveDor
                 }
                 if (updateSyncStatus)
                 {
-                    var msg1 = "{\"count\":\"" + noOfItems.ToString() + "\",\"entity\":\"t\",\"userId\":\"" + userId + "\"}";
+                    var msg1 = "{\"count\":\"" + noOfItems + "\",\"entity\":\"t\",\"userId\":\"" + userId + "\"}";
                     updateData(Data.APIUrl.updateSyncStatus, msg1);
                 }
                 if (updateFullSync)
                 {
-                    var msg2 = "{\"count\":\"" + noOfItems.ToString() + "\",\"entity\":\"s\",\"userId\":\"" + userId + "\"}";
+                    var msg2 = "{\"count\":\"" + noOfItems + "\",\"entity\":\"s\",\"userId\":\"" + userId + "\"}";
                     updateData(Data.APIUrl.updateSyncStatus, msg2);
                 }
                 string fromName = "!";

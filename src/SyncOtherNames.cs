@@ -47,7 +47,7 @@ namespace JalveDor
                 {
                     otherNameQueryRq.ORListQuery.ListFilter.ActiveStatus.SetValue(ENActiveStatus.asAll);
                     otherNameQueryRq.ORListQuery.ListFilter.FromModifiedDate.SetValue(Convert.ToDateTime(objHome["EmployeeLastSyncDate"]), true);
-                    otherNameQueryRq.ORListQuery.ListFilter.ToModifiedDate.SetValue(Convert.ToDateTime(DateTime.Now), true);
+                    otherNameQueryRq.ORListQuery.ListFilter.ToModifiedDate.SetValue(DateTime.Now, true);
                 }
 
                 if (log) updateData(APIUrl.logErrorFile, "OtherName:Addded Filter for user:" + userId);
@@ -144,7 +144,7 @@ namespace JalveDor
 
 
                         }
-                        fromName = otherNames.GetAt((int)otherNames.Count - 1).Name.GetValue();
+                        fromName = otherNames.GetAt(otherNames.Count - 1).Name.GetValue();
                     }
                     otherNameQueryRq.ORListQuery.ListFilter.ORNameFilter.NameRangeFilter.FromName.SetValue(fromName);
 

@@ -44,7 +44,7 @@ namespace JalveDor
                 {
                     PayrollItemWageQuery.ORListQuery.ListFilter.ActiveStatus.SetValue(ENActiveStatus.asAll);
                     PayrollItemWageQuery.ORListQuery.ListFilter.FromModifiedDate.SetValue(Convert.ToDateTime(lastSyncDate), true);
-                    PayrollItemWageQuery.ORListQuery.ListFilter.ToModifiedDate.SetValue(Convert.ToDateTime(DateTime.Now), true);
+                    PayrollItemWageQuery.ORListQuery.ListFilter.ToModifiedDate.SetValue(DateTime.Now, true);
                 }
                 if (log)
                 updateData(APIUrl.logErrorFile, "PayrollWage:ADded Filter for user:" + userId);

@@ -49,7 +49,7 @@ namespace JalveDor
 		                } else {
 		                    itemServiceQueryRq.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.ActiveStatus.SetValue (ENActiveStatus.asAll);
 		                    itemServiceQueryRq.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.FromModifiedDate.SetValue (Convert.ToDateTime(value), true);
-		                    itemServiceQueryRq.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.ToModifiedDate.SetValue (Convert.ToDateTime(System.DateTime.Now), true);
+		                    itemServiceQueryRq.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.ToModifiedDate.SetValue (System.DateTime.Now, true);
 		                }
 		                if(log)updateData(Data.APIUrl.logErrorFile,"ServiceItem:Filters added for user:"+userId);
 		                // Step 4: Do the request and get the response message set object

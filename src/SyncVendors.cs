@@ -48,7 +48,7 @@ namespace JalveDor
                 {
                     vendorQueryRq.ORVendorListQuery.VendorListFilter.ActiveStatus.SetValue(ENActiveStatus.asAll);
                     vendorQueryRq.ORVendorListQuery.VendorListFilter.FromModifiedDate.SetValue(Convert.ToDateTime(vendorLastSync), true);
-                    vendorQueryRq.ORVendorListQuery.VendorListFilter.ToModifiedDate.SetValue(Convert.ToDateTime(DateTime.Now), true);
+                    vendorQueryRq.ORVendorListQuery.VendorListFilter.ToModifiedDate.SetValue(DateTime.Now, true);
                 }
                 if (log)
                     updateData(Data.APIUrl.logErrorFile, "Vendor:Filter added for user:" + userId);
