@@ -173,8 +173,7 @@ namespace JalveDor
                 jsonStr += "\"userId\":\"" + userId + "\",";
                 jsonStr = jsonStr.Substring(0, jsonStr.Length - 1) + "}";
                
-                String gfsr = updateData(APIUrl.addAcc, jsonStr);
-                return gfsr;
+                return updateData(APIUrl.addAcc, jsonStr);
             }
             catch (Exception ex)
             {

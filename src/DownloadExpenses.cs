@@ -39,14 +39,11 @@ namespace JalveDor
             try
             {
                 JavaScriptSerializer js = new JavaScriptSerializer();
-                List<Expense> listExpense = new List<Expense>();
-
-                string expenseData;
-                expenseData = updateData(APIUrl.getExpense, "{\"UserId\":\"" + userId + "\",\"DownloadAll\":\"" + downloadAll + "\"}");
+                string expenseData = updateData(APIUrl.getExpense, "{\"UserId\":\"" + userId + "\",\"DownloadAll\":\"" + downloadAll + "\"}");
                 //if Expense data is there then show the progress bar
                 if (expenseData == null || expenseData == "" || expenseData == "[]" || expenseData == "null") { return; }
                 pbSyncProgressBar.Visible = true;
-                listExpense = js.Deserialize<List<Expense>>(expenseData);
+                List<Expense> listExpense = js.Deserialize<List<Expense>>(expenseData);
                 listEmpID = listExpense.Select(tot => tot.EmployeeExpenseID).Distinct().ToList();
                 if (updateSyncStatus)
                 {

@@ -56,7 +56,6 @@ namespace JalveDor
                  
                     do
                     {
-                        AllInvs = new List<Invoice>();
                         string param = "{\"UserId\":\"" + userId + "\",\"DownloadAll\":\"" + 0 + "\"}";
 
                         string res = updateData(APIUrl.getInvoice, param);
@@ -64,12 +63,8 @@ namespace JalveDor
                         jss.MaxJsonLength = 50000000;
                         AllInvs = jss.Deserialize<List<Invoice>>(res);
 
-                        JalveDor.Data.Invoice inv;
-
-                        foreach (JalveDor.Data.Invoice inv_loopVariable in AllInvs)
+                        foreach (JalveDor.Data.Invoice inv in AllInvs)
                         {
-                            inv = inv_loopVariable;
-
                             try
                             {
                                 errTimeId = inv.header.DocumentID;
@@ -106,7 +101,7 @@ namespace JalveDor
                                         docRes = docRes.Substring(1, docRes.Length - 2);
                                         string[] result = docRes.Split('#');
                                         int invNumber = Convert.ToInt32(result[2]);
-                                        int bco = Convert.ToInt32(result[1]); ;
+                                        int bco = Convert.ToInt32(result[1]);
                                         if (bco == 1)
                                         {
                                             invoiceAdd.RefNumber.SetValue(Convert.ToString(invNumber));
@@ -256,7 +251,7 @@ namespace JalveDor
                                         docRes = docRes.Substring(1, docRes.Length - 2);
                                         string[] result = docRes.Split('#');
                                         int invNumber = Convert.ToInt32(result[2]);
-                                        int bco = Convert.ToInt32(result[1]); ;
+                                        int bco = Convert.ToInt32(result[1]);
                                         if (bco == 1)
                                         {
                                             cmAdd.RefNumber.SetValue(Convert.ToString(invNumber));
@@ -402,10 +397,8 @@ namespace JalveDor
                                     if (msgSetRs.ResponseList.Count == 1)
                                     {
                                         IResponse response = msgSetRs.ResponseList.GetAt(0);
-                                        IInvoiceRet invRet;
-                                        ICreditMemoRet cmRet;
-                                        invRet = response.Detail as IInvoiceRet;
-                                        cmRet = response.Detail as ICreditMemoRet;
+                                        IInvoiceRet invRet = response.Detail as IInvoiceRet;
+                                        ICreditMemoRet cmRet = response.Detail as ICreditMemoRet;
                                         txnId = "";
                                         txnNumber = "";
                                         strQBDate = "";

@@ -18,19 +18,10 @@ namespace JalveDor
         {
             public static string Post(string uri, string pairs)
             {
-                try
+                using (WebClient client = new WebClient())
                 {
-                    String response = null;
-                    using (WebClient client = new WebClient())
-                    {
-                        client.Encoding = Encoding.UTF8;
-                        response = client.UploadString(uri, pairs);
-                    }
-                    return response;
-                }
-                catch (Exception ex)
-                {
-                    throw ex;
+                    client.Encoding = Encoding.UTF8;
+                    return client.UploadString(uri, pairs);
                 }
             }
 

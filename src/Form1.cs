@@ -546,7 +546,6 @@ namespace JalveDor
         #endregion
         public void SaveLog(string Message)
         {
-            string log = "";
             string dPath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal);
             string sSourcePath = dPath + "\\logTR" + System.DateTime.Now.Day + "-" + System.DateTime.Now.Month + "-" + System.DateTime.Now.Year + ".txt";
             if (!File.Exists(sSourcePath))
@@ -558,8 +557,7 @@ namespace JalveDor
             {
                 swLog.WriteLine("\r\nLog: ");
                 swLog.WriteLine("{0}", System.DateTime.Now.ToString());
-                log = Message;
-                swLog.WriteLine(log);
+                swLog.WriteLine(Message);
 
                 swLog.Flush();
                 swLog.Close();
@@ -588,11 +586,9 @@ namespace JalveDor
             int i;
             double num,
               maxSupportedVersion = 0;
-            string check = null;
             for (i = 0; i <= supportedVersions.Count - 1; i++)
             {
-                check = supportedVersions.GetAt(i);
-                num = Convert.ToDouble(check);
+                num = Convert.ToDouble(supportedVersions.GetAt(i));
                 if (num > maxSupportedVersion)
                 {
                     maxSupportedVersion = num;
@@ -677,8 +673,7 @@ namespace JalveDor
                 qbXMLMinorVer = 0;
                 MessageBox.Show("It seems that you are running QuickBooks 2002 Release 1. We strongly recommend that you use QuickBooks' online update feature to obtain the latest fixes and enhancements", "", MessageBoxButtons.OK, MessageBoxIcon.Information);
             }
-            Interop.QBFC13.IMsgSetRequest requestSet = sessionManager.CreateMsgSetRequest("US", qbXMLMajorVer, qbXMLMinorVer);
-            return requestSet;
+            return sessionManager.CreateMsgSetRequest("US", qbXMLMajorVer, qbXMLMinorVer);
 
         }
     }

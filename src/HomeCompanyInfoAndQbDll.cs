@@ -46,7 +46,7 @@ namespace JalveDor
                 {
                     log = objHome["Switch6"];
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
                     log = false;
                 }

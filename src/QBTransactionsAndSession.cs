@@ -432,8 +432,7 @@ namespace JalveDor
                 else
                 {
                     MessageBox.Show(ex.Message, "", MessageBoxButtons.OK, MessageBoxIcon.Information);
-                    string Entity = "projects";
-                    SendErrorToEZ(Entity, ex.Message + "\r\n" + ex.InnerException + "\r\n" + ex.StackTrace);
+                    SendErrorToEZ("projects", ex.Message + "\r\n" + ex.InnerException + "\r\n" + ex.StackTrace);
                     endSession();
                     Environment.Exit(0);
                 }

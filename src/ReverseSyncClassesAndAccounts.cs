@@ -67,8 +67,7 @@ namespace JalveDor
                 JavaScriptSerializer js = new JavaScriptSerializer();
                 string inputJson = js.Serialize(classIds);
                 string data = updateData(Data.APIUrl.getClasses, inputJson);
-                List<Data.classes> lstItems = new List<Data.classes>();
-                lstItems = js.Deserialize<List<Data.classes>>(data);
+                List<Data.classes> lstItems = js.Deserialize<List<Data.classes>>(data);
                 if (lstItems.Count > 0)
                 {
                     int cnt = lstItems.Count;
@@ -86,8 +85,7 @@ namespace JalveDor
                     IMsgSetRequest requestMsgSet = getLatestMsgSetRequest(sessionManager);
                     requestMsgSet.Attributes.OnError = ENRqOnError.roeContinue;
                     //append request for insert
-                    IClassAdd classAddRq = null;
-                    classAddRq = requestMsgSet.AppendClassAddRq();
+                    IClassAdd classAddRq = requestMsgSet.AppendClassAddRq();
                     IMsgSetResponse responseMsgSet;
                     IResponse response;
                     foreach (Data.classes item in lstItems)
@@ -102,7 +100,7 @@ namespace JalveDor
                         if (response.StatusCode == 0)
                         {
                             string inputJsonClass = "{\"ClassRowID\":\"" + item.ClassRowID + "\",\"QBListID\":\"" + theClassRet.ListID.GetValue() + "\",\"QBEditSequence\":\"" + theClassRet.EditSequence.GetValue() + "\"}";
-                            string dataClass = updateData(Data.APIUrl.updateClassQBListID, inputJsonClass);
+                            updateData(Data.APIUrl.updateClassQBListID, inputJsonClass);
                             lblSuccess.Text = item.FullName + " synced successfully";
                         }
                         else if (response.StatusCode == 3100)
@@ -124,8 +122,7 @@ namespace JalveDor
                                     if (ids.Count > 0)
                                     {
                                         IMsgSetRequest requestMsgSetOverride = getLatestMsgSetRequest(sessionManager);
-                                        IClassMod classModRqOverride = null;
-                                        classModRqOverride = requestMsgSetOverride.AppendClassModRq();
+                                        IClassMod classModRqOverride = requestMsgSetOverride.AppendClassModRq();
                                         //Set field values for ClassMod
                                         classModRqOverride.IsActive.SetValue(item.Status);
                                         classModRqOverride.Name.SetValue(item.ClassName);
@@ -139,7 +136,7 @@ namespace JalveDor
                                         {
                                             string inputJsonClass = "{\"ClassRowID\":\"" + item.ClassRowID + "\"" +
                                                 ",\"QBListID\":\"" + ids[0] + "\",\"QBEditSequence\":\"" + ((IClassRet)response.Detail).EditSequence.GetValue() + "\"}";
-                                            string dataClass = updateData(Data.APIUrl.updateClassQBListID, inputJsonClass);
+                                            updateData(Data.APIUrl.updateClassQBListID, inputJsonClass);
                                         }
                                         else
                                             SendErrorToEZ("classes", response.StatusMessage);
@@ -267,8 +264,7 @@ namespace JalveDor
                 JavaScriptSerializer js = new JavaScriptSerializer();
                 string inputJson = js.Serialize(accIds);
                 string data = updateData(Data.APIUrl.getAccount, inputJson);
-                List<Data.account> lstItems = new List<Data.account>();
-                lstItems = js.Deserialize<List<Data.account>>(data);
+                List<Data.account> lstItems = js.Deserialize<List<Data.account>>(data);
 
                 if (lstItems.Count > 0)
                 {
@@ -346,7 +342,7 @@ namespace JalveDor
                         if (response.StatusCode == 0)
                         {
                             string inputJsonaccount = "{\"AccountID\":\"" + item.AccountID + "\",\"QBListID\":\"" + theAccountRet.ListID.GetValue() + "\",\"QBEditSequence\":\"" + theAccountRet.EditSequence.GetValue() + "\"}";
-                            string dataAccount = updateData(Data.APIUrl.updateAccountQBListID, inputJsonaccount);
+                            updateData(Data.APIUrl.updateAccountQBListID, inputJsonaccount);
                             lblSuccess.Text = item.AccountFullName + " synced successfully";
                         }
                         else if (response.StatusCode == 3100)
@@ -367,8 +363,7 @@ namespace JalveDor
                                     if (ids.Count > 0)
                                     {
                                         IMsgSetRequest myMsgSetOverride = getLatestMsgSetRequest(sessionManager);
-                                        IAccountMod accountRqOverride = null;
-                                        accountRqOverride = myMsgSetOverride.AppendAccountModRq();
+                                        IAccountMod accountRqOverride = myMsgSetOverride.AppendAccountModRq();
                                         accountRqOverride.IsActive.SetValue(item.Status);
                                         accountRqOverride.Name.SetValue(item.AccountName);
                                         accountRqOverride.ListID.SetValue(ids[0]);
@@ -420,7 +415,7 @@ namespace JalveDor
                                         {
                                             string inputJsonaccount = "{\"AccountID\":\"" + item.AccountID + "\"" +
                                             ",\"QBListID\":\"" + ids[0] + "\",\"QBEditSequence\":\"" + ((IAccountRet)response.Detail).EditSequence.GetValue() + "\"}";
-                                            string dataAccount = updateData(Data.APIUrl.updateAccountQBListID, inputJsonaccount);
+                                            updateData(Data.APIUrl.updateAccountQBListID, inputJsonaccount);
                                         }
                                         else
                                             SendErrorToEZ("accounts", response.StatusMessage);

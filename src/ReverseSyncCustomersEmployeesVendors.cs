@@ -32,8 +32,7 @@ namespace JalveDor
                 var postData = JSS.Serialize(projId);
 
                 String data = updateData(APIUrl.getCust, postData);
-                List<project> objproject = new List<project>();
-                objproject = JSS.Deserialize<List<project>>(data);
+                List<project> objproject = JSS.Deserialize<List<project>>(data);
                 if (objproject.Count > 0)
                 {
                     int listcount = objproject.Count;
@@ -97,12 +96,10 @@ namespace JalveDor
                             switch (this.appPriority)
                             {
                                 case "0": //EZC
-                                    List<string> lstRes = new List<string>();
-                                    lstRes = getProjListId(row);
+                                    List<string> lstRes = getProjListId(row);
                                     if (lstRes.Count == 0) break;
                                     IMsgSetRequest manCust2 = getLatestMsgSetRequest(this.sessionManager);
-                                    ICustomerMod customerModRq = null;
-                                    customerModRq = manCust2.AppendCustomerModRq();
+                                    ICustomerMod customerModRq = manCust2.AppendCustomerModRq();
                                     customerModRq.IsActive.SetValue(row.Status);
                                     customerModRq.Salutation.SetValue(row.Salutation);
                                     customerModRq.FirstName.SetValue(row.FirstName);
@@ -244,8 +241,7 @@ namespace JalveDor
                 var postData = JSS.Serialize(empId);
 
                 String data = updateData(APIUrl.getEmp, postData);
-                List<employee> objEmp = new List<employee>();
-                objEmp = JSS.Deserialize<List<employee>>(data);
+                List<employee> objEmp = JSS.Deserialize<List<employee>>(data);
                 if (objEmp.Count > 0)
                 {
                     int listcount = objEmp.Count;
@@ -314,8 +310,7 @@ namespace JalveDor
                                     if (lstRes.Count > 0)
                                     {
                                         IMsgSetRequest manEmp2 = getLatestMsgSetRequest(this.sessionManager);
-                                        IEmployeeMod employeeModRq = null;
-                                        employeeModRq = manEmp2.AppendEmployeeModRq();
+                                        IEmployeeMod employeeModRq = manEmp2.AppendEmployeeModRq();
                                         employeeModRq.IsActive.SetValue(row.Status);
                                         employeeModRq.Salutation.SetValue(row.Salutation);
                                         employeeModRq.FirstName.SetValue(row.FirstName);
@@ -471,8 +466,7 @@ namespace JalveDor
                 var postData = JSS.Serialize(vendIds);
 
                 String data = updateData(APIUrl.getVen, postData);
-                List<vendor> objVen = new List<vendor>();
-                objVen = JSS.Deserialize<List<vendor>>(data);
+                List<vendor> objVen = JSS.Deserialize<List<vendor>>(data);
                 if (objVen.Count > 0)
                 {
                     int listcount = objVen.Count;
@@ -488,8 +482,7 @@ namespace JalveDor
                     validateQBPath(sessionManager);
                     IMsgSetRequest manVendor = getLatestMsgSetRequest(sessionManager);
                     manVendor.Attributes.OnError = ENRqOnError.roeContinue;
-                    IVendorAdd vendorAddRq = null;
-                    vendorAddRq = manVendor.AppendVendorAddRq();
+                    IVendorAdd vendorAddRq = manVendor.AppendVendorAddRq();
                     foreach (vendor row in objVen)
                     {
                         lblSyncNumber.Text = count + " of " + listcount;
@@ -534,8 +527,7 @@ namespace JalveDor
                                     if (lstRes.Count > 0)
                                     {
                                         IMsgSetRequest manVendor2 = getLatestMsgSetRequest(this.sessionManager);
-                                        IVendorMod vendorModRq = null;
-                                        vendorModRq = manVendor2.AppendVendorModRq();
+                                        IVendorMod vendorModRq = manVendor2.AppendVendorModRq();
                                         vendorModRq.IsActive.SetValue(row.Status);
                                         vendorModRq.Salutation.SetValue(row.Salutation);
                                         vendorModRq.FirstName.SetValue(row.FirstName);

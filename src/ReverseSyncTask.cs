@@ -21,8 +21,7 @@ namespace JalveDor{
             var serializer = new JavaScriptSerializer();
             var serializedTaskJson = serializer.Serialize(taskIds);
             var jsonsTaskString = updateData(APIUrl.getTask, serializedTaskJson);
-            List<task> tasks = new List<task>();
-            tasks = serializer.Deserialize<List<task>>(jsonsTaskString);
+            List<task> tasks = serializer.Deserialize<List<task>>(jsonsTaskString);
             if(tasks.Count > 0){
                 int numberOfItems = tasks.Count;
                 int count = 1;
@@ -93,8 +92,7 @@ namespace JalveDor{
                                         if (listids.Count > 0)
                                         {
                                             IMsgSetRequest requestMsgSetMod = getLatestMsgSetRequest(sessionManager);
-                                            IItemServiceMod itemMod = null;
-                                            itemMod = requestMsgSetMod.AppendItemServiceModRq();
+                                            IItemServiceMod itemMod = requestMsgSetMod.AppendItemServiceModRq();
                                             itemMod.IsActive.SetValue(taskData.Status);
                                             itemMod.Name.SetValue(taskData.TaskName);
                                             itemMod.ListID.SetValue(listids[0]);
@@ -207,8 +205,7 @@ namespace JalveDor{
                                         if (listids.Count > 0)
                                         {
                                             IMsgSetRequest requestMsgSetMod = getLatestMsgSetRequest(sessionManager);
-                                            IItemNonInventoryMod nonitemMod = null;
-                                            nonitemMod = requestMsgSetMod.AppendItemNonInventoryModRq();
+                                            IItemNonInventoryMod nonitemMod = requestMsgSetMod.AppendItemNonInventoryModRq();
                                             nonitemMod.IsActive.SetValue(taskData.Status);
                                             nonitemMod.Name.SetValue(taskData.TaskName);
                                             nonitemMod.ListID.SetValue(listids[0]);
@@ -321,8 +318,7 @@ namespace JalveDor{
                                         if (listids.Count > 0)
                                         {
                                             IMsgSetRequest requestMsgSetMod = getLatestMsgSetRequest(sessionManager);
-                                            IItemOtherChargeMod otheritemMod = null;
-                                            otheritemMod = requestMsgSetMod.AppendItemOtherChargeModRq();
+                                            IItemOtherChargeMod otheritemMod = requestMsgSetMod.AppendItemOtherChargeModRq();
                                             otheritemMod.IsActive.SetValue(taskData.Status);
                                             otheritemMod.Name.SetValue(taskData.TaskName);
                                             otheritemMod.ListID.SetValue(listids[0]);

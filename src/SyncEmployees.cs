@@ -65,7 +65,6 @@ namespace JalveDor
                         noEmployees = true;
                         SyncOtherNames();
                     }
-                    else { }
 
                     if (updateSyncStatus)
                     {
@@ -112,7 +111,6 @@ namespace JalveDor
                         noEmployees = true;
                         SyncOtherNames();
                     }
-                    else { }
 
                     return;
                 }

@@ -106,11 +106,8 @@ namespace JalveDor
 				                return;
 			                }
 			               
-			                if (endTaskSession) {
-			                }
-			                String syncLastDateUrlNoItems = Data.APIUrl.updateLastSyncDate;
 			                string syncLastDateParametersNoItems = "task*" + userId + "*" + System.DateTime.Now.Year + "-" + System.DateTime.Now.Month + "-" + System.DateTime.Now.Day + "*" + System.DateTime.Now.Hour + "/" + System.DateTime.Now.Minute;
-			                updateData (syncLastDateUrlNoItems, syncLastDateParametersNoItems);
+			                updateData (Data.APIUrl.updateLastSyncDate, syncLastDateParametersNoItems);
 			                return;
 		                }
 		                if (updateSyncStatus) {
@@ -203,9 +200,8 @@ namespace JalveDor
 			                updateData (Data.APIUrl.updateSyncStatus, syncCountParameters);
 		                }
 		                syncPayrollWageItems ();
-		                String syncLastDateUrl = Data.APIUrl.updateLastSyncDate;
 		                string syncLastDateParameters = "task*" + userId + "*" + System.DateTime.Now.Year + "-" + System.DateTime.Now.Month + "-" + System.DateTime.Now.Day + "*" + System.DateTime.Now.Hour + "/" + System.DateTime.Now.Minute;
-		                updateData (syncLastDateUrl, syncLastDateParameters);
+		                updateData (Data.APIUrl.updateLastSyncDate, syncLastDateParameters);
 	                } catch (Exception exc) {
 		                logExceptions (exc, "tasks");
 	                }

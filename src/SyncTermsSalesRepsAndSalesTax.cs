@@ -57,7 +57,7 @@ namespace JalveDor
                                     Interop.QBFC13.IORTermsRet termsRet = paymentTermsList.GetAt(i);
                                     lblSyncing.Text = "Syncing " + strPaymentterms + ": (" + iStep + " of " + iCount + ")";
                                     lblSyncing.Update();
-                                    string result = SendPaymentTermsToEZ(termsRet);
+                                    SendPaymentTermsToEZ(termsRet);
                                     pbSyncProgressBar.PerformStep();
                                     iStep++;
                                 }
@@ -131,7 +131,7 @@ namespace JalveDor
                                     Interop.QBFC13.ISalesRepRet salesRepRet = SalesRepList.GetAt(i);
                                     lblSyncing.Text = "Syncing " + strSalesRep + ": (" + iStep + " of " + iCount + ")";
                                     lblSyncing.Update();
-                                    string result = SendSalesRepToEZ(salesRepRet);
+                                    SendSalesRepToEZ(salesRepRet);
                                     pbSyncProgressBar.PerformStep();
                                     iStep++;
                                 }
@@ -205,7 +205,7 @@ namespace JalveDor
                                     Interop.QBFC13.IItemSalesTaxRet salesTaxItemRet = SalesTaxItemList.GetAt(i);
                                     lblSyncing.Text = "Syncing " + strSalesTaxItems + ": (" + iStep + " of " + iCount + ")";
                                     lblSyncing.Update();
-                                    string result = SendSalesTaxItemstoEZ(salesTaxItemRet);
+                                    SendSalesTaxItemstoEZ(salesTaxItemRet);
                                     pbSyncProgressBar.PerformStep();
                                     iStep++;
                                 }
