@@ -7,12 +7,6 @@ using Newtonsoft.Json.Linq;
 using Interop.QBFC13;
 namespace JalveDor {
     public partial class Form1 : System.Windows.Forms.Form {
-        #region quick_book
-        #endregion
-
-        #region project_id start
-        #endregion
-
         #region sync_parent_customer_quickbooks_ez
 
         private void syncParentCustomer(string name) {

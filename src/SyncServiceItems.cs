@@ -30,15 +30,15 @@ namespace JalveDor
 	                bool loopItemCount = true;
 	                try {
 			
-		                //Step 1 : Get message set request object
+		                // Get message set request object
 		                beginSession ();
 
 		                requestSet = getLatestMsgSetRequest (sessionManager);
 		  
-		                // Step 2: Set Request Attributes
+		                // Set Request Attributes
 		                requestSet.Attributes.OnError = ENRqOnError.roeContinue;
 		  
-		                // Step 3: Append ItemServiceQuery Request to QBFCRequest Msg Set
+		                // Append ItemServiceQuery Request to QBFCRequest Msg Set
 		                IItemServiceQuery itemServiceQueryRq = requestSet.AppendItemServiceQueryRq(); // ItemServiceQueryRq
 
 		                dynamic value = objHome["TaskLastSyncDate"];
@@ -52,10 +52,10 @@ namespace JalveDor
 		                    itemServiceQueryRq.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.ToModifiedDate.SetValue (System.DateTime.Now, true);
 		                }
 		                if(log)updateData(Data.APIUrl.logErrorFile,"ServiceItem:Filters added for user:"+userId);
-		                // Step 4: Do the request and get the response message set object
+		                // Do the request and get the response message set object
 		                IMsgSetResponse msgSetResponse = sessionManager.DoRequests (requestSet);
 		  
-		                // Step 5: Get the response list
+		                // Get the response list
 		                IResponse objResponse = msgSetResponse.ResponseList.GetAt (0);
 		                IItemServiceRetList objIItemServiceRetList = objResponse.Detail as IItemServiceRetList;
 		                if(log)updateData(Data.APIUrl.logErrorFile,"ServiceItem:Got Response for user:"+userId);
@@ -68,7 +68,7 @@ namespace JalveDor
 			                }
 		                }
 
-		                // Step 6: Send the items to eZ
+		                // Send the items to eZ
 		                if (taskCount == 0 ) {
 			                noServiceItems++;
 			                if (updateSyncStatus) {
@@ -123,7 +123,7 @@ namespace JalveDor
 		                itemServiceQueryRq.ORListQueryWithOwnerIDAndClass.ListWithClassFilter.ORNameFilter.NameRangeFilter.FromName.SetValue (fromName);
 		                msgSetResponse = sessionManager.DoRequests (requestSet);
 		  
-		                // Step 5: Get the response list
+		                // Get the response list
 		                IResponse objResponseNew = msgSetResponse.ResponseList.GetAt (0);
 		                objIItemServiceRetList = objResponseNew.Detail as IItemServiceRetList;
 		                int start = 0;

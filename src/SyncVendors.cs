@@ -26,7 +26,7 @@ namespace JalveDor
             try
             {
                 beginSession();
-                // Step 2b: Set up the request
+                // Set up the request
 
                 requestSet = getLatestMsgSetRequest(sessionManager);
 
@@ -53,7 +53,7 @@ namespace JalveDor
                 if (log)
                     updateData(Data.APIUrl.logErrorFile, "Vendor:Filter added for user:" + userId);
 
-                // Step 3: Do the request and check to make sure it worked
+                // Do the request and check to make sure it worked
                 IMsgSetResponse responseSet = sessionManager.DoRequests(requestSet);
                 IResponse response = responseSet.ResponseList.GetAt(0);
                 IVendorRetList responseList = response.Detail as IVendorRetList;
@@ -115,7 +115,7 @@ namespace JalveDor
                 vendorQueryRq.ORVendorListQuery.VendorListFilter.MaxReturned.SetValue(maxRecords);
                 vendorQueryRq.ORVendorListQuery.VendorListFilter.ORNameFilter.NameRangeFilter.FromName.SetValue(lastName);
                 
-                // Step 3: Do the request and check to make sure it worked
+                // Do the request and check to make sure it worked
                 responseSet = sessionManager.DoRequests(requestSet);
                 response = responseSet.ResponseList.GetAt(0);
                 responseList = response.Detail as IVendorRetList;
@@ -164,7 +164,7 @@ namespace JalveDor
                     }
                     vendorQueryRq.ORVendorListQuery.VendorListFilter.ORNameFilter.NameRangeFilter.FromName.SetValue(lastName);
 
-                    // Step 3: Do the request and check to make sure it worked
+                    // Do the request and check to make sure it worked
                     responseSet = sessionManager.DoRequests(requestSet);
                     response = responseSet.ResponseList.GetAt(0);
                     responseList = response.Detail as IVendorRetList;
