@@ -79,7 +79,8 @@ namespace JalveDor
                     sessionManager = new Interop.QBFC13.QBSessionManager();
                     //Connect to QB
                     sessionManager.OpenConnection(appId, appName);
-                    sessionManager.BeginSession("", Interop.QBFC13.ENOpenMode.omDontCare);
+                    try { sessionManager.BeginSession("", Interop.QBFC13.ENOpenMode.omDontCare); }
+                    catch { sessionManager.CloseConnection(); throw; }
                     booSessionBegun = true;
                     validateQBPath(sessionManager);
                     IMsgSetRequest requestMsgSet = getLatestMsgSetRequest(sessionManager);
@@ -105,6 +106,7 @@ namespace JalveDor
                         }
                         else if (response.StatusCode == 3100)
                         {
+                            lblSuccess.Text = item.FullName + " synced successfully";
                             switch (appPriority)
                             {
                                 case "0":
@@ -139,7 +141,10 @@ namespace JalveDor
                                             updateData(Data.APIUrl.updateClassQBListID, inputJsonClass);
                                         }
                                         else
+                                        {
+                                            lblSuccess.Text = "Error in syncing " + item.FullName;
                                             SendErrorToEZ("classes", response.StatusMessage);
+                                        }
                                     }
                                     break;
                                 case "1":
@@ -172,10 +177,10 @@ namespace JalveDor
                                     }
                                     break;
                                 default:
+                                    lblSuccess.Text = "Error in syncing " + item.FullName;
                                     SendErrorToEZ("classes", response.StatusMessage);
                                     break;
                             }
-                            lblSuccess.Text = item.FullName + " synced successfully";
                         }
                         else
                         {
@@ -277,7 +282,8 @@ namespace JalveDor
                     sessionManager = new Interop.QBFC13.QBSessionManager();
                     //Connect to QB
                     sessionManager.OpenConnection(appId, appName);
-                    sessionManager.BeginSession("", Interop.QBFC13.ENOpenMode.omDontCare);
+                    try { sessionManager.BeginSession("", Interop.QBFC13.ENOpenMode.omDontCare); }
+                    catch { sessionManager.CloseConnection(); throw; }
                     booSessionBegun = true;
                     validateQBPath(sessionManager);
                     IMsgSetRequest requestMsgSet = getLatestMsgSetRequest(sessionManager);
@@ -347,6 +353,7 @@ namespace JalveDor
                         }
                         else if (response.StatusCode == 3100)
                         {
+                            lblSuccess.Text = item.AccountFullName + " synced successfully";
                             switch (appPriority)
                             {
                                 case "0":
@@ -418,7 +425,10 @@ namespace JalveDor
                                             updateData(Data.APIUrl.updateAccountQBListID, inputJsonaccount);
                                         }
                                         else
+                                        {
+                                            lblSuccess.Text = "Error in syncing " + item.AccountFullName;
                                             SendErrorToEZ("accounts", response.StatusMessage);
+                                        }
                                     }
                                     break;
                                 case "1":
@@ -451,10 +461,10 @@ namespace JalveDor
                                     }
                                     break;
                                 default:
+                                    lblSuccess.Text = "Error in syncing " + item.AccountFullName;
                                     SendErrorToEZ("accounts", response.StatusMessage);
                                     break;
                             }
-                            lblSuccess.Text = item.AccountFullName + " synced successfully";
                         }
                         else
                         {

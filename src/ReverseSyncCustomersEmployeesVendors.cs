@@ -43,7 +43,8 @@ namespace JalveDor
                     booSessionBegun = false;
                     sessionManager = new QBSessionManager();
                     sessionManager.OpenConnection(this.appId, this.appName);
-                    sessionManager.BeginSession("", ENOpenMode.omDontCare);
+                    try { sessionManager.BeginSession("", ENOpenMode.omDontCare); }
+                    catch { sessionManager.CloseConnection(); throw; }
                     booSessionBegun = true;
                     validateQBPath(sessionManager);
                     IMsgSetRequest manCust = getLatestMsgSetRequest(sessionManager);
@@ -93,6 +94,7 @@ namespace JalveDor
                         }
                         else if (res.StatusCode == 3100)
                         {
+                            lblSuccess.Text = row.FullName + " synced successfully";
                             switch (this.appPriority)
                             {
                                 case "0": //EZC
@@ -130,6 +132,7 @@ namespace JalveDor
 
                                     if (res.StatusCode != 0)
                                     {
+                                        lblSuccess.Text = "Error in syncing " + row.FullName;
                                         this.SendErrorToEZ("projects", res.StatusMessage);
                                     }
                                     else
@@ -161,10 +164,10 @@ namespace JalveDor
                                     }
                                     break;
                                 default:
+                                    lblSuccess.Text = "Error in syncing " + row.FullName;
                                     SendErrorToEZ("projects", res.StatusMessage);
                                     break;
                             }
-                            lblSuccess.Text = row.FullName + " synced successfully";
                         }
                         else
                         {
@@ -252,7 +255,8 @@ namespace JalveDor
                     booSessionBegun = false;
                     sessionManager = new QBSessionManager();
                     sessionManager.OpenConnection(this.appId, this.appName);
-                    sessionManager.BeginSession("", ENOpenMode.omDontCare);
+                    try { sessionManager.BeginSession("", ENOpenMode.omDontCare); }
+                    catch { sessionManager.CloseConnection(); throw; }
                     booSessionBegun = true;
                     validateQBPath(sessionManager);
                     IMsgSetRequest manEmp = getLatestMsgSetRequest(sessionManager);
@@ -296,6 +300,7 @@ namespace JalveDor
                         }
                         else if (empQueryRes.StatusCode == 3100)
                         {
+                            lblSuccess.Text = row.FullName + " synced successfully";
                             switch (this.appPriority)
                             {
                                 case "0": //EZC
@@ -336,6 +341,7 @@ namespace JalveDor
 
                                         if (empQueryRes.StatusCode != 0)
                                         {
+                                            lblSuccess.Text = "Error in syncing " + row.FullName;
                                             this.SendErrorToEZ("employees", empQueryRes.StatusMessage);
                                         }
                                         else
@@ -376,10 +382,10 @@ namespace JalveDor
 
                                     break;
                                 default:
+                                    lblSuccess.Text = "Error in syncing " + row.FullName;
                                     this.SendErrorToEZ("employees", empQueryRes.StatusMessage);
                                     break;
                             }
-                            lblSuccess.Text = row.FullName + " synced successfully";
                         }
                         else
                         {
@@ -477,7 +483,8 @@ namespace JalveDor
                     booSessionBegun = false;
                     sessionManager = new QBSessionManager();
                     sessionManager.OpenConnection(this.appId, this.appName);
-                    sessionManager.BeginSession("", ENOpenMode.omDontCare);
+                    try { sessionManager.BeginSession("", ENOpenMode.omDontCare); }
+                    catch { sessionManager.CloseConnection(); throw; }
                     booSessionBegun = true;
                     validateQBPath(sessionManager);
                     IMsgSetRequest manVendor = getLatestMsgSetRequest(sessionManager);
@@ -513,6 +520,7 @@ namespace JalveDor
                         }
                         else if (venQueryRes.StatusCode == 3100)
                         {
+                            lblSuccess.Text = row.FullName + " synced successfully";
                             switch (this.appPriority)
                             {
                                 case "0": //EZC
@@ -546,6 +554,7 @@ namespace JalveDor
 
                                         if (venQueryRes.StatusCode != 0)
                                         {
+                                            lblSuccess.Text = "Error in syncing " + row.FullName;
                                             this.SendErrorToEZ("vendors", venQueryRes.StatusMessage);
                                         }
                                         else
@@ -587,10 +596,10 @@ namespace JalveDor
 
                                     break;
                                 default:
+                                    lblSuccess.Text = "Error in syncing " + row.FullName;
                                     this.SendErrorToEZ("vendors", venQueryRes.StatusMessage);
                                     break;
                             }
-                            lblSuccess.Text = row.FullName + " synced successfully";
                         }
                         else
                         {

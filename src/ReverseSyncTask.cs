@@ -34,7 +34,8 @@ namespace JalveDor{
                 sessionManager = new QBSessionManager();
 
                 sessionManager.OpenConnection(appId, appName);
-                sessionManager.BeginSession("", ENOpenMode.omDontCare);
+                try { sessionManager.BeginSession("", ENOpenMode.omDontCare); }
+                catch { sessionManager.CloseConnection(); throw; }
                 booSessionBegun = true;
                 validateQBPath(sessionManager);
                 IMsgSetRequest requestMsgSet = getLatestMsgSetRequest(sessionManager);
@@ -78,6 +79,7 @@ namespace JalveDor{
                             }
                             else{
                                 if (oResponse.StatusCode == 3100){
+                                lblSuccess.Text = taskData.FullName + " synced successfully";
                                 switch (appPriority){
                                     case "0":
                                         List<string> listids = new List<string>();
@@ -113,6 +115,7 @@ namespace JalveDor{
                                             responseMsgSet = sessionManager.DoRequests(requestMsgSetMod);
                                             oResponse = responseMsgSet.ResponseList.GetAt(0);
                                             if (oResponse.StatusCode != 0){
+                                                lblSuccess.Text = "Error in syncing " + taskData.FullName;
                                                 SendErrorToEZ("tasks", oResponse.StatusMessage);
                                             }
                                             else
@@ -152,10 +155,10 @@ namespace JalveDor{
                                         }
                                         break;
                                     default:
+                                        lblSuccess.Text = "Error in syncing " + taskData.FullName;
                                         SendErrorToEZ("tasks", oResponse.StatusMessage);
                                         break;
                                     }
-                                    lblSuccess.Text = taskData.FullName + " synced successfully";
                                 }
                                 else
                                 {
@@ -191,6 +194,7 @@ namespace JalveDor{
                             }
                             else{
                                 if (oResponse.StatusCode == 3100){
+                                lblSuccess.Text = taskData.FullName + " synced successfully";
                                 switch (appPriority){
                                     case "0":
                                         List<string> listids = new List<string>();
@@ -226,6 +230,7 @@ namespace JalveDor{
                                             responseMsgSet = sessionManager.DoRequests(requestMsgSetMod);
                                             oResponse = responseMsgSet.ResponseList.GetAt(0);
                                             if (oResponse.StatusCode != 0){
+                                                lblSuccess.Text = "Error in syncing " + taskData.FullName;
                                                 SendErrorToEZ("tasks", oResponse.StatusMessage);
                                             }
                                             else
@@ -265,10 +270,10 @@ namespace JalveDor{
                                         }
                                         break;
                                     default:
+                                        lblSuccess.Text = "Error in syncing " + taskData.FullName;
                                         SendErrorToEZ("tasks", oResponse.StatusMessage);
                                         break;
                                     }
-                                lblSuccess.Text = taskData.FullName + " synced successfully";
                                 }
                                 else
                                 {
@@ -304,6 +309,7 @@ namespace JalveDor{
                             }
                             else{
                                 if (oResponse.StatusCode == 3100){
+                                lblSuccess.Text = taskData.FullName + " synced successfully";
                                 switch (appPriority){
                                     case "0":
                                         List<string> listids = new List<string>();
@@ -339,6 +345,7 @@ namespace JalveDor{
                                             responseMsgSet = sessionManager.DoRequests(requestMsgSetMod);
                                             oResponse = responseMsgSet.ResponseList.GetAt(0);
                                             if (oResponse.StatusCode != 0){
+                                                lblSuccess.Text = "Error in syncing " + taskData.FullName;
                                                 SendErrorToEZ("tasks", oResponse.StatusMessage);
                                             }
                                             else
@@ -378,10 +385,10 @@ namespace JalveDor{
                                         }
                                         break;
                                     default:
+                                        lblSuccess.Text = "Error in syncing " + taskData.FullName;
                                         SendErrorToEZ("tasks", oResponse.StatusMessage);
                                         break;
                                     }
-                                    lblSuccess.Text = taskData.FullName + " synced successfully";
                                 }
                                 else
                                 {
@@ -407,6 +414,7 @@ namespace JalveDor{
                             }
                             else{
                                 if (oResponse.StatusCode == 3100){
+                                lblSuccess.Text = taskData.FullName + " synced successfully";
                                 switch (appPriority){
                                     case "0":
                                         lblSuccess.Text = "Error in syncing " + taskData.FullName;
@@ -442,10 +450,10 @@ namespace JalveDor{
                                         }
                                         break;
                                     default:
+                                        lblSuccess.Text = "Error in syncing " + taskData.FullName;
                                         SendErrorToEZ("tasks", oResponse.StatusMessage);
                                         break;
                                     }
-                                    lblSuccess.Text = taskData.FullName + " synced successfully";
                                 }
                                 else
                                 {

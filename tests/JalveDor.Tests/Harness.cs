@@ -23,6 +23,8 @@ namespace JalveDor.Tests
         readonly string dir = Path.Combine(Path.GetTempPath(), "jalvedor-" + Guid.NewGuid().ToString("N"));
         readonly Server service;
         public readonly List<string> Messages = new List<string>();
+        /// Each text the form's lblSuccess shows, in order.
+        public readonly List<string> Labels = new List<string>();
 
         public Harness(Action<JObject> company = null, Action<JObject> user = null)
         {
@@ -69,6 +71,7 @@ namespace JalveDor.Tests
                 try
                 {
                     var form = new Form1();
+                    ((Label)Field(form, "lblSuccess")).TextChanged += (s, e) => Labels.Add(((Label)s).Text);
                     var timer = new System.Windows.Forms.Timer { Interval = 100 };
                     timer.Tick += (s, e) =>
                     {
