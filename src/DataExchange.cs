@@ -110,8 +110,9 @@ namespace JalveDor
                 jsonStr = jsonStr.Substring(0, jsonStr.Length - 1) + "}";
                 return updateData(APIUrl.addTaxRate, jsonStr);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                logExceptions(ex, "salestaxitems");
                 return "0";
             }
         }

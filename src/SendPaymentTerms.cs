@@ -44,7 +44,7 @@ namespace JalveDor
                 }
                 if (mp.Name != null)
                 {
-                    jsondata = jsondata + "\"Description\":\"" + mp.Name.GetValue() + "\",";
+                    jsondata = jsondata + "\"Description\":\"" + JsonText(mp.Name.GetValue()) + "\",";
                 }
                 if (mptype == "Standard")
                 {

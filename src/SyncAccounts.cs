@@ -110,7 +110,7 @@ namespace JalveDor
                 updateData(APIUrl.logErrorFile, "Account:Send Accounts for user:" + userId);
                 //same loop for sending data
                 while (response.StatusCode == 0 && response != null && cRet.Count > 0 &&
-                       !(iProgress > cRet.Count))
+                       !(iProgress > count))
                 {
                     pbSyncProgressBar.Maximum = count;
                     if (cRet.Count != 0)

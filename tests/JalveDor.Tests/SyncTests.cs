@@ -17,7 +17,11 @@ namespace JalveDor.Tests
         [Fact]
         public void CustomersJobSendsSalesRepsCustomersJobsAndTerms()
         {
-            using (var h = new Harness())
+            using (var h = new Harness(company: qb =>
+            {
+                qb["Customer"].First(c => (string)c["Name"] == "Website Redesign")["JobDesc"] = "New web site\r\nfiles in C:\\web";
+                qb["StandardTerms"][0]["Name"] = "Net 30 \"early\"";
+            }))
             {
                 h.Run("p", invoiceUser: true);
                 Assert.Equal(new[] { "Acme Corp", "Acme Corp:Website Redesign", "Beta LLC", "Beta LLC:Audit 2025", "Epsilon Ltd", "Gamma Inc", "Zeta Partners" }, Names(h, "Projects"));
@@ -25,6 +29,8 @@ namespace JalveDor.Tests
                 Assert.Equal("1 Main St", (string)h.Record("Projects", "FullName", "Acme Corp")["BillAddress1"]);
                 Assert.Equal(new[] { "JD" }, Names(h, "SalesReps", "Initials"));
                 Assert.Equal(new[] { "15", "30" }, Names(h, "PaymentTerms", "NetDueDays"));
+                Assert.Equal("New web site\r\nfiles in C:\\web", (string)h.Record("Projects", "FullName", "Acme Corp:Website Redesign")["Description"]);
+                Assert.Equal("Net 30 \"early\"", (string)h.Record("PaymentTerms", "NetDueDays", "30")["Description"]);
                 Assert.Null(h.User["Errors"]);
             }
         }
@@ -87,6 +93,24 @@ namespace JalveDor.Tests
                 Assert.Equal("CreditCard", (string)h.User["Accounts"].Single(a => (string)a["AccountName"] == "Credit Card")["AssetType"]);
                 Assert.Equal((string)h.User["Accounts"].Single(a => (string)a["AccountFullName"] == "Travel")["QBListID"],
                     (string)h.User["Accounts"].Single(a => (string)a["AccountFullName"] == "Travel:Airfare")["ParentRefId"]);
+            }
+        }
+
+        [Fact]
+        public void AccountChangedSinceTheLastSyncIsSentOnceAmongAccountsThatDidNotChange()
+        {
+            using (var h = new Harness(
+                company: qb => qb["Account"].First(a => (string)a["Name"] == "Office Supplies")["TimeModified"] = new DateTime(2025, 3, 2),
+                user: u =>
+                {
+                    u["Home"]["GLAccountsLastSyncDate"] = "2025-03-01 09:00";
+                    ((JArray)u["Projects"]).Add(new JObject { ["ProjectID"] = 9, ["FullName"] = "Gamma Inc", ["QBListID"] = "80000005-1700000000" });
+                }))
+            {
+                h.Run("a");
+                Assert.Equal(new[] { "Office Supplies" }, Names(h, "Accounts", "AccountFullName"));
+                Assert.Contains("Syncing Accounts: (1 of 1)", h.Labels);
+                Assert.DoesNotContain("Syncing Accounts: (2 of 1)", h.Labels);
             }
         }
 
