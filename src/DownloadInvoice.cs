@@ -34,14 +34,17 @@ namespace JalveDor
             {
 
                 sessionManager.OpenConnection(appId, appName);
-                sessionManager.BeginSession("", ENOpenMode.omDontCare);
+                try { sessionManager.BeginSession("", ENOpenMode.omDontCare); }
+                catch { sessionManager.CloseConnection(); throw; }
                 booSessionBegun = true;
                 IMsgSetRequest msgSet = getLatestMsgSetRequest(sessionManager);
                 msgSet.Attributes.OnError = ENRqOnError.roeContinue;
 
                 JavaScriptSerializer jss = new JavaScriptSerializer();
-                List<Invoice> AllInvs = new List<Invoice>();
-                string invCount = "1";
+                jss.MaxJsonLength = 50000000;
+                string param = "{\"UserId\":\"" + userId + "\",\"DownloadAll\":\"" + 0 + "\"}";
+                List<Invoice> AllInvs = jss.Deserialize<List<Invoice>>(updateData(APIUrl.getInvoice, param));
+                string invCount = AllInvs.Count.ToString();
                 if (updateSyncStatus)
                 {
                     string downParam = "{\"count\":\"" + invCount + "\",\"entity\":\"di\",\"userId\":\"" + userId + "\"}";
@@ -56,11 +59,8 @@ namespace JalveDor
                  
                     do
                     {
-                        string param = "{\"UserId\":\"" + userId + "\",\"DownloadAll\":\"" + 0 + "\"}";
-
                         string res = updateData(APIUrl.getInvoice, param);
 
-                        jss.MaxJsonLength = 50000000;
                         AllInvs = jss.Deserialize<List<Invoice>>(res);
 
                         foreach (JalveDor.Data.Invoice inv in AllInvs)

@@ -106,7 +106,8 @@ namespace JalveDor
                 sessionManager = new Interop.QBFC13.QBSessionManager();
                 sessionManager.OpenConnection(appId, appName);
 
-                sessionManager.BeginSession("", Interop.QBFC13.ENOpenMode.omDontCare);
+                try { sessionManager.BeginSession("", Interop.QBFC13.ENOpenMode.omDontCare); }
+                catch { sessionManager.CloseConnection(); throw; }
                 booSessionBegun = true;
 
                 //check if qb company file opened

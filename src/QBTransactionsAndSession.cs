@@ -450,7 +450,8 @@ namespace JalveDor
             {
                 sessionManager = new QBSessionManager();
                 sessionManager.OpenConnection(appId, appName);
-                sessionManager.BeginSession("", ENOpenMode.omDontCare);
+                try { sessionManager.BeginSession("", ENOpenMode.omDontCare); }
+                catch { sessionManager.CloseConnection(); throw; }
                 booSessionBegun = true;
             }
         }

@@ -81,6 +81,7 @@ namespace JalveDor.Tests
                 Assert.Equal((string)memo["TxnID"], (string)memoHeader["QBTxnID"]);
                 Assert.Null(memoHeader["Failed"]);
                 Assert.Contains("2 Invoice downloaded.", h.Messages);
+                Assert.Equal(new[] { "1 of 2", "2 of 2" }, h.Labels.Where(l => l.Contains(" of ")));
             }
         }
 

@@ -23,7 +23,7 @@ namespace JalveDor.Tests
         readonly string dir = Path.Combine(Path.GetTempPath(), "jalvedor-" + Guid.NewGuid().ToString("N"));
         readonly Server service;
         public readonly List<string> Messages = new List<string>();
-        /// Each text the form's lblSyncing and lblSuccess show, in order.
+        /// Each text the form's lblSyncing, lblSyncNumber and lblSuccess show, in order.
         public readonly List<string> Labels = new List<string>();
 
         public Harness(Action<JObject> company = null, Action<JObject> user = null)
@@ -71,7 +71,7 @@ namespace JalveDor.Tests
                 try
                 {
                     var form = new Form1();
-                    foreach (var label in new[] { "lblSyncing", "lblSuccess" })
+                    foreach (var label in new[] { "lblSyncing", "lblSyncNumber", "lblSuccess" })
                         ((Label)Field(form, label)).TextChanged += (s, e) => Labels.Add(((Label)s).Text);
                     var timer = new System.Windows.Forms.Timer { Interval = 100 };
                     timer.Tick += (s, e) =>

@@ -77,7 +77,7 @@ namespace JalveDor.Tests
                 var qb = h.QB;
                 Assert.Equal("OLD-1", (string)Named(qb, "Customer", "Omega Holdings:Mobile App")["ParentRef"]["ListID"]);
                 Assert.Single(h.User["Errors"]);
-                Assert.Equal("Error in syncing Omega Holdings", h.Labels[h.Labels.IndexOf("Omega Holdings:Mobile App synced successfully") - 1]);
+                Assert.Equal("Error in syncing Omega Holdings", h.Labels.Last(l => l == "Error in syncing Omega Holdings" || l == "Omega Holdings synced successfully"));
                 Assert.Equal((string)Named(qb, "Account", "Software")["ListID"], (string)h.Record("Accounts", "AccountID", "1")["QBListID"]);
                 Assert.Contains("Sync Complete", h.Messages);
             }
