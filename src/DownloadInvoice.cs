@@ -28,15 +28,11 @@ namespace JalveDor
             int? qbInvoiceNumber;
             string txnId = "", strQBDate = "", txnNumber = "";
             int refNumber = 0;
-            sessionManager = new QBSessionManager();
             if (log) updateData(APIUrl.logErrorFile, "Invoiceheader"+userId);
             try
             {
 
-                sessionManager.OpenConnection(appId, appName);
-                try { sessionManager.BeginSession("", ENOpenMode.omDontCare); }
-                catch { sessionManager.CloseConnection(); throw; }
-                booSessionBegun = true;
+                beginSession();
                 IMsgSetRequest msgSet = getLatestMsgSetRequest(sessionManager);
                 msgSet.Attributes.OnError = ENRqOnError.roeContinue;
 

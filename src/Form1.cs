@@ -103,12 +103,7 @@ namespace JalveDor
 
                 //connect to quickbooks
                 booSessionBegun = false;
-                sessionManager = new Interop.QBFC13.QBSessionManager();
-                sessionManager.OpenConnection(appId, appName);
-
-                try { sessionManager.BeginSession("", Interop.QBFC13.ENOpenMode.omDontCare); }
-                catch { sessionManager.CloseConnection(); throw; }
-                booSessionBegun = true;
+                beginSession();
 
                 //check if qb company file opened
                 validateQBPath(sessionManager);

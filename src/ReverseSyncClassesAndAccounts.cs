@@ -76,12 +76,8 @@ namespace JalveDor
                     lblSyncing.Update();
                     pbSyncProgressBar.Maximum = cnt;
                     booSessionBegun = false;
-                    sessionManager = new Interop.QBFC13.QBSessionManager();
                     //Connect to QB
-                    sessionManager.OpenConnection(appId, appName);
-                    try { sessionManager.BeginSession("", Interop.QBFC13.ENOpenMode.omDontCare); }
-                    catch { sessionManager.CloseConnection(); throw; }
-                    booSessionBegun = true;
+                    beginSession();
                     validateQBPath(sessionManager);
                     IMsgSetRequest requestMsgSet = getLatestMsgSetRequest(sessionManager);
                     requestMsgSet.Attributes.OnError = ENRqOnError.roeContinue;
@@ -279,12 +275,8 @@ namespace JalveDor
                     lblSyncing.Update();
                     pbSyncProgressBar.Maximum = cnt;
                     booSessionBegun = false;
-                    sessionManager = new Interop.QBFC13.QBSessionManager();
                     //Connect to QB
-                    sessionManager.OpenConnection(appId, appName);
-                    try { sessionManager.BeginSession("", Interop.QBFC13.ENOpenMode.omDontCare); }
-                    catch { sessionManager.CloseConnection(); throw; }
-                    booSessionBegun = true;
+                    beginSession();
                     validateQBPath(sessionManager);
                     IMsgSetRequest requestMsgSet = getLatestMsgSetRequest(sessionManager);
                     requestMsgSet.Attributes.OnError = ENRqOnError.roeContinue;

@@ -41,11 +41,7 @@ namespace JalveDor
                     lblSyncing.Update();
                     pbSyncProgressBar.Maximum = listcount;
                     booSessionBegun = false;
-                    sessionManager = new QBSessionManager();
-                    sessionManager.OpenConnection(this.appId, this.appName);
-                    try { sessionManager.BeginSession("", ENOpenMode.omDontCare); }
-                    catch { sessionManager.CloseConnection(); throw; }
-                    booSessionBegun = true;
+                    beginSession();
                     validateQBPath(sessionManager);
                     IMsgSetRequest manCust = getLatestMsgSetRequest(sessionManager);
                     manCust.Attributes.OnError = ENRqOnError.roeContinue;
@@ -253,11 +249,7 @@ namespace JalveDor
                     lblSyncing.Update();
                     pbSyncProgressBar.Maximum = listcount;
                     booSessionBegun = false;
-                    sessionManager = new QBSessionManager();
-                    sessionManager.OpenConnection(this.appId, this.appName);
-                    try { sessionManager.BeginSession("", ENOpenMode.omDontCare); }
-                    catch { sessionManager.CloseConnection(); throw; }
-                    booSessionBegun = true;
+                    beginSession();
                     validateQBPath(sessionManager);
                     IMsgSetRequest manEmp = getLatestMsgSetRequest(sessionManager);
                     manEmp.Attributes.OnError = ENRqOnError.roeContinue;
@@ -481,11 +473,7 @@ namespace JalveDor
                     lblSyncing.Update();
                     pbSyncProgressBar.Maximum = listcount;
                     booSessionBegun = false;
-                    sessionManager = new QBSessionManager();
-                    sessionManager.OpenConnection(this.appId, this.appName);
-                    try { sessionManager.BeginSession("", ENOpenMode.omDontCare); }
-                    catch { sessionManager.CloseConnection(); throw; }
-                    booSessionBegun = true;
+                    beginSession();
                     validateQBPath(sessionManager);
                     IMsgSetRequest manVendor = getLatestMsgSetRequest(sessionManager);
                     manVendor.Attributes.OnError = ENRqOnError.roeContinue;

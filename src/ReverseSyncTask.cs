@@ -31,12 +31,8 @@ namespace JalveDor{
                 booSessionBegun = false;
                     
                 //Create the session Manager object
-                sessionManager = new QBSessionManager();
 
-                sessionManager.OpenConnection(appId, appName);
-                try { sessionManager.BeginSession("", ENOpenMode.omDontCare); }
-                catch { sessionManager.CloseConnection(); throw; }
-                booSessionBegun = true;
+                beginSession();
                 validateQBPath(sessionManager);
                 IMsgSetRequest requestMsgSet = getLatestMsgSetRequest(sessionManager);
                 requestMsgSet.Attributes.OnError = ENRqOnError.roeContinue;
