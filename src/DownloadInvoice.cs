@@ -37,9 +37,12 @@ namespace JalveDor
                 msgSet.Attributes.OnError = ENRqOnError.roeContinue;
 
                 JavaScriptSerializer jss = new JavaScriptSerializer();
-                jss.MaxJsonLength = 50000000;
                 string param = "{\"UserId\":\"" + userId + "\",\"DownloadAll\":\"" + 0 + "\"}";
-                List<Invoice> AllInvs = jss.Deserialize<List<Invoice>>(updateData(APIUrl.getInvoice, param));
+
+                string res = updateData(APIUrl.getInvoice, param);
+
+                jss.MaxJsonLength = 50000000;
+                List<Invoice> AllInvs = jss.Deserialize<List<Invoice>>(res);
                 string invCount = AllInvs.Count.ToString();
                 if (updateSyncStatus)
                 {
@@ -55,10 +58,6 @@ namespace JalveDor
                  
                     do
                     {
-                        string res = updateData(APIUrl.getInvoice, param);
-
-                        AllInvs = jss.Deserialize<List<Invoice>>(res);
-
                         foreach (JalveDor.Data.Invoice inv in AllInvs)
                         {
                             try
